@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Dandara.Rumble
+{
+	/// <summary>
+	/// Adds no behaviour of its own to RumbleSource.
+	/// </summary>
+	public class RumbleSourceConstantAnimateable : RumbleSource
+	{}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds no state and has no members besides the empty constructor.
+/// </summary>
+public class TestSceneManager {
+	public TestSceneManager() {
+	}
+}
