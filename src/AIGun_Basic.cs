@@ -163,11 +163,11 @@ public class AIGun_Basic : AI_Agent
 					// The angle is measured from this object's position, not the gun muzzle,
 					// between the aim and the target; firing holds while it is at most maxAngle
 					// degrees.
-					if (!_gun.IsFiring() && target != null && (Vector3.Angle(_gun.AimDirection, target.GetTargetPosition() - transform.position) <= maxAngle))
+					if (!_gun.IsFiring() && target != null && (Vector3.Angle(_gun.AimDirection, target.GetTargetPosition() - (Vector2)transform.position) <= maxAngle))
 					{
 						_gun.StartFiring();
 					}
-					else if (_gun.IsFiring() && (target == null || Vector3.Angle(_gun.AimDirection, target.GetTargetPosition() - transform.position) > maxAngle))
+					else if (_gun.IsFiring() && (target == null || Vector3.Angle(_gun.AimDirection, target.GetTargetPosition() - (Vector2)transform.position) > maxAngle))
 					{
 						_gun.StopFiring();
 					}

@@ -78,7 +78,7 @@ public class AIJ_Follower : AIJ_Base
 			return AngleToDir((maxAngle + minAngle) / 2f);
 		}
 
-		Vector3 playerTargetDir = followee.GetTargetPosition() - transform.position;
+		Vector3 playerTargetDir = followee.GetTargetPosition() - (Vector2)transform.position;
 
 		float angle = Vector2.Angle(transform.up, playerTargetDir);
 

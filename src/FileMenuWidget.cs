@@ -259,7 +259,7 @@ public abstract class FileMenuWidget : MonoBehaviour
     {
         // The ammo bar shows only when the saved weapon is found in weaponSet; otherwise it is
         // hidden.
-        if (playerWeapon != StoryEvent.NONE)
+        if (playerWeapon != StoryEvent.None)
         {
             foreach (PlayerWeapons.Weapon w in weaponSet.weapons)
             {

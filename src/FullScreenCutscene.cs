@@ -38,7 +38,7 @@ public class FullScreenCutscene : MonoBehaviour {
 
     private void Start() {
         // A story event that was already seen removes the cutscene before it locks anything.
-        if (storyEvent != StoryEvent.EMPTY && PersistentSingleton<StoryManager>.instance != null && PersistentSingleton<StoryManager>.instance.GetEvent(storyEvent)) {
+        if (storyEvent != StoryEvent.None && PersistentSingleton<StoryManager>.instance != null && PersistentSingleton<StoryManager>.instance.GetEvent(storyEvent)) {
             Destroy(this.gameObject);
             return;
         }

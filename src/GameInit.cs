@@ -1,5 +1,3 @@
-using Dandara.StateMachineEx;
-using IxnefenLocalization;
 using UnityEngine;
 
 public class GameInit : MonoBehaviour

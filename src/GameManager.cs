@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using Dandara.Audio;

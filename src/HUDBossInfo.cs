@@ -37,10 +37,10 @@ public class HUDBossInfo : Switchable
 	/// </summary>
 	public void ShowCurrentHealth()
 	{
-		fillBar.SetRate((float)_currentBoss.GetCurrentHealth() / (float)_currentBoss.GetMaxHealth(), updateLife: true);
+		fillBar.SetRate((float)_currentBoss.GetCurrentHealth() / (float)_currentBoss.GetMaxHealth(), tweens: true);
 	}
 	public void OnHealthChange(HealthEffectType type, float amount, IHealthContainer health, HealthChanger origin)
 	{
-		fillBar.SetRate((float)_currentBoss.GetCurrentHealth() / (float)_currentBoss.GetMaxHealth(), updateLife: true);
+		fillBar.SetRate((float)_currentBoss.GetCurrentHealth() / (float)_currentBoss.GetMaxHealth(), tweens: true);
 	}
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DialogueSystem;
-using PlayerWeapons;
 
 /// <summary>
 /// Shows the equipped weapon's icon, name and info, and an ammo bar when ammoFill is set.

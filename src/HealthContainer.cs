@@ -1,4 +1,3 @@
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityVisualMonoBehaviour;
 using System;
 using System.Collections.Generic;
 using System.Linq;

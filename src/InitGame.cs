@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using SmartLocalization;
-using IxnefenLocalization;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

@@ -44,7 +44,7 @@ public class LanguageDropdown : MonoBehaviour
         // game, the current scene is reloaded.
         if (PersistentSingleton<GameManager>.instance != null)
         {
-            PersistentSingleton<GameManager>.instance.LeaveToMenu(resumeSound: true);
+            PersistentSingleton<GameManager>.instance.LeaveToMenu(shouldSave: true);
         }
         else
         {

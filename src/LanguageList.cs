@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dandara.Audio;
-using PathologicalGames;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -78,7 +77,7 @@ public class LanguageList : MonoBehaviour
         PersistentSingleton<PlayerPrefsManager>.instance.SetString(LanguageSystemInit.PLAYER_PREFS_LANGCODE, info.languageCode);
         if (PersistentSingleton<GameManager>.instance != null)
         {
-            PersistentSingleton<GameManager>.instance.LeaveToMenu(resumeSound: true);
+            PersistentSingleton<GameManager>.instance.LeaveToMenu(shouldSave: true);
         }
         else
         {

@@ -9,6 +9,7 @@ using Dandara.Save;
 public class PlayerPrefsManager : PersistentSingleton<PlayerPrefsManager> {
 	public enum PlayerPrefsBoolEnum {
 		None = 0,
+		Invalid = None,
 		StatisticsShowEnabled = 1,
 		LowGraphics = 2,
 		GameBeaten = 3,

@@ -43,7 +43,7 @@ public class StoryManager : PersistentSingleton<StoryManager>
         var objectToSerialize = new List<StoryEvent>(ocurredEvents);
         // This only updates the in-memory save data; nothing is written to disk until the
         // SaveManager next saves its file.
-        SaveManager.instance.Set(SAVE_ID_STORY_STATE, objectToSerialize, saveFileNow: false);
+        SaveManager.instance.Set(SAVE_ID_STORY_STATE, objectToSerialize, temporary: false);
     }
 
     void GetState()

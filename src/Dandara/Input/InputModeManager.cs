@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Rewired;
-using Rewired.Demos;
-using Rewired.UI.ControlMapper;
-using Rewired.Platforms;
 
 namespace Dandara.Input
 {

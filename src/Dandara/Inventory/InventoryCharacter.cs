@@ -1,5 +1,4 @@
 using DialogueSystem;
-using Translation;
 using UnityEngine;
 
 namespace Dandara.Inventory

@@ -1,9 +1,7 @@
-using AccessibleV3;
 using Rewired;
 using UnityEngine;
 using Dandara.Input;
 using System.Linq;
-using Dandara.Controls;
 using System;
 
 namespace Dandara.Rumble

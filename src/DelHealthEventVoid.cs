@@ -1,0 +1,4 @@
+/// <summary>
+/// A health container event without arguments (each frame of invincibility).
+/// </summary>
+public delegate void DelHealthEventVoid();

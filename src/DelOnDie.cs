@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a health container dies.
+/// </summary>
+public delegate void DelOnDie(HealthEffectType type, IHealthContainer health);

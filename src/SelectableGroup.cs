@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A group of UI selectables; GetFirstSelectable names the one that should get focus first.
+/// </summary>
+public class SelectableGroup : MonoBehaviour
+{
+    public Selectable firstSelectable;
+
+    /// <summary>
+    /// The chosen firstSelectable, or else the first interactable selectable among the active
+    /// children.
+    /// </summary>
+    public virtual Selectable GetFirstSelectable()
+    {
+        if (firstSelectable != null)
+            return firstSelectable;
+        foreach (Selectable s in GetComponentsInChildren<Selectable>())
+        {
+            if (s.interactable)
+                return s;
+        }
+        return null;
+    }
+}

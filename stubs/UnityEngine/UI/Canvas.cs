@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Canvas (the root of a UI), headless: nothing is drawn.
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+    }
+}

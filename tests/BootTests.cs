@@ -1,0 +1,51 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class BootTests : GameTest
+{
+    [Fact]
+    public void SplashAppliesTheBootSettings()
+    {
+        Debug.unityLogger.logEnabled = true;
+        SceneManager.LoadScene(0);
+        EngineLoop.Step();
+        EngineLoop.Step();
+
+        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+        Assert.Equal(60, Application.targetFrameRate);
+        Assert.False(Debug.unityLogger.logEnabled);
+        Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+    }
+
+    [Fact]
+    public void LaunchLoadsTheNextSceneAndLoadingFillsTheBarThenUnloadsItself()
+    {
+        SceneManager.LoadScene(0);
+        EngineLoop.Step();
+        Click("Canvas/LaunchButton");
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+
+        Click("Canvas/PlayButton");
+        Assert.Equal("InitGame", SceneManager.GetActiveScene().name);
+        Image bar = GameConsole.FindPath("Canvas/LoadingBar").GetComponent<Image>();
+        Text text = GameConsole.FindPath("Canvas/LoadingText").GetComponent<Text>();
+        LaunchGame launch = Object.FindObjectOfType<LaunchGame>();
+        float highestBeforeActivation = 0f;
+        for (int i = 0; i < 600 && SceneManager.GetSceneByName("Game").IsValid() == false; i++)
+        {
+            highestBeforeActivation = Mathf.Max(highestBeforeActivation, bar.fillAmount);
+            EngineLoop.Step();
+        }
+        Assert.Equal("Starting", text.text);
+        Assert.True(highestBeforeActivation <= launch.barFillBeforeLoad + 1e-4f);
+
+        launch.Start();
+        EngineLoop.Run(3f);
+        Assert.Equal(1f, bar.fillAmount);
+        Assert.Equal(new[] { "Game" }, Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+        Assert.Empty(EngineLoop.Errors);
+    }
+}
