@@ -27,7 +27,20 @@ public class GameConsole
         string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;
         string arg = words.Length > 1 ? words[1].Trim() : "";
-        switch (words[0])
+        try
+        {
+            return Run(words[0], arg, words);
+        }
+        catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is IndexOutOfRangeException)
+        {
+            output.WriteLine(ex.Message);
+            return true;
+        }
+    }
+
+    bool Run(string command, string arg, string[] words)
+    {
+        switch (command)
         {
             case "wait":
                 EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
@@ -41,6 +54,29 @@ public class GameConsole
                     EngineLoop.Step();
                 }
                 break;
+            case "press":
+                Rewired.InputFeed.SetButton(ActionId(arg), true);
+                EngineLoop.Step();
+                Rewired.InputFeed.SetButton(ActionId(arg), false);
+                EngineLoop.Step();
+                break;
+            case "hold":
+            case "release":
+                Rewired.InputFeed.SetButton(ActionId(arg), words[0] == "hold");
+                EngineLoop.Step();
+                break;
+            case "axis":
+                string[] av = arg.Split(' ');
+                Rewired.InputFeed.SetAxis(ActionId(av[0]), float.Parse(av[1], CultureInfo.InvariantCulture));
+                EngineLoop.Step();
+                break;
+            case "key":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+                KeyboardFeed.Set(key, true);
+                EngineLoop.Step();
+                KeyboardFeed.Set(key, false);
+                EngineLoop.Step();
+                break;
             case "show":
                 output.Write(Show());
                 break;
@@ -51,6 +87,16 @@ public class GameConsole
                 break;
         }
         return !Application.isQuitRequested;
+    }
+
+    /// <summary>A Rewired action by id or by its name in the game's RewiredConsts.Action.</summary>
+    public static int ActionId(string nameOrId)
+    {
+        int id;
+        if (int.TryParse(nameOrId, out id)) return id;
+        var field = typeof(RewiredConsts.Action).GetFields().FirstOrDefault(f => string.Equals(f.Name, nameOrId, StringComparison.OrdinalIgnoreCase));
+        if (field == null) throw new ArgumentException("no action " + nameOrId);
+        return (int)field.GetValue(null);
     }
 
     public void Quit()

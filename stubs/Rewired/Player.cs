@@ -233,6 +233,12 @@ namespace Rewired
                     }
                 }
 
+                /// <summary>The layouts only reassign buttons, which the stand-in doesn't model: a category's maps count as one.</summary>
+                public void SetMapsEnabled(bool state, int categoryId, int layoutId)
+                {
+                    SetMapsEnabled(state, categoryId);
+                }
+
                 public void SetAllMapsEnabled(bool state)
                 {
                     allEnabled = state;

@@ -18,6 +18,7 @@ namespace SmartLocalization
 
         readonly List<SmartCultureInfo> supported = new List<SmartCultureInfo>();
         Dictionary<string, string> texts = new Dictionary<string, string>();
+        bool initialised;
 
         static LanguageManager()
         {
@@ -37,7 +38,13 @@ namespace SmartLocalization
                 if (instance == null)
                 {
                     GameObject go = new GameObject("LanguageManager");
-                    go.AddComponent<LanguageManager>();
+                    LanguageManager created = go.AddComponent<LanguageManager>();
+                    if (instance == null)
+                    {
+                        // Awake is deferred while a scene is being built.
+                        instance = created;
+                        created.Initialise();
+                    }
                 }
                 return instance;
             }
@@ -74,6 +81,16 @@ namespace SmartLocalization
                 return;
             }
             instance = this;
+            Initialise();
+        }
+
+        void Initialise()
+        {
+            if (initialised)
+            {
+                return;
+            }
+            initialised = true;
             if (dontDestroyOnLoad)
             {
                 DontDestroyOnLoad(gameObject);

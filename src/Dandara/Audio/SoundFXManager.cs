@@ -31,6 +31,9 @@ namespace Dandara.Audio
 
         private readonly List<SoundSource> _pool = new List<SoundSource>();
 
+        /// <summary>
+        /// Plays the clip set for the id; an id without a clip stays silent.
+        /// </summary>
         public void PlaySound(UISoundID id)
         {
             foreach (UISound s in uiSounds)
@@ -42,7 +45,6 @@ namespace Dandara.Audio
                     return;
                 }
             }
-            Debug.LogWarning("No clip set for UI sound " + id);
         }
 
         /// <summary>

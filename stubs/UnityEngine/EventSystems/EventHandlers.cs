@@ -20,6 +20,11 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
     public interface IPointerEnterHandler : IEventSystemHandler
     {
         void OnPointerEnter(PointerEventData eventData);

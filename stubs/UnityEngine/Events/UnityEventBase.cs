@@ -5,73 +5,31 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     // The scenes are built in code, so listeners added with AddListener play the part of the
-    // inspector's persistent calls: they are kept in serialized fields, and Instantiate copies them.
-    // A listener whose target is a UnityEngine.Object keeps that target in a serialized field, so a
-    // copy inside an instantiated tree calls the same method on the copied object (as Unity does).
+    // inspector's persistent calls: Instantiate copies the list, with listeners on objects inside
+    // the copied tree moved to the copies (the engine's serializer does that for UnityEvents).
     [Serializable]
     public abstract class UnityEventBase
     {
-        // Delegates are kept out of the serialized fields; the calls refer to them by id.
-        private static readonly Dictionary<int, Delegate> delegates = new Dictionary<int, Delegate>();
-        private static int nextId;
-
-        [Serializable]
-        private class Call
-        {
-            public int id;
-            public Object target;
-
-            [NonSerialized] private Delegate bound;
-
-            // The delegate to run: the stored one, or the same method bound to the copied target.
-            public Delegate Resolve()
-            {
-                Delegate stored = delegates[id];
-                if (ReferenceEquals(target, null) || ReferenceEquals(target, stored.Target))
-                {
-                    return stored;
-                }
-                if (bound == null || !ReferenceEquals(bound.Target, target))
-                {
-                    bound = Delegate.CreateDelegate(stored.GetType(), target, stored.Method);
-                }
-                return bound;
-            }
-        }
-
-        [SerializeField] private List<Call> _calls = new List<Call>();
+        private List<Delegate> _calls = new List<Delegate>();
 
         protected void AddCall(Delegate call)
         {
-            if (call == null)
+            if (call != null)
             {
-                return;
+                Calls.Add(call);
             }
-            int id = ++nextId;
-            delegates[id] = call;
-            Calls.Add(new Call { id = id, target = call.Target as Object });
         }
 
         protected void RemoveCall(Delegate call)
         {
-            if (call == null)
-            {
-                return;
-            }
-            Calls.RemoveAll(c => c.Resolve().Equals(call));
+            Calls.RemoveAll(c => c.Equals(call));
         }
 
         // The listeners at the moment of the call: listeners added or removed while invoking
         // take effect on the next Invoke.
         protected Delegate[] Snapshot()
         {
-            List<Call> calls = Calls;
-            Delegate[] result = new Delegate[calls.Count];
-            for (int i = 0; i < calls.Count; i++)
-            {
-                result[i] = calls[i].Resolve();
-            }
-            return result;
+            return Calls.ToArray();
         }
 
         public void RemoveAllListeners()
@@ -79,13 +37,13 @@ namespace UnityEngine.Events
             Calls.Clear();
         }
 
-        private List<Call> Calls
+        private List<Delegate> Calls
         {
             get
             {
                 if (_calls == null)
                 {
-                    _calls = new List<Call>();
+                    _calls = new List<Delegate>();
                 }
                 return _calls;
             }

@@ -1,0 +1,15 @@
+namespace Dandara.Analytics
+{
+    /// <summary>
+    /// What a player says about a room; sent by name as feedback_value.
+    /// </summary>
+    public enum FeedbackType
+    {
+        Liked,
+        Disliked,
+        TooHard,
+        TooEasy,
+        Lost,
+        Bug
+    }
+}

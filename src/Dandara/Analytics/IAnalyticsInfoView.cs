@@ -1,0 +1,10 @@
+namespace Dandara.Analytics
+{
+    /// <summary>
+    /// Something the analytics debug panel can draw with IMGUI.
+    /// </summary>
+    public interface IAnalyticsInfoView
+    {
+        void GUI();
+    }
+}
