@@ -129,22 +129,16 @@ public class PowerupManager : PersistentSingleton<PowerupManager>
     }
 
     /// <summary>
-    /// Loads the saved state (or a new one) on first use and links every powerup to its entry.
+    /// Loads the saved state (or a new one) on first use, and links every powerup to its entry
+    /// (powerups added later get one too).
     /// </summary>
     private void EnsureState()
     {
-        if (_state != null)
+        if (_state == null)
         {
-            return;
-        }
-        SaveManager save = PersistentSingleton<SaveManager>.instance;
-        if (save != null && save.Has(SAVE_ID_STATE))
-        {
-            _state = (State)save.Get(SAVE_ID_STATE);
-        }
-        else
-        {
-            _state = new State();
+            SaveManager save = PersistentSingleton<SaveManager>.instance;
+            _state = save != null && save.Has(SAVE_ID_STATE) ? (State)save.Get(SAVE_ID_STATE) : new State();
+            StateUpdated();
         }
         foreach (Powerup powerup in powerups)
         {
@@ -156,7 +150,6 @@ public class PowerupManager : PersistentSingleton<PowerupManager>
             }
             powerup.state = powerupState;
         }
-        StateUpdated();
     }
 
     private void StateUpdated()
