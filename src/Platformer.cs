@@ -325,11 +325,11 @@ public abstract class Platformer : MonoBehaviour
     {
         if (platform == null) return;
 
-        if (IsGrounded() && platform == _currentPlatform && parent == transform.parent) return; //we are already on this!
         if (parent == null)
         {
             parent = platform.transform;
         }
+        if (IsGrounded() && platform == _currentPlatform && parent == transform.parent) return; //we are already on this!
         transform.SetParent(parent);
 
         currentPlatform = platform;

@@ -58,6 +58,7 @@ public class TeleportList : MonoBehaviour
         {
             TeleportPage page = Instantiate(teleportPagePrefab);
             page.transform.SetParent(currentVerticalScrollSnap._screensContainer.transform);
+            page.SetPageNumber(page.transform.GetSiblingIndex());
             page.gameObject.SetActive(true);
             page.transform.localScale = new Vector3(1, 1, 1);
             page.SetPage(teleportScene);

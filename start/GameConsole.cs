@@ -132,6 +132,7 @@ public class GameConsole
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "app: time={0:0.00}s timeScale={1} targetFrameRate={2} logEnabled={3} sleepTimeout={4}",
             Time.time, Time.timeScale, Application.targetFrameRate, Debug.unityLogger.logEnabled, Screen.sleepTimeout));
         foreach (string url in Application.openedURLs) sb.AppendLine("opened url: " + url);
+        if (GUILayout.lastLabels.Count > 0) sb.AppendLine("gui: " + string.Join(" | ", GUILayout.lastLabels));
         foreach (Transform t in Object.FindObjectsOfType<Transform>())
         {
             GameObject go = t.gameObject;

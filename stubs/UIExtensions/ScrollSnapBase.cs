@@ -10,6 +10,9 @@ namespace UnityEngine.UI.Extensions
         public int StartingScreen;
         // The pages, in sibling order, as found when the snap starts.
         public GameObject[] ChildObjects = new GameObject[0];
+        // Optional buttons that move to the previous and next page.
+        public GameObject PrevButton;
+        public GameObject NextButton;
 
         private int _currentPage;
 
@@ -39,6 +42,24 @@ namespace UnityEngine.UI.Extensions
                 ChildObjects[i] = container.GetChild(i).gameObject;
             }
             GoToScreen(StartingScreen);
+            if (PrevButton != null && PrevButton.GetComponent<Button>() != null)
+            {
+                PrevButton.GetComponent<Button>().onClick.AddListener(PreviousScreen);
+            }
+            if (NextButton != null && NextButton.GetComponent<Button>() != null)
+            {
+                NextButton.GetComponent<Button>().onClick.AddListener(NextScreen);
+            }
+        }
+
+        public void NextScreen()
+        {
+            GoToScreen(_currentPage + 1);
+        }
+
+        public void PreviousScreen()
+        {
+            GoToScreen(_currentPage - 1);
         }
 
         public GameObject CurrentPageObject()
