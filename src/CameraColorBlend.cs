@@ -47,7 +47,7 @@ public class CameraColorBlend : MonoBehaviour {
     }
 
     IEnumerator BlendRoutine () {
-        while (true) { yield return new WaitForEndOfFrame (); }
+        while (true) { SetCameraColor (blend); yield return new WaitForEndOfFrame (); }
     }
 
     void SetCameraColor (float ratio) {

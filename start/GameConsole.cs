@@ -132,6 +132,10 @@ public class GameConsole
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "app: time={0:0.00}s timeScale={1} targetFrameRate={2} logEnabled={3} sleepTimeout={4}",
             Time.time, Time.timeScale, Application.targetFrameRate, Debug.unityLogger.logEnabled, Screen.sleepTimeout));
         foreach (string url in Application.openedURLs) sb.AppendLine("opened url: " + url);
+        PlayerController player = Object.FindObjectOfType<PlayerController>();
+        if (player != null && player.Health != null && player.Gun != null)
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "player: health={0}/{1} ammo={2:0.##}/{3:0.##} money={4} locked={5}",
+                player.Health.GetCurrentHealth(), player.Health.GetMaxHealth(), player.Gun.ammo, player.Gun.maxAmmo, player.GetCurrentMoney(), player.IsLocked()));
         if (GUILayout.lastLabels.Count > 0) sb.AppendLine("gui: " + string.Join(" | ", GUILayout.lastLabels));
         foreach (Transform t in Object.FindObjectsOfType<Transform>())
         {

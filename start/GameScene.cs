@@ -37,29 +37,36 @@ public static partial class Scenes
         PowerupManager powerups = GamePowerupManager();
         PlayerStatisticsManager statistics = new GameObject("PlayerStatisticsManager").AddComponent<PlayerStatisticsManager>();
         VFXManager vfx = new GameObject("VFXManager").AddComponent<VFXManager>();
+        PlayerMoney(prefabs, vfx);
         TeleportPointManager teleports = new GameObject("TeleportPointManager").AddComponent<TeleportPointManager>();
         HUDManager hud = GameHud();
         GameManager manager = new GameObject("GameManager").AddComponent<GameManager>();
         manager.blackScreenPrefab = BlackScreenPrefab(prefabs);
         ScreenTransitionManager transitions = GameTransitions();
         Camera camera = GameCamera();
+        DramaticZoomSettings();
         PlayerController player = GamePlayer(prefabs);
+        WorldInGame(player);
         MapManager map = GameMap();
         CampMenuManager camp = GameCampMenu(prefabs);
         GameObject pause = GamePauseMenu();
+        DialoguePanel dialogues = GameDialoguePanel();
+        DialogueContinue(dialogues);
 
         manager.objectsToDeleteOnQuit = new[]
         {
             prefabs.gameObject, eventSystem, save.gameObject, story.gameObject, powerups.gameObject, statistics.gameObject, vfx.gameObject,
             teleports.gameObject, hud.gameObject, transitions.gameObject, camera.gameObject, player.gameObject,
-            map.gameObject, camp.gameObject, pause
+            map.gameObject, camp.gameObject, pause, dialogues.gameObject
         };
+        GameExtras(manager, camp);
     }
 
     /// <summary>Managers the whole app shares (the menu may have made them already: a second copy removes itself).</summary>
     static void AppWideManagers()
     {
-        new GameObject("PlayerPrefsManager").AddComponent<PlayerPrefsManager>();
+        PlayerPrefsManager prefs = new GameObject("PlayerPrefsManager").AddComponent<PlayerPrefsManager>();
+        prefs.icon = UI<Image>(prefs.transform, "SaveIcon");
         new GameObject("RewiredCategoryAndLayoutManager").AddComponent<RewiredCategoryAndLayoutManager>();
         new GameObject("AudioManager").AddComponent<AudioManager>();
 
@@ -76,6 +83,7 @@ public static partial class Scenes
         InputModeManager input = new GameObject("InputModeManager").AddComponent<InputModeManager>();
         input.touchScreenController = Child(input.transform, "TouchScreenController");
         input.mouseScreenController = Child(input.transform, "MouseScreenController");
+        TouchControls(input);
     }
 
     static SaveManager GameSaveManager()
@@ -91,6 +99,7 @@ public static partial class Scenes
         PowerupManager powerups = new GameObject("PowerupManager").AddComponent<PowerupManager>();
         powerups.powerups.Add(new Powerup { storyEvent = StoryEvent.PU_Health, character = Character("Health", StoryEvent.PU_Health), initialCount = 4 });
         powerups.powerups.Add(new Powerup { storyEvent = StoryEvent.PU_Ammo, character = Character("Ammo", StoryEvent.PU_Ammo), initialCount = 1 });
+        PlayerPowerups(powerups);
         return powerups;
     }
 
@@ -109,6 +118,7 @@ public static partial class Scenes
         hud.bossSubtitleText = Label(hud.bossTitleContainer.transform, "Subtitle", "");
         foreach (HUDManager.InteractIconID id in System.Enum.GetValues(typeof(HUDManager.InteractIconID)))
             hud.listOfInteractIcons.Add(new HUDManager.HUDInteractIcon { id = id, sprite = new Sprite("Interact" + id) });
+        PlayerHud(hud);
         return hud;
     }
 
@@ -217,6 +227,13 @@ public static partial class Scenes
 
         ShieldController shield = go.AddComponent<ShieldController>();
         shield.animatorBody = animator;
+        shield.animator = Child(go.transform, "Shield", new Vector3(0f, 0.9f, 0f)).AddComponent<Animator>();
+        var shieldLook = new RuntimeAnimatorController("Shield");
+        shieldLook.AddParameter("Force", AnimatorControllerParameterType.Float);
+        shieldLook.AddParameter("Ready", AnimatorControllerParameterType.Bool);
+        shieldLook.AddParameter("Yes", AnimatorControllerParameterType.Trigger);
+        shieldLook.AddState("Shield", 1f, true);
+        shield.animator.runtimeAnimatorController = shieldLook;
         FlaskController flask = go.AddComponent<FlaskController>();
         InteractorController interactor = go.AddComponent<InteractorController>();
         interactor.interactMask = 1 << InteractableLayer;
@@ -247,6 +264,7 @@ public static partial class Scenes
         Set(player, "_shield", shield);
         Set(player, "_flask", flask);
         Set(player, "_interactor", interactor);
+        PlayerGear(player, prefabs);
         return player;
     }
 
@@ -348,7 +366,8 @@ public static partial class Scenes
     // ---- the camp menu ----
     /// <summary>
     /// The camp menu (opened by resting at a camp): a main page with the teleport and base camp buttons, and the
-    /// teleport page listing the discovered camps; action 36 goes back, 35 leaves.
+    /// teleport page listing the discovered camps (click one, or SleepButton for the one shown); action 36 goes back,
+    /// 35 leaves.
     /// </summary>
     static CampMenuManager GameCampMenu(Transform prefabs)
     {
@@ -378,6 +397,8 @@ public static partial class Scenes
         list.verticalScrollSnapParent = teleportPage.transform;
         list.verticalScrollPrefab = TeleportScrollPrefab(prefabs);
         list.teleportPagePrefab = TeleportPagePrefab(prefabs, list);
+        Button(teleportPage.transform, "SleepButton", "Sleep").onClick.AddListener(list.Sleep);
+        WeaponsPage(manager, prefabs);
         menu.gameObject.SetActive(false);
         return manager;
     }
@@ -390,7 +411,10 @@ public static partial class Scenes
         return snap;
     }
 
-    /// <summary>A page of the teleport list: the camp's room name; clicking it picks it and sleeps there.</summary>
+    /// <summary>
+    /// A page of the teleport list: the camp's room name; clicking it picks it and sleeps there. The page's SleepButton
+    /// sleeps at the page shown (at first the camp discovered last).
+    /// </summary>
     static TeleportPage TeleportPagePrefab(Transform prefabs, TeleportList list)
     {
         TeleportPage page = UI<TeleportPage>(prefabs, "Camp");
@@ -416,6 +440,28 @@ public static partial class Scenes
         proxy.OnUnpaused.AddListener(() => panel.SetActive(false));
         panel.SetActive(false);
         return canvas.gameObject;
+    }
+
+    /// <summary>The dialogue panel: one box per side (speaker name and line), hidden until a dialogue plays.</summary>
+    static DialoguePanel GameDialoguePanel()
+    {
+        Transform canvas = Canvas("DialoguePanel");
+        canvas.gameObject.AddComponent<PersistentObject>();
+        DialoguePanel panel = canvas.gameObject.AddComponent<DialoguePanel>();
+        panel.noImageBox = DialogueBox(canvas, "NoImageBox");
+        panel.leftBox = DialogueBox(canvas, "LeftBox");
+        panel.rightBox = DialogueBox(canvas, "RightBox");
+        return panel;
+    }
+
+    static DialogueBox DialogueBox(Transform parent, string name)
+    {
+        DialogueBox box = UI<DialogueBox>(parent, name);
+        box.nameText = Label(box.transform, "Name", "");
+        box.lineText = Label(box.transform, "Line", "");
+        box.portrait = UI<Image>(box.transform, "Portrait");
+        box.gameObject.SetActive(false);
+        return box;
     }
 
     // ---- small blocks of the game's scenes ----

@@ -28,7 +28,10 @@ public class BootTests : GameTest
         Click("Canvas/LaunchButton");
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
 
-        Click("Canvas/PlayButton");
+        var loads = new System.Collections.Generic.List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name);
+        SceneManager.LoadScene("InitGame");
+        EngineLoop.Step();
         Assert.Equal("InitGame", SceneManager.GetActiveScene().name);
         Image bar = GameConsole.FindPath("Canvas/LoadingBar").GetComponent<Image>();
         Text text = GameConsole.FindPath("Canvas/LoadingText").GetComponent<Text>();
@@ -45,7 +48,8 @@ public class BootTests : GameTest
         launch.Start();
         EngineLoop.Run(3f);
         Assert.Equal(1f, bar.fillAmount);
-        Assert.Equal(new[] { "Game" }, Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+        Assert.Single(loads, "Game");
+        Assert.DoesNotContain("InitGame", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
         Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -169,9 +169,9 @@ namespace DialogueSystem
                 continueInput = panel.GetComponent<GeneralDialogueController>();
             }
 
-            playing = true;
-            startFrame = Time.frameCount;
-            lineIndex = -1;
+            // Enabling the continue input locks the player, and the lock lets go of the touched
+            // interactable, whose untouch finishes a playing dialogue: so it is enabled before this
+            // dialogue counts as playing.
             if (continueInput != null)
             {
                 if (continueCall == null)
@@ -181,6 +181,9 @@ namespace DialogueSystem
                 continueInput.OnNext.AddListener(continueCall);
                 continueInput.enabled = true;
             }
+            playing = true;
+            startFrame = Time.frameCount;
+            lineIndex = -1;
             ShowNextLine();
         }
 

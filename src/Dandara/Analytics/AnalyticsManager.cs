@@ -348,13 +348,12 @@ namespace Dandara.Analytics
 		private IEnumerator PostSendablesAsync(IEnumerable<GeneralInfo> sendables, ServerCommunication.DelTreatServerResult onSuccess, ServerCommunication.DelTreatRequest onError)
 		{
 			LockSendables();
-			yield return ServerCommunication.TestServerAndSend(GetUserInfo(), SendablesBuffer, onSuccess, onError);
+			yield return ServerCommunication.TestServerAndSend(GetUserInfo(), new List<GeneralInfo>(sendables), onSuccess, onError);
 			UnlockSendables();
 		}
 
 		/// <summary>
-		/// Yields up to amount + 1 items, because the check comes after the increment. With amount
-		/// 500, 501 items are yielded.
+		/// Yields up to amount items from the start of the buffer, the chunk DeleteUsedChunk removes.
 		/// </summary>
 		IEnumerable<GeneralInfo> GetNextFromChunk(int amount)
 		{
@@ -363,7 +362,7 @@ namespace Dandara.Analytics
 			{
 				yield return data;
 				i++;
-				if (i > amount)
+				if (i >= amount)
 				{
 					break;
 				}

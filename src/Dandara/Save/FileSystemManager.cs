@@ -138,6 +138,8 @@ namespace Dandara.Save
 				return;
 			}
 			_currentFileSystem.Delete(saveName);
+			if (_backupFileSystem != null && _backupFileSystem.IsReady())
+				_backupFileSystem.Delete(GetBackupSaveName(saveName));
 		}
 
 		public static SaveManager.SaveState LoadSaveState(string saveName)

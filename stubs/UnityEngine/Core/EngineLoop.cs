@@ -40,9 +40,17 @@ namespace UnityEngine
 
         internal static void Register(Component c) { components.Add(c); }
 
-        internal static IEnumerable<GameObject> AllGameObjects() { return gameObjects.Where(g => !g.destroyed).ToList(); }
+        internal static IEnumerable<GameObject> AllGameObjects() { return gameObjects.Where(g => !g.destroyed && !g.IsAsset).ToList(); }
 
-        internal static IEnumerable<Component> AllComponents() { return components.Where(c => !c.destroyed).ToList(); }
+        internal static IEnumerable<Component> AllComponents() { return components.Where(c => !c.destroyed && !c.gameObject.IsAsset).ToList(); }
+
+        /// <summary>A new prefab: an asset object tree that Instantiate copies and that never runs itself.</summary>
+        public static GameObject Prefab(string name)
+        {
+            var go = new GameObject(name);
+            go.isPrefabRoot = true;
+            return go;
+        }
 
         internal static int RootIndex(Transform t)
         {
@@ -81,6 +89,7 @@ namespace UnityEngine
 
         static void Activate(Component c)
         {
+            if (c.gameObject.IsAsset) return;
             if (!c.awoken)
             {
                 c.awoken = true;

@@ -11,6 +11,17 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal SceneManagement.SceneData sceneData;
         bool active = true;
+        internal bool isPrefabRoot;
+
+        /// <summary>A prefab's objects are assets: they never run and no scene query finds them.</summary>
+        internal bool IsAsset
+        {
+            get
+            {
+                Transform t = components.Count > 0 ? transform : null;
+                return t != null && t.root.gameObject.isPrefabRoot;
+            }
+        }
 
         public int layer;
         public string tag = "Untagged";

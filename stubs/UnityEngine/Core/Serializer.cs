@@ -68,6 +68,11 @@ namespace UnityEngine
                     FillEmpty(v, depth + 1);
                     f.SetValue(target, v);
                 }
+                // A plain class made by a field initializer is deserialized into as well: its own fields get empty values.
+                else if (IsPlainSerializable(t) && !typeof(UnityEventBase).IsAssignableFrom(t))
+                {
+                    FillEmpty(v, depth + 1);
+                }
             }
         }
 

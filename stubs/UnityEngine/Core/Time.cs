@@ -11,7 +11,14 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float fixedTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        static float fixedDelta = 0.02f;
+
+        /// <summary>Like Unity, never below 0.0001 s (a 0 set while paused would otherwise never end a frame).</summary>
+        public static float fixedDeltaTime
+        {
+            get { return fixedDelta; }
+            set { fixedDelta = value < 0.0001f ? 0.0001f : value; }
+        }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static int frameCount { get; internal set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
