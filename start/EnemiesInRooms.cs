@@ -5,10 +5,10 @@ using UnityEngine;
 /// floor, hurting on touch), a turret (a gun that shoots at the player in range) and a wisp (a floater that chases the
 /// player it sees and hurts on touch). Each has a HealthContainer on the enemy layer: the player's shots kill it.
 /// Room2 (floor top y=0, ceiling y=Height, walls x=±HalfWidth): all three in the bottom right corner, under and beside
-/// the lift, out of the way of the jumps between the door, the lift and the seesaw, and clear of the exit zone along
-/// the right wall (x 9.4..10): the crawler on the floor (x 5.8..7.75), the turret on the floor at x=8.8 (range 3.5)
-/// and the wisp beside the lift at (8.6,4.8), watching x 7.1..10.1, y 2.3..7.3. A player who comes into that corner
-/// (or jumps through it to the exit) meets them.
+/// the lift, out of the way of the jumps between the door, the lift and the seesaw, and off the right wall (the exit):
+/// the crawler on the floor (x 5.8..7.75), the turret on the floor at x=8.8 (range 3.5) and the wisp beside the lift
+/// at (8.6,4.8), watching x 7.1..10.1, y 2.3..7.3. A player who comes into that corner (or jumps through it to the
+/// right wall) meets them.
 /// </summary>
 public static partial class Scenes
 {

@@ -106,10 +106,12 @@ public class GameConsole
         output.WriteLine("bye");
     }
 
-    /// <summary>An active object by its path from a scene root, e.g. Canvas/LaunchButton.</summary>
+    /// <summary>An active object by its path from a scene root, e.g. Canvas/LaunchButton; PATH#2 is the second of that path.</summary>
     public static GameObject FindPath(string path)
     {
-        return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => Path(g) == path.Trim('/'));
+        string[] parts = path.Split('#');
+        int nth = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+        return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => Path(g) == parts[0].Trim('/')).Skip(nth - 1).FirstOrDefault();
     }
 
     static string Path(GameObject go)

@@ -3,7 +3,6 @@ using Dandara.Input;
 using Dandara.Inventory;
 using DialogueSystem;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -257,7 +256,6 @@ public static partial class Scenes
         player.state.maxLives = 1;
         player.state.currentLife = 1;
         player.moneyRetriavalTokenPrefab = MoneyTokenPrefab(prefabs);
-        player.inputLockedByDamageTime = 0.5f;
         Set(player, "_gun", gun);
         Set(player, "_weapons", weapons);
         Set(player, "_mainWeaponPower", charged);

@@ -12,13 +12,14 @@ using UnityEngine.UI.Extensions;
 
 public static partial class Scenes
 {
-    /// <summary>The story events of the weapons the slot summaries know (the same set as the player's).</summary>
-    public static readonly StoryEvent[] MenuWeaponEvents = { StoryEvent.PU_Ammo, StoryEvent.PU_Shield };
+    /// <summary>The weapons the slot summaries know, by their character's story event (an ammo bar shows for these).</summary>
+    static readonly StoryEvent[] MenuWeaponEvents = { StoryEvent.PU_Ammo, StoryEvent.PU_Shield };
 
     /// <summary>
     /// Scene 1: the title sequence (save warning, logos, title image, music, particles), the six sub-menus
     /// (title, load, options, second options page, language, credits), the three save slots, the modal message
-    /// box and the menu's persistent managers (sounds, music, volume, input maps, selection).
+    /// box, the menu-to-game transition and the menu's persistent managers (sounds, music, volume, file system,
+    /// input maps, selection).
     /// </summary>
     static void MainMenu()
     {
@@ -68,8 +69,8 @@ public static partial class Scenes
         MessageBox();
         MenuToGameTransition();
 
-        // The manager comes last, so its input handlers run after the save slots' (action 34 then ends in the
-        // mode it flips to).
+        // The manager comes last, so its input handlers run after the save slots': on MENU_DELETE each slot first
+        // puts the mode back to Load (asking about the selected slot), then the manager flips it to delete mode.
         MainMenuManager manager = new GameObject("MainMenu").AddComponent<MainMenuManager>();
         manager.saveWarning = warning;
         manager.nextButtonFeedback = next;

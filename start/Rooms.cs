@@ -28,7 +28,7 @@ public static partial class Scenes
     {
         Transform room = RoomBox("Room1");
         PlayerPlaces(room);
-        Camp camp = Camp(room, "Camp", new Vector2(0f, 0f), 0f);
+        Camp(room, "Camp", new Vector2(0f, 0f), 0f);
         Door(room, "Door", new Vector2(0f, Height), 180f, SpawnID.Door1, "Room2");
     }
 
@@ -45,6 +45,7 @@ public static partial class Scenes
         Checkpoint flag = Checkpoint(room, "Flag", new Vector2(-5f, Height), 180f);
         flagCeiling.gameObject.AddComponent<PlatformEvents>().OnStepIn.AddListener(flag.SubscribeTeleportPoint);
 
+        // A door that stays locked here: interacting plays its dialogue instead.
         Door locked = Door(room, "LockedDoor", new Vector2(-HalfWidth, Height - 2.5f), -90f, SpawnID.Door2, "Room3");
         locked.unlockedIfEvent = StoryEvent.PU_Stone_Creation;
         DialogueController dialogue = locked.gameObject.AddComponent<DialogueController>();
@@ -53,13 +54,15 @@ public static partial class Scenes
         lines.lines.Add(new DialogueLine { textID = "Dialogue.LockedDoor.1", side = DialogueSide.NoImage });
         dialogue.dialogues.Add(lines);
 
-        HealthChanger thorns = Spot(room, "Thorns", new Vector2(-HalfWidth, Height / 4f), -90f).AddComponent<BoxCollider2D>().gameObject.AddComponent<HealthChanger>();
-        BoxCollider2D thornsBox = thorns.GetComponent<BoxCollider2D>();
+        // Thorns on the lower half of the left wall: touching them kills.
+        GameObject thorns = Spot(room, "Thorns", new Vector2(-HalfWidth, Height / 4f), -90f);
+        BoxCollider2D thornsBox = thorns.AddComponent<BoxCollider2D>();
         thornsBox.isTrigger = true;
         thornsBox.size = new Vector2(Height / 2f, 0.6f);
         thornsBox.offset = new Vector2(0f, 0.3f);
-        thorns.effectType = HealthEffectType.InstantDeath;
-        thorns.effectAmount = 9999;
+        HealthChanger deadly = thorns.AddComponent<HealthChanger>();
+        deadly.effectType = HealthEffectType.InstantDeath;
+        deadly.effectAmount = 9999;
 
         // The exit: anywhere on the right wall, interact to go on to the ending room; its sign names the room.
         Transform sign = Canvas("ExitSign");

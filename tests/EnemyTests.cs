@@ -37,10 +37,10 @@ public class EnemyTests : GameTest
         Gun gun = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            player = Fixture.Player(0, 0, 4);
-            Projectile bullet = Fixture.Bullet(Fixture.Prefabs(), true);
-            GameObject turret = Fixture.Obj("Turret", 5, 0);
+            EnemyScene.Manager();
+            player = EnemyScene.Player(0, 0, 4);
+            Projectile bullet = EnemyScene.Bullet(EnemyScene.Prefabs(), true);
+            GameObject turret = EnemyScene.Obj("Turret", 5, 0);
             gun = turret.AddComponent<Gun>();
             gun.projectile = bullet;
             gun.timeBetweenShots = 0.5f;
@@ -72,32 +72,32 @@ public class EnemyTests : GameTest
         Transform camera = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            player = Fixture.Player(0, 0, 99);
-            Projectile bullet = Fixture.Bullet(Fixture.Prefabs(), true);
-            spinner = Fixture.Gun("Spinner", 50, 50, bullet);
+            EnemyScene.Manager();
+            player = EnemyScene.Player(0, 0, 99);
+            Projectile bullet = EnemyScene.Bullet(EnemyScene.Prefabs(), true);
+            spinner = EnemyScene.Gun("Spinner", 50, 50, bullet);
             spinner.gameObject.AddComponent<AIGun_AlwaysShoot>();
 
-            camera = Fixture.Obj("Main Camera", 100, 0).transform;
+            camera = EnemyScene.Obj("Main Camera", 100, 0).transform;
             camera.gameObject.AddComponent<Camera>().orthographicSize = 3f;
-            eye = Fixture.Gun("Eye", 200, 0, bullet);
+            eye = EnemyScene.Gun("Eye", 200, 0, bullet);
             eye.gameObject.AddComponent<SpriteRenderer>();
             AIGun_UpShot up = eye.gameObject.AddComponent<AIGun_UpShot>();
             up.whenToShoot = AIGun_UpShot.ShootStyle.WhenInScreen;
             up.offsetRotationZ = 90f;
 
-            sentry = Fixture.Gun("Sentry", 0, 20, bullet);
+            sentry = EnemyScene.Gun("Sentry", 0, 20, bullet);
             AIGun_UseBounds bounds = sentry.gameObject.AddComponent<AIGun_UseBounds>();
-            bounds.bounds = Fixture.Obj("Sight", 0, 20, sentry.transform).AddComponent<CheckBounds>();
+            bounds.bounds = EnemyScene.Obj("Sight", 0, 20, sentry.transform).AddComponent<CheckBounds>();
             bounds.bounds.size = new Vector2(6, 6);
             bounds.aimToTarget = true;
 
-            mortar = Fixture.Gun("Mortar", -50, 0, bullet);
+            mortar = EnemyScene.Gun("Mortar", -50, 0, bullet);
             AIGun_Command command = mortar.gameObject.AddComponent<AIGun_Command>();
             command.projectilePrefab = bullet;
-            command.aimDir = Fixture.Obj("AimDir", -49, 1, mortar.transform).transform;
+            command.aimDir = EnemyScene.Obj("AimDir", -49, 1, mortar.transform).transform;
 
-            cannon = Fixture.Gun("Cannon", 4, 0, bullet);
+            cannon = EnemyScene.Gun("Cannon", 4, 0, bullet);
             cannonAI = cannon.gameObject.AddComponent<AIGun_Basic>();
             cannonAI.aimStyle = AIGun_Basic.AimStyle.Cannon;
             cannonAI.shootStyle = AIGun_Basic.ShootStyle.MaxAimTargetAngle;
@@ -148,19 +148,19 @@ public class EnemyTests : GameTest
         Gun gun = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            Fixture.Player(0, 0, 99);
-            GameObject go = Fixture.Obj("Wisp", 6, 6);
-            wisp = Fixture.Floater(go);
+            EnemyScene.Manager();
+            EnemyScene.Player(0, 0, 99);
+            GameObject go = EnemyScene.Obj("Wisp", 6, 6);
+            wisp = EnemyScene.Floater(go);
             animator = go.AddComponent<Animator>();
             gun = go.AddComponent<Gun>();
             AIA_FollowPlayer_Float_And_Shoot ai = go.AddComponent<AIA_FollowPlayer_Float_And_Shoot>();
-            Scenes.Set(ai, "_detection", Fixture.Sight(go.transform, 20));
+            Scenes.Set(ai, "_detection", EnemyScene.Sight(go.transform, 20));
             Scenes.Set(ai, "_rotationVelocity", 360f);
             ai.doesItRotate = true;
             ai._floatingVelocity = 4f;
             ai.gun = gun;
-            ai.projectilePrefab = Fixture.Bullet(Fixture.Prefabs(), true);
+            ai.projectilePrefab = EnemyScene.Bullet(EnemyScene.Prefabs(), true);
             ai.timeBetweenShots = 1f;
             ai.followPlayerFeedback.anim = animator;
             ai.followPlayerFeedback.detectedBool = "Detected";
@@ -188,49 +188,49 @@ public class EnemyTests : GameTest
         Transform head = null, pointer = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            player = Fixture.Player(0, 0, 99);
+            EnemyScene.Manager();
+            player = EnemyScene.Player(0, 0, 99);
 
-            GameObject go = Fixture.Obj("Ram", -6, 0);
-            ram = Fixture.Floater(go);
+            GameObject go = EnemyScene.Obj("Ram", -6, 0);
+            ram = EnemyScene.Floater(go);
             rammer = go.AddComponent<AIA_FollowPlayer_Ram>();
-            Scenes.Set(rammer, "_detection", Fixture.Sight(go.transform, 20));
+            Scenes.Set(rammer, "_detection", EnemyScene.Sight(go.transform, 20));
             rammer.chargeDelay = 0.3f;
             rammer.chargeInitialVelocity = 8f;
             rammer.postChargeDelay = 0.6f;
             rammer.brakeDelay = 0.3f;
 
-            drifter = Fixture.Floater(Fixture.Obj("Drifter", 0, 40));
+            drifter = EnemyScene.Floater(EnemyScene.Obj("Drifter", 0, 40));
             drifter.gameObject.AddComponent<AIA_FloatRandom>().impulseStrength = 3f;
-            shy = Fixture.Floater(Fixture.Obj("Shy", 0, -30));
+            shy = EnemyScene.Floater(EnemyScene.Obj("Shy", 0, -30));
             shy.gameObject.AddComponent<AIA_Float_AwayFromTarget>().impulseStrength = 2f;
 
-            go = Fixture.Obj("Keeper", 10, 0);
-            keeper = Fixture.Floater(go);
+            go = EnemyScene.Obj("Keeper", 10, 0);
+            keeper = EnemyScene.Floater(go);
             AIA_Float_KeepAroundRadius around = go.AddComponent<AIA_Float_KeepAroundRadius>();
-            around.boundsChecker = Fixture.Sight(go.transform, 30);
+            around.boundsChecker = EnemyScene.Sight(go.transform, 30);
             around.radiusTarget = 4f;
             around.forceMultipler = 1f;
             around.maxForce = 5f;
             around.radiusMaxToCount = 20f;
             around.timeToAttack = 0.3f;
-            around.attack = keeperAttack = Fixture.Attack<AI_Single_Simple>(go, "KeeperClaw");
+            around.attack = keeperAttack = EnemyScene.Attack<AI_Single_Simple>(go, "KeeperClaw");
 
-            go = Fixture.Obj("Aimer", 0, -4);
-            aimer = Fixture.Floater(go);
+            go = EnemyScene.Obj("Aimer", 0, -4);
+            aimer = EnemyScene.Floater(go);
             AIA_AimToPlayerAndAttack aim = go.AddComponent<AIA_AimToPlayerAndAttack>();
             aim.timeToAttack = 0.5f;
-            aim.attack = aimerAttack = Fixture.Attack<AI_Single_Simple>(go, "AimerClaw");
+            aim.attack = aimerAttack = EnemyScene.Attack<AI_Single_Simple>(go, "AimerClaw");
 
-            go = Fixture.Obj("Statue", -3, 3);
-            head = Fixture.Obj("Head", -3, 3, go.transform).transform;
+            go = EnemyScene.Obj("Statue", -3, 3);
+            head = EnemyScene.Obj("Head", -3, 3, go.transform).transform;
             AI_LookAt look = go.AddComponent<AI_LookAt>();
             look.transformToRotate = head;
             look.instantFollow = true;
 
-            go = Fixture.Obj("Compass", 5, -5);
+            go = EnemyScene.Obj("Compass", 5, -5);
             AI_PointToTarget point = go.AddComponent<AI_PointToTarget>();
-            point.toRotate = pointer = Fixture.Obj("Needle", 5, -5, go.transform).transform;
+            point.toRotate = pointer = EnemyScene.Obj("Needle", 5, -5, go.transform).transform;
         });
 
         EngineLoop.Run(0.2f);
@@ -271,27 +271,27 @@ public class EnemyTests : GameTest
         var lifts = new AIT_FollowPath[3];
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            player = Fixture.Player(0, 0, 99);
+            EnemyScene.Manager();
+            player = EnemyScene.Player(0, 0, 99);
 
-            GameObject go = Fixture.Obj("Crawler", 6, 0);
+            GameObject go = EnemyScene.Obj("Crawler", 6, 0);
             go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             crawler = go.AddComponent<AIK_FollowPlayer>();
-            crawler.bounds = Fixture.Sight(go.transform, 20);
+            crawler.bounds = EnemyScene.Sight(go.transform, 20);
             crawler.minVelocity = 1f;
             crawler.maxVelocity = 4f;
             crawler.acceleration = 20f;
             crawler.dampeningVelocity = 5f;
 
-            go = Fixture.Obj("Rhino", 20, 0);
+            go = EnemyScene.Obj("Rhino", 20, 0);
             go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             go.AddComponent<BoxCollider2D>().size = new Vector2(2, 1);
             rhino = go.AddComponent<AIK_RamTarget>();
-            rhino.bounds = Fixture.Sight(go.transform, 50);
+            rhino.bounds = EnemyScene.Sight(go.transform, 50);
             rhino.speed = 5f;
             rhino.delayAfterDecideRam = 0.3f;
-            preLeft = Fixture.Obj("PreLeft", 20, 0, go.transform);
-            ramLeft = Fixture.Obj("RamLeft", 20, 0, go.transform);
+            preLeft = EnemyScene.Obj("PreLeft", 20, 0, go.transform);
+            ramLeft = EnemyScene.Obj("RamLeft", 20, 0, go.transform);
             Scenes.Set(rhino, "possibleRamDirections", new[]
             {
                 new AIK_RamTarget.RamInformation
@@ -310,11 +310,11 @@ public class EnemyTests : GameTest
             var styles = new[] { AIT_FollowPath.PathStyle.Ping_Pong, AIT_FollowPath.PathStyle.Circular, AIT_FollowPath.PathStyle.Teleport };
             for (int i = 0; i < 3; i++)
             {
-                go = Fixture.Obj("Lift" + i, 30 + 10 * i, 0);
-                Transform path = Fixture.Obj("Path", 30 + 10 * i, 0).transform;
-                Fixture.Obj("N0", 30 + 10 * i, 0, path);
-                Fixture.Obj("N1", 32 + 10 * i, 0, path);
-                Fixture.Obj("N2", 32 + 10 * i, 2, path);
+                go = EnemyScene.Obj("Lift" + i, 30 + 10 * i, 0);
+                Transform path = EnemyScene.Obj("Path", 30 + 10 * i, 0).transform;
+                EnemyScene.Obj("N0", 30 + 10 * i, 0, path);
+                EnemyScene.Obj("N1", 32 + 10 * i, 0, path);
+                EnemyScene.Obj("N2", 32 + 10 * i, 2, path);
                 Rigidbody2D body = go.AddComponent<Rigidbody2D>();
                 body.bodyType = RigidbodyType2D.Kinematic;
                 lifts[i] = go.AddComponent<AIT_FollowPath>();
@@ -382,15 +382,15 @@ public class EnemyTests : GameTest
         int stops = 0, falls = 0;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            Fixture.Player(20, 0, 99);
-            Fixture.Ground("Floor", 0, -0.5f, 10);
-            beetle = Fixture.Walker("Beetle", 0, 0);
+            EnemyScene.Manager();
+            EnemyScene.Player(20, 0, 99);
+            EnemyScene.Ground("Floor", 0, -0.5f, 10);
+            beetle = EnemyScene.Walker("Beetle", 0, 0);
             beetle.groundSpeed = 2f;
             AIW_BackNForth patrol = beetle.gameObject.AddComponent<AIW_BackNForth>();
             patrol.switchDirTime = 4f;
             patrol.timeStopped = 0.5f;
-            sprite = Fixture.Obj("Sprite", 0, 0, beetle.transform).transform;
+            sprite = EnemyScene.Obj("Sprite", 0, 0, beetle.transform).transform;
             animator = sprite.gameObject.AddComponent<Animator>();
             WalkerFeedback feedback = beetle.gameObject.AddComponent<WalkerFeedback>();
             feedback.spriteToFlip = sprite;
@@ -404,16 +404,16 @@ public class EnemyTests : GameTest
             events.onStop.AddListener(() => stops++);
             events.onFall.AddListener(() => falls++);
 
-            Fixture.Ground("Road", 20, -0.5f, 10);
-            charger = Fixture.Walker("Charger", 17, 0);
+            EnemyScene.Ground("Road", 20, -0.5f, 10);
+            charger = EnemyScene.Walker("Charger", 17, 0);
             AIW_FollowPlayerXPos chase = charger.gameObject.AddComponent<AIW_FollowPlayerXPos>();
             chase.maxVelocity = 3f;
             chase.accelerationVelocity = 6f;
             chase.deaccelerationVelocity = 6f;
 
-            Fixture.Ground("Ledge", 40, -0.5f, 4);
-            roller = Fixture.Walker("Roller", 40, 0);
-            rollerHealth = Fixture.Health(roller.gameObject, 1);
+            EnemyScene.Ground("Ledge", 40, -0.5f, 4);
+            roller = EnemyScene.Walker("Roller", 40, 0);
+            rollerHealth = EnemyScene.Health(roller.gameObject, 1);
             AIW_DieAfterWall die = roller.gameObject.AddComponent<AIW_DieAfterWall>();
             die.numberOfChangesToDie = 3;
             die.leaveNullToDestroy = rollerHealth;
@@ -461,31 +461,31 @@ public class EnemyTests : GameTest
         Animator frogLook = null, fleaLook = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            Fixture.Ground("Pond", 0, -0.5f, 6);
-            lily = Fixture.Ground("Lily", 0, 6.5f, 6);
-            frog = Fixture.Jumper<JumperEnemy>(Fixture.Obj("Frog", 0, 0));
+            EnemyScene.Manager();
+            EnemyScene.Ground("Pond", 0, -0.5f, 6);
+            lily = EnemyScene.Ground("Lily", 0, 6.5f, 6);
+            frog = EnemyScene.Jumper<JumperEnemy>(EnemyScene.Obj("Frog", 0, 0));
             AIJ_Random random = frog.gameObject.AddComponent<AIJ_Random>();
             random.groundedMinAngle = -10f;
             random.groundedMaxAngle = 10f;
             frogLook = frog.gameObject.AddComponent<Animator>();
             frog.gameObject.AddComponent<JumperEnemyFeedback>();
 
-            Fixture.Ground("Bank", 30, -10.5f, 6);
-            toad = Fixture.Jumper<JumperEnemy>(Fixture.Obj("Toad", 30, -10));
+            EnemyScene.Ground("Bank", 30, -10.5f, 6);
+            toad = EnemyScene.Jumper<JumperEnemy>(EnemyScene.Obj("Toad", 30, -10));
             AIJ_Follower follower = toad.gameObject.AddComponent<AIJ_Follower>();
             follower.groundedMinAngle = -80f;
             follower.groundedMaxAngle = 80f;
 
-            Fixture.Ground("Field", 40, -0.5f, 10);
-            roof = Fixture.Ground("Roof", 40, 6.5f, 10);
-            player = Fixture.Jumper<Jumper>(Fixture.Player(38, 0, 99).gameObject);
-            GameObject go = Fixture.Obj("Flea", 42, 0);
+            EnemyScene.Ground("Field", 40, -0.5f, 10);
+            roof = EnemyScene.Ground("Roof", 40, 6.5f, 10);
+            player = EnemyScene.Jumper<Jumper>(EnemyScene.Player(38, 0, 99).gameObject);
+            GameObject go = EnemyScene.Obj("Flea", 42, 0);
             go.AddComponent<BoxCollider2D>().offset = new Vector2(0, 0.5f);
             flea = go.AddComponent<Hopper>();
-            Scenes.Set(flea, "_platformLayers", (LayerMask)(1 << Fixture.GroundLayer));
+            Scenes.Set(flea, "_platformLayers", (LayerMask)(1 << EnemyScene.GroundLayer));
             AIH_HopWhenPlatformerJumps hop = go.AddComponent<AIH_HopWhenPlatformerJumps>();
-            hop.checker = Fixture.Sight(go.transform, 20);
+            hop.checker = EnemyScene.Sight(go.transform, 20);
             fleaLook = go.AddComponent<Animator>();
             HopperFeedback feedback = go.AddComponent<HopperFeedback>();
             feedback.anim = fleaLook;
@@ -538,15 +538,15 @@ public class EnemyTests : GameTest
         GameObject door = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            Transform prefabs = Fixture.Prefabs();
-            Projectile arrow = Fixture.Bullet(prefabs, true);
-            player = Fixture.Player(-6, 0, 99);
+            EnemyScene.Manager();
+            Transform prefabs = EnemyScene.Prefabs();
+            Projectile arrow = EnemyScene.Bullet(prefabs, true);
+            player = EnemyScene.Player(-6, 0, 99);
 
-            Fixture.Ground("Hall", 0, -0.5f, 20);
-            knight = Fixture.Walker("Knight", 0, 0);
+            EnemyScene.Ground("Hall", 0, -0.5f, 20);
+            knight = EnemyScene.Walker("Knight", 0, 0);
             knight.groundSpeed = 2f;
-            tackle = Fixture.Attack<AI_Single_WTackleAttack>(knight.gameObject, "Lance");
+            tackle = EnemyScene.Attack<AI_Single_WTackleAttack>(knight.gameObject, "Lance");
             tackle.lungeDelay = 0.3f;
             tackle.lungeVelocity = 6f;
             tackle.lungeDuration = 0.5f;
@@ -554,43 +554,43 @@ public class EnemyTests : GameTest
             tackle.whereToInstantiateVfxOnAttack = knight.transform;     // what its editor Reset sets
             patrol = knight.gameObject.AddComponent<AIW_BackNForth_Attacker>();
             patrol.switchDirTime = 10f;
-            patrol.distanceChecker = Fixture.Sight(knight.transform, 6);
+            patrol.distanceChecker = EnemyScene.Sight(knight.transform, 6);
             patrol.attack = tackle;
             patrol.stopWalker = true;
 
-            Fixture.Ground("NestFloor", 40, -0.5f, 10);
-            Walker spawn = Fixture.Walker("Spawn", 0, 0);
+            EnemyScene.Ground("NestFloor", 40, -0.5f, 10);
+            Walker spawn = EnemyScene.Walker("Spawn", 0, 0);
             spawn.transform.SetParent(prefabs, false);
-            GameObject go = Fixture.Obj("Nest", 40, 0);
+            GameObject go = EnemyScene.Obj("Nest", 40, 0);
             go.AddComponent<Gun>().projectile = arrow;
             nestGuard = go.AddComponent<AIGun_AlwaysShoot>();
-            nest = Fixture.Attack<AI_Single_CreateWalkers>(go, "NestMouth");
+            nest = EnemyScene.Attack<AI_Single_CreateWalkers>(go, "NestMouth");
             nest.prefab = spawn;
             nest.beforeDelay = nest.afterDelay = 0.2f;
-            nest.leftWalkerPosition = Fixture.Obj("Left", 38, 0, go.transform).transform;
-            nest.rightWalkerPosition = Fixture.Obj("Right", 42, 0, go.transform).transform;
+            nest.leftWalkerPosition = EnemyScene.Obj("Left", 38, 0, go.transform).transform;
+            nest.rightWalkerPosition = EnemyScene.Obj("Right", 42, 0, go.transform).transform;
 
-            go = Fixture.Obj("Archer", 60, 0);
+            go = EnemyScene.Obj("Archer", 60, 0);
             Gun bow = go.AddComponent<Gun>();
             bow.projectile = arrow;
             archerGuard = go.AddComponent<AIGun_AlwaysShoot>();
-            archer = Fixture.Attack<AI_Single_ShootOnce>(go, "Drawn");
+            archer = EnemyScene.Attack<AI_Single_ShootOnce>(go, "Drawn");
             archer.gun = bow;
             archer.projectilePrefab = arrow;
             archer.beforeDelay = 0.2f;
             archer.afterDelay = 0.1f;
 
-            go = Fixture.Obj("Dropper", 80, 0);
-            dropper = Fixture.Attack<AI_Single_InstantiatePrefab>(go, "Hatch");
-            dropper.toInstantiate.prefabsToInstantiate = new[] { Fixture.Obj("Egg", 0, 0, prefabs) };
+            go = EnemyScene.Obj("Dropper", 80, 0);
+            dropper = EnemyScene.Attack<AI_Single_InstantiatePrefab>(go, "Hatch");
+            dropper.toInstantiate.prefabsToInstantiate = new[] { EnemyScene.Obj("Egg", 0, 0, prefabs) };
             go.AddComponent<Rigidbody2D>().gravityScale = 0f;
-            dash = Fixture.Attack<AI_Single_AirDash>(go, "Wings");
+            dash = EnemyScene.Attack<AI_Single_AirDash>(go, "Wings");
 
-            go = Fixture.Obj("Gate", -20, 0);
-            door = Fixture.Obj("GateDoor", -20, 0, go.transform);
+            go = EnemyScene.Obj("Gate", -20, 0);
+            door = EnemyScene.Obj("GateDoor", -20, 0, go.transform);
             door.SetActive(false);
             gate = go.AddComponent<AIIF_InBounds>();
-            gate.bounds = Fixture.Sight(go.transform, 6);
+            gate.bounds = EnemyScene.Sight(go.transform, 6);
             gate.enabler.objects = new[] { door };
         });
         int finished = 0;
@@ -661,15 +661,15 @@ public class EnemyTests : GameTest
         int events = 0, shields = 0;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            player = Fixture.Player(0, 0, 99);
-            GameObject go = Fixture.Obj("Drone", 0, 5);
-            CheckBounds sight = Fixture.Sight(go.transform, 12);
+            EnemyScene.Manager();
+            player = EnemyScene.Player(0, 0, 99);
+            GameObject go = EnemyScene.Obj("Drone", 0, 5);
+            CheckBounds sight = EnemyScene.Sight(go.transform, 12);
             gun = go.AddComponent<Gun>();
-            gun.projectile = Fixture.Bullet(Fixture.Prefabs(), true);
-            lamp = Fixture.Obj("Lamp", 0, 5, go.transform);
-            shield = Fixture.Obj("Shield", 0, 5, go.transform);
-            GeneralUnityEvent alarm = Fixture.Obj("Alarm", 0, 5, go.transform).AddComponent<GeneralUnityEvent>();
+            gun.projectile = EnemyScene.Bullet(EnemyScene.Prefabs(), true);
+            lamp = EnemyScene.Obj("Lamp", 0, 5, go.transform);
+            shield = EnemyScene.Obj("Shield", 0, 5, go.transform);
+            GeneralUnityEvent alarm = EnemyScene.Obj("Alarm", 0, 5, go.transform).AddComponent<GeneralUnityEvent>();
             alarm.unityEvent.AddListener(() => events++);
             BehaviorTree tree = go.AddComponent<BehaviorTree>();
             tree.variables.Add(new SharedVector3 { Name = "Target" });
@@ -682,7 +682,7 @@ public class EnemyTests : GameTest
             tree.tasks.Add(new BehaviorDesigner.Runtime.Tasks.JalviVia.DoEvent { objectWithIEvent = alarm.gameObject });
             tree.tasks.Add(new TurnOnGameObjectForAWhile { objectToTurnOn = shield, amountOfTime = 0.2f });
 
-            keeper = Fixture.Wasp("Keeper", 10, 0, 20, out sight);
+            keeper = EnemyScene.Wasp("Keeper", 10, 0, 20, out sight);
             keeper.gameObject.AddComponent<Gun>();
             tree = keeper.gameObject.AddComponent<BehaviorTree>();
             tree.variables.Add(new SharedVector3 { Name = "Target" });
@@ -691,7 +691,7 @@ public class EnemyTests : GameTest
             tree.tasks.Add(new AimToCheckBoundsTarget { gun = keeper.GetComponent<Gun>(), checkBounds = sight });
             tree.tasks.Add(new FollowKeepDistance { objectToMove = keeper, targetPosition = new SharedVector3 { Name = "Target" }, distanceToKeep = 4f, successWhenReachedDistance = true, forceFactor = 4f });
 
-            diver = Fixture.Wasp("Diver", -10, 0, 30, out sight);
+            diver = EnemyScene.Wasp("Diver", -10, 0, 30, out sight);
             diver.gameObject.AddComponent<Gun>();
             tree = diver.gameObject.AddComponent<BehaviorTree>();
             tree.variables.Add(new SharedVector3 { Name = "Target" });
@@ -699,8 +699,8 @@ public class EnemyTests : GameTest
             tree.tasks.Add(new GetTargetPosition { boundsChecker = sight, targetPosition = new SharedVector3 { Name = "Target" } });
             tree.tasks.Add(new ForceRelativeToTarget { objectToMove = diver, targetPosition = new SharedVector3 { Name = "Target" }, forceTowards = 5f });
 
-            left = Fixture.Wasp("Left", 0, -20, 1, out sight);
-            right = Fixture.Wasp("Right", 1, -20, 1, out sight);
+            left = EnemyScene.Wasp("Left", 0, -20, 1, out sight);
+            right = EnemyScene.Wasp("Right", 1, -20, 1, out sight);
             foreach (Rigidbody2D body in new[] { left, right })
             {
                 body.gameObject.AddComponent<TargetToBehaviorDesign>();
@@ -748,16 +748,16 @@ public class EnemyTests : GameTest
         Rigidbody2D drone = null;
         EngineLoop.Build(() =>
         {
-            Transform prefabs = Fixture.Prefabs();
-            Walker wispling = Fixture.Walker("Wispling", 0, 0);
+            Transform prefabs = EnemyScene.Prefabs();
+            Walker wispling = EnemyScene.Walker("Wispling", 0, 0);
             wispling.transform.SetParent(prefabs, false);
-            CreateWalkerOnCollision wisp = Fixture.Obj("Wisp", 0, 0, prefabs).AddComponent<CreateWalkerOnCollision>();
+            CreateWalkerOnCollision wisp = EnemyScene.Obj("Wisp", 0, 0, prefabs).AddComponent<CreateWalkerOnCollision>();
             wisp.walkerPrefab = wispling;
             wisp.platformLayers = 1 << Scenes.PlatformLayer;
 
-            GameObject go = Fixture.Obj("GeneralHead", 0, 6);
+            GameObject go = EnemyScene.Obj("GeneralHead", 0, 6);
             go.layer = Scenes.EnemyLayer;
-            Rigidbody2D body = Fixture.Floater(go);
+            Rigidbody2D body = EnemyScene.Floater(go);
             body.GetComponent<Collider2D>().isTrigger = true;
             health = go.AddComponent<BossHealthContainer>();
             health.initialMaxHealth = health.initialHealth = 6;
@@ -768,19 +768,19 @@ public class EnemyTests : GameTest
 
             head = go.AddComponent<AI_Boss_GeneralHead>();
             head.body = body;
-            head.mainSwitchable = Fixture.Obj("Presence", 0, 6, go.transform).AddComponent<Switchable>();
-            Scenes.Set(head, "interactableSwitchable", Fixture.Obj("Face", 0, 6, go.transform).AddComponent<Switchable>());
-            gunObject = Fixture.Obj("Eyes", 0, 6, go.transform);
-            gunObject.AddComponent<Gun>().projectile = Fixture.Bullet(prefabs, true);
+            head.mainSwitchable = EnemyScene.Obj("Presence", 0, 6, go.transform).AddComponent<Switchable>();
+            Scenes.Set(head, "interactableSwitchable", EnemyScene.Obj("Face", 0, 6, go.transform).AddComponent<Switchable>());
+            gunObject = EnemyScene.Obj("Eyes", 0, 6, go.transform);
+            gunObject.AddComponent<Gun>().projectile = EnemyScene.Bullet(prefabs, true);
             gunObject.AddComponent<AIGun_AlwaysShoot>();
             gunObject.SetActive(false);
             head.gunObject = gunObject;
-            vfx = Fixture.Obj("AppearVFX", 0, 6, go.transform);
+            vfx = EnemyScene.Obj("AppearVFX", 0, 6, go.transform);
             vfx.AddComponent<VFX>();
             vfx.SetActive(false);
             head.appearingVFX = vfx.GetComponent<VFX>();
             head.animator = go.AddComponent<Animator>();
-            head.whereCreateThemFrom = Fixture.Obj("Mouth", 0, 6, go.transform).transform;
+            head.whereCreateThemFrom = EnemyScene.Obj("Mouth", 0, 6, go.transform).transform;
             head.wispPrefab = head.wispPrefabHard = wisp;
             head.movementEase = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             head.possibleTweenRect = new Rect(-5, 4, 10, 4);
@@ -793,19 +793,19 @@ public class EnemyTests : GameTest
 
             GeneralHeadDeath death = go.AddComponent<GeneralHeadDeath>();
             death.theAliveHead = go.transform;
-            death.control = Fixture.Obj("Control", 0, 6, go.transform).AddComponent<Switchable>();
-            deadHead = Fixture.Obj("DeadHead", 8, 8);
+            death.control = EnemyScene.Obj("Control", 0, 6, go.transform).AddComponent<Switchable>();
+            deadHead = EnemyScene.Obj("DeadHead", 8, 8);
             deadHead.SetActive(false);
             death.deadHeads = new[] { deadHead.transform };
 
             // What else of this issue needs the real player: a halo shown while the player is invincible for good, and
             // an arena area that pulls a drone's tree back toward the player's side.
-            halo = Fixture.Obj("Halo", 0, 2);
+            halo = EnemyScene.Obj("Halo", 0, 2);
             halo.AddComponent<HealthInvincibleForeverFeedback>();
-            GameObject arena = Fixture.Obj("Arena", player.transform.position.x, player.transform.position.y);
+            GameObject arena = EnemyScene.Obj("Arena", player.transform.position.x, player.transform.position.y);
             arena.AddComponent<BoxCollider2D>().isTrigger = true;
             arena.AddComponent<AreaTargetToBehaviorDesign>();
-            drone = Fixture.Floater(Fixture.Obj("Drone", 30, 5));
+            drone = EnemyScene.Floater(EnemyScene.Obj("Drone", 30, 5));
             drone.gameObject.AddComponent<BehaviorTree>().tasks.Add(new ForceRelativeToAreaTarget { objectToMove = drone });
         });
         bool leaving = false;
@@ -850,6 +850,56 @@ public class EnemyTests : GameTest
         Assert.Empty(EngineLoop.Errors);
     }
 
+    // ---- the start's Room2 ----
+
+    static void Press(int action)
+    {
+        Rewired.InputFeed.SetButton(action, true);
+        EngineLoop.Step();
+        Rewired.InputFeed.SetButton(action, false);
+        EngineLoop.Step();
+    }
+
+    [Fact]
+    public void Room2sCrawlerTurretAndWispHurtThePlayerInTheirCornerAndFallToItsShots()
+    {
+        SceneManager.LoadScene("Game");
+        EngineLoop.Step();
+        EngineLoop.Run(2f);
+        PlayerController player = Object.FindObjectOfType<PlayerController>();
+        Jumper jumper = player.GetComponent<Jumper>();
+        StoryManager.instance.UnlockEvent(StoryEvent.PU_Map);
+        Transform door = GameConsole.FindPath("Room1/Door").GetComponentInChildren<JumpTarget>().transform;
+        jumper.Teleport(door.position, door.rotation);
+        EngineLoop.Run(0.1f);
+        Press(RewiredConsts.Action.INTERACT);
+        EngineLoop.Run(3f);
+        Assert.Equal("Room2", SceneManager.GetActiveScene().name);
+        Transform crawler = GameObject.Find("Crawler").transform;
+        float x = crawler.position.x;
+        EngineLoop.Run(1f);
+        Assert.NotEqual(x, crawler.position.x);                 // patrolling
+        Assert.Equal(4, player.Health.GetCurrentHealth());      // nothing reaches the door
+
+        jumper.Teleport(new Vector3(8f, 0f), Quaternion.identity);
+        for (int i = 0; i < 120 && player.Health.GetCurrentHealth() == 4; i++) EngineLoop.Step();
+        Assert.Equal(3, player.Health.GetCurrentHealth());      // in the corner: shot or touched
+
+        player.Health.ResetState();
+        door = GameConsole.FindPath("Room2/Door").GetComponentInChildren<JumpTarget>().transform;
+        jumper.Teleport(door.position, door.rotation);
+        EngineLoop.Run(1.5f);
+        Rewired.InputFeed.SetAxis(RewiredConsts.Action.AIM_ATTACK_HORIZONTAL, 1f);
+        Rewired.InputFeed.SetButton(RewiredConsts.Action.SHOOT, true);
+        EngineLoop.Run(3f);
+        Rewired.InputFeed.SetButton(RewiredConsts.Action.SHOOT, false);
+        Rewired.InputFeed.SetAxis(RewiredConsts.Action.AIM_ATTACK_HORIZONTAL, 0f);
+        EngineLoop.Run(2f);
+        Assert.True(GameObject.Find("Crawler") == null && GameObject.Find("Turret") == null && GameObject.Find("Wisp") == null);
+        Assert.Equal("Room2", SceneManager.GetActiveScene().name);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     // ---- death and drops ----
 
     [Fact]
@@ -861,21 +911,21 @@ public class EnemyTests : GameTest
         GameObject shadow = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            Transform prefabs = Fixture.Prefabs();
-            Projectile shot = Fixture.Bullet(prefabs, false);
-            Projectile spit = Fixture.Bullet(prefabs, true);
+            EnemyScene.Manager();
+            Transform prefabs = EnemyScene.Prefabs();
+            Projectile shot = EnemyScene.Bullet(prefabs, false);
+            Projectile spit = EnemyScene.Bullet(prefabs, true);
             spit.name = "Spit";
-            GameObject coin = Fixture.Obj("Coin", 0, 0, prefabs.transform);
-            GameObject heart = Fixture.Obj("Heart", 0, 0, prefabs.transform);
-            GameObject puff = Fixture.Obj("Puff", 0, 0, prefabs.transform);
+            GameObject coin = EnemyScene.Obj("Coin", 0, 0, prefabs.transform);
+            GameObject heart = EnemyScene.Obj("Heart", 0, 0, prefabs.transform);
+            GameObject puff = EnemyScene.Obj("Puff", 0, 0, prefabs.transform);
 
-            HealthContainer player = Fixture.Player(0, 0, 4);
+            HealthContainer player = EnemyScene.Player(0, 0, 4);
             playerGun = player.gameObject.AddComponent<Gun>();
             playerGun.projectile = shot;
 
-            slime = Fixture.Enemy("Slime", 4, 0, 2);
-            shadow = Fixture.Obj("SlimeShadow", 4, -0.5f);
+            slime = EnemyScene.Enemy("Slime", 4, 0, 2);
+            shadow = EnemyScene.Obj("SlimeShadow", 4, -0.5f);
             slime.destroyOnDie = new[] { shadow };
             slime.instantiateAfterDeath.prefabsToInstantiate = new[] { puff };
             RandomDropsOnDie drops = slime.gameObject.AddComponent<RandomDropsOnDie>();
@@ -885,7 +935,7 @@ public class EnemyTests : GameTest
             slimeAI = slime.gameObject.AddComponent<AIGun_AlwaysShoot>();
             slimeAI.disableWhenDead = slime;
 
-            bat = Fixture.Enemy("Bat", 0, 4, 1);
+            bat = EnemyScene.Enemy("Bat", 0, 4, 1);
             drops = bat.gameObject.AddComponent<RandomDropsOnDie>();
             drops.drops = new[] { new RandomDropsOnDie.DropInfo { chance = 0f, prefabToInstantiate = heart }, new RandomDropsOnDie.DropInfo { chance = 1f, prefabToInstantiate = coin } };
         });

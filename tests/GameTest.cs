@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Dandara.Save;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +20,22 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
         EngineLoop.Reset();
+        FreshRun();
         Scenes.Register();
+    }
+
+    /// <summary>The game's run-wide statics as a new process has them: static events keep no destroyed listeners.</summary>
+    public static void FreshRun()
+    {
+        MainMenuManager.HAS_SHOWN_LOGOS = false;
+        SaveManager.SetCurrentSaveName(string.Empty);
+        PlaythroughOnlySaver.ClearRecords();
+        GameSaveWidget.CurrentBehaviour = GameSaveWidget.GameSaveButtonBehaviour.Load;
+        const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic;
+        typeof(GameSaveWidget).GetField("OnChangeCurrentBehaviour", statics).SetValue(null, null);
+        foreach (string field in new[] { "OnSaveSystemUpdated", "OnCloudFileSystemSupportChanged", "_defaultFileSystem", "_cloudFileSystem", "_backupFileSystem", "_currentFileSystem" })
+            typeof(FileSystemManager).GetField(field, statics).SetValue(null, null);
+        typeof(FileSystemManager).GetField("_initHasBeenCalled", statics).SetValue(null, false);
     }
 
     /// <summary>Clicks an active object by path, as the start's `click` does.</summary>

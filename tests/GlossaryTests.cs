@@ -3,6 +3,7 @@ using System.Linq;
 using DialogueSystem;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
@@ -14,33 +15,47 @@ public class GlossaryTests : ExtrasTest
         return Enumerable.Range(0, container.childCount).Select(i => container.GetChild(i).Find("Title").GetComponent<Text>().text).ToArray();
     }
 
-    [Fact]
-    public void GlossaryShowsLockedEntriesAsUnknownUntilUnlockedAndAnEntryFillsTheDetail()
+    static string TextAt(string path)
     {
-        DialogueCharacter unknown = Scenes.Character("Unknown", "UI.Hud.NewArea", "", StoryEvent.None);
-        DialogueCharacter keeper = Scenes.Character("Keeper", "UI.Camp.Discovered", "UI.Camp.FlagRaised", StoryEvent.Ended);
-        DialogueCharacter map = Scenes.Character("Map", "UI.Inventory.Refill.Name", "UI.Inventory.Refill.Info", StoryEvent.PU_Map);
-        Powerup mapPowerup = new Powerup { storyEvent = StoryEvent.PU_Map, character = map, addsToGlossary = true };
-        PowerupManager powerups = Managers(mapPowerup, new Powerup { storyEvent = StoryEvent.PU_Shield, character = keeper });
-        PersistentSingleton<StoryManager>.instance.UnlockEvent(StoryEvent.Ended);
-        GlossaryMenu menu = null;
-        EngineLoop.Build(() => menu = Scenes.Glossary(Scenes.Canvas("Canvas"), unknown, false, keeper));
+        return GameConsole.FindPath(path).GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void CampGlossaryShowsLockedEntriesAsUnknownUntilUnlockedAndAnEntryFillsTheDetail()
+    {
+        SceneManager.LoadScene("Game");
+        EngineLoop.Run(2f);
+        Rewired.InputFeed.SetButton(RewiredConsts.Action.INTERACT, true);
+        EngineLoop.Step();
+        Rewired.InputFeed.SetButton(RewiredConsts.Action.INTERACT, false);
+        EngineLoop.Run(4f);
+        Click("CampMenu/Menu/Main/GlossaryButton");
         EngineLoop.Run(0.1f);
 
+        GlossaryMenu menu = GameConsole.FindPath("CampMenu/Menu/Glossary").GetComponent<GlossaryMenu>();
         Transform pages = menu.transform.Find("Pages");
-        Assert.Equal(new[] { "Camp discovered", "New area" }, Titles(pages));
-        HorizontalScrollSnap snap = menu.horizontalScrollSnap;
-        Assert.True(snap.enabled);
-        Assert.Equal(2, snap.ChildObjects.Length);
+        Assert.Equal(new[] { "Elder", "Sentinel", "", "" }, Titles(pages));
+        Assert.True(pages.GetChild(2).Find("Locked").gameObject.activeSelf);
+        Assert.Equal(4, menu.horizontalScrollSnap.ChildObjects.Length);
         Assert.Same(pages.GetChild(0).GetComponent<Selectable>(), menu.GetFirstSelectable());
 
-        powerups.TryUnlockWithoutShow(mapPowerup);
-        Assert.Equal(new[] { "Camp discovered", "Refill" }, Titles(pages));
-        EventSystem.Click(pages.GetChild(1).gameObject);
-        Assert.Equal("Refill", GameConsole.FindPath("Canvas/Glossary/Detail/Title").GetComponent<Text>().text);
-        Assert.Equal("Restores your health at the camp.", GameConsole.FindPath("Canvas/Glossary/Detail/Description").GetComponent<Text>().text);
-        EventSystem.current.SetSelectedGameObject(pages.GetChild(0).gameObject);
-        Assert.Equal("Camp discovered", GameConsole.FindPath("Canvas/Glossary/Detail/Title").GetComponent<Text>().text);
+        PersistentSingleton<StoryManager>.instance.UnlockEvent(StoryEvent.PU_Stone_Dreams);
+        Assert.Equal(new[] { "Elder", "Sentinel", "Stone of dreams", "" }, Titles(pages));
+        Assert.False(pages.GetChild(2).Find("Locked").gameObject.activeSelf);
+        EventSystem.Click(pages.GetChild(3).gameObject);
+        Assert.Equal("", TextAt("CampMenu/Menu/Glossary/Detail/Title"));
+        EventSystem.Click(pages.GetChild(2).gameObject);
+        Assert.Equal("Stone of dreams", TextAt("CampMenu/Menu/Glossary/Detail/Title"));
+        Assert.Equal("A heavy shot that costs 2 ammo.", TextAt("CampMenu/Menu/Glossary/Detail/Description"));
+        EventSystem.current.SetSelectedGameObject(pages.GetChild(1).gameObject);
+        Assert.Equal("Keeper of the hall", TextAt("CampMenu/Menu/Glossary/Detail/Description"));
+
+        Rewired.InputFeed.SetButton(RewiredConsts.Action.CAMP_BACK, true);
+        EngineLoop.Step();
+        Rewired.InputFeed.SetButton(RewiredConsts.Action.CAMP_BACK, false);
+        EngineLoop.Step();
+        Assert.Null(GameConsole.FindPath("CampMenu/Menu/Glossary"));
+        Assert.NotNull(GameConsole.FindPath("CampMenu/Menu/Main/GlossaryButton"));
         Assert.Empty(EngineLoop.Errors);
     }
 

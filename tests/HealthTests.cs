@@ -24,11 +24,11 @@ public class HealthTests : GameTest
         HealthContainer player = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            player = Fixture.Player(0, 0, 4);
+            EnemyScene.Manager();
+            player = EnemyScene.Player(0, 0, 4);
             player.hurtInvencibilityTime = 0.5f;
-            Fixture.Changer("Spikes", 3, 0, HealthEffectType.Damage, 1);
-            Fixture.Changer("Fountain", -3, 0, HealthEffectType.Heal, 10);
+            EnemyScene.Changer("Spikes", 3, 0, HealthEffectType.Damage, 1);
+            EnemyScene.Changer("Fountain", -3, 0, HealthEffectType.Heal, 10);
         });
         EngineLoop.Run(0.1f);
         Assert.Equal(4, player.GetCurrentHealth());
@@ -59,17 +59,17 @@ public class HealthTests : GameTest
         HealthChanger spikes = null;
         EngineLoop.Build(() =>
         {
-            player = Fixture.Player(0, 0, 4);
-            enemy = Fixture.Health(Fixture.Obj("Enemy", 5, 0), 3);
-            ghost = Fixture.Health(Fixture.Obj("Ghost", 9, 0), 3);
+            player = EnemyScene.Player(0, 0, 4);
+            enemy = EnemyScene.Health(EnemyScene.Obj("Enemy", 5, 0), 3);
+            ghost = EnemyScene.Health(EnemyScene.Obj("Ghost", 9, 0), 3);
             ghost.gameObject.layer = 13;
-            spikes = Fixture.Changer("Spikes", 20, 0, HealthEffectType.Damage, 1);
+            spikes = EnemyScene.Changer("Spikes", 20, 0, HealthEffectType.Damage, 1);
         });
         Collider2D P = player.GetComponent<Collider2D>(), E = enemy.GetComponent<Collider2D>(), G = ghost.GetComponent<Collider2D>();
 
         spikes.OnTriggerEnter2D(P);
         Assert.Equal(4, player.GetCurrentHealth());             // no GameManager: nothing is damaged
-        EngineLoop.Build(() => Fixture.Manager(1 << 13));
+        EngineLoop.Build(() => EnemyScene.Manager(1 << 13));
         spikes.OnTriggerEnter2D(P);
         spikes.OnTriggerEnter2D(P);
         Assert.Equal(3, player.GetCurrentHealth());             // once per touch
@@ -87,8 +87,8 @@ public class HealthTests : GameTest
         HealthChanger shot = null, thorn = null;
         EngineLoop.Build(() =>
         {
-            shot = Fixture.Changer("Shot", 20, 0, HealthEffectType.Damage, 1);
-            thorn = Fixture.Changer("Thorn", 20, 0, HealthEffectType.Damage, 1);
+            shot = EnemyScene.Changer("Shot", 20, 0, HealthEffectType.Damage, 1);
+            thorn = EnemyScene.Changer("Thorn", 20, 0, HealthEffectType.Damage, 1);
         });
         thorn.AddObjectsToIgnore(new[] { player.gameObject });
         thorn.OnTriggerEnter2D(P);
@@ -120,24 +120,24 @@ public class HealthTests : GameTest
         Walker walker = null;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            player = Fixture.Player(0, 0, 10);
-            GameObject zone = Fixture.Obj("Lava", 5, 0);
+            EnemyScene.Manager();
+            player = EnemyScene.Player(0, 0, 10);
+            GameObject zone = EnemyScene.Obj("Lava", 5, 0);
             zone.AddComponent<BoxCollider2D>().isTrigger = true;
             lava = zone.AddComponent<HealthChangerOverTime>();
             lava.damageMode = HealthChangerOverTime.StayDamageMode.Per_HealthContainer;
             lava.initialTimeToHit = lava.timeBetweenEachPulse = 0.5f;
 
-            crate = Fixture.Health(Fixture.Obj("Crate", -5, 0), 3);
+            crate = EnemyScene.Health(EnemyScene.Obj("Crate", -5, 0), 3);
             crate.GetComponent<Collider2D>().isTrigger = true;
-            crate.gameObject.AddComponent<DamageOnTrigger>().layer = 1 << Fixture.PlayerLayer;
+            crate.gameObject.AddComponent<DamageOnTrigger>().layer = 1 << EnemyScene.PlayerLayer;
 
-            worm = Fixture.Health(Fixture.Obj("Worm", 20, 0), 4);
-            HealthContainerShared tail = Fixture.Obj("WormTail", 22, 0).AddComponent<HealthContainerShared>();
+            worm = EnemyScene.Health(EnemyScene.Obj("Worm", 20, 0), 4);
+            HealthContainerShared tail = EnemyScene.Obj("WormTail", 22, 0).AddComponent<HealthContainerShared>();
             tail.gameObject.AddComponent<BoxCollider2D>();
             tail.objectName = "Worm";
 
-            GameObject shellObject = Fixture.Obj("Shell", 30, 0);
+            GameObject shellObject = EnemyScene.Obj("Shell", 30, 0);
             shellObject.AddComponent<BoxCollider2D>();
             HealthContainerParryByPosition parry = shellObject.AddComponent<HealthContainerParryByPosition>();
             parry.initialMaxHealth = parry.initialHealth = 3;
@@ -146,16 +146,16 @@ public class HealthTests : GameTest
             parry.parriesBy = HealthContainerParryByPosition.ParriesByWhat.AngleFromPosition;
             shell = parry;
 
-            Fixture.Ground("Floor", 40, -0.5f, 10);
-            walker = Fixture.Walker("Bug", 40, 0);
-            bug = Fixture.Health(walker.gameObject, 3);
-            GameObject gust = Fixture.Obj("Gust", 40, 0.5f);
+            EnemyScene.Ground("Floor", 40, -0.5f, 10);
+            walker = EnemyScene.Walker("Bug", 40, 0);
+            bug = EnemyScene.Health(walker.gameObject, 3);
+            GameObject gust = EnemyScene.Obj("Gust", 40, 0.5f);
             gust.AddComponent<BoxCollider2D>().isTrigger = true;
             air = gust.AddComponent<HealthChangerGrounded>();
             air.affectEnemy = true;
             air.ifGrounded = HealthChangerGrounded.AffectStyle.DamageIfFalse;
 
-            shot = Fixture.Changer("Shot", 60, 0, HealthEffectType.Damage, 1);
+            shot = EnemyScene.Changer("Shot", 60, 0, HealthEffectType.Damage, 1);
             shot.affectEnemy = true;
         });
         int pulses = 0;
@@ -201,20 +201,20 @@ public class HealthTests : GameTest
         int hurt = 0, healed = 0, died = 0, low = 0, invincible = 0;
         EngineLoop.Build(() =>
         {
-            Fixture.Manager();
-            camera = Fixture.Obj("Main Camera", 0, 0).transform;
+            EnemyScene.Manager();
+            camera = EnemyScene.Obj("Main Camera", 0, 0).transform;
             camera.gameObject.tag = "MainCamera";
             camera.gameObject.AddComponent<Camera>();
             camera.gameObject.AddComponent<CameraMovement>();
 
-            GameObject go = Fixture.Obj("Golem", 0, 0);
+            GameObject go = EnemyScene.Obj("Golem", 0, 0);
             Rigidbody2D body = go.AddComponent<Rigidbody2D>();
             body.gravityScale = 0f;
-            golem = Fixture.Health(go, 6);
+            golem = EnemyScene.Health(go, 6);
             golem.hurtInvencibilityTime = 0.5f;
             animator = go.AddComponent<Animator>();
-            sprite = Fixture.Obj("Sprite", 0, 0, go.transform).AddComponent<SpriteRenderer>();
-            glow = Fixture.Obj("Glow", 0, 0, go.transform).AddComponent<SpriteRenderer>();
+            sprite = EnemyScene.Obj("Sprite", 0, 0, go.transform).AddComponent<SpriteRenderer>();
+            glow = EnemyScene.Obj("Glow", 0, 0, go.transform).AddComponent<SpriteRenderer>();
 
             HealthContainerEvents events = go.AddComponent<HealthContainerEvents>();
             events.OnTakeDamage.AddListener(() => hurt++);
@@ -237,12 +237,12 @@ public class HealthTests : GameTest
             FlickerColorHealthContainerFeedback flicker = go.AddComponent<FlickerColorHealthContainerFeedback>();
             flicker.toChangeColor = new[] { glow };
             go.AddComponent<HealthContainerPhysics>().body = body;
-            Fixture.Shakes(go.AddComponent<ScreenShakeOnDamage>(), 1f, new Vector3(0.5f, 0.5f, 0f), 0.4f);
+            EnemyScene.Shakes(go.AddComponent<ScreenShakeOnDamage>(), 1f, new Vector3(0.5f, 0.5f, 0f), 0.4f);
 
-            bullet = Fixture.Changer("Bullet", -0.5f, 0, HealthEffectType.Damage, 1);
+            bullet = EnemyScene.Changer("Bullet", -0.5f, 0, HealthEffectType.Damage, 1);
             bullet.affectEnemy = true;
             bullet.autoDestroyWhenCollide = 1 << 0;
-            Fixture.Obj("Player", -8, 0).tag = "Player";
+            EnemyScene.Obj("Player", -8, 0).tag = "Player";
         });
         EngineLoop.Run(0.1f);
         Assert.Equal(5, golem.GetCurrentHealth());
@@ -284,10 +284,10 @@ public class HealthTests : GameTest
         {
             GameObject prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            vfx = Fixture.Obj("Smoke", 0, 0, prefabs.transform);
-            boss = Fixture.Health(Fixture.Obj("Boss", 2, 1), 5);
+            vfx = EnemyScene.Obj("Smoke", 0, 0, prefabs.transform);
+            boss = EnemyScene.Health(EnemyScene.Obj("Boss", 2, 1), 5);
             boss.onlyAcceptedEffects = new[] { HealthEffectType.UnparriableDamage, HealthEffectType.Heal };
-            shadow = Fixture.Obj("Shadow", 2, 0);
+            shadow = EnemyScene.Obj("Shadow", 2, 0);
             boss.destroyOnDie = new[] { shadow };
             boss.instantiateAfterDeath.prefabsToInstantiate = new[] { vfx };
         });
@@ -326,7 +326,7 @@ public class HealthTests : GameTest
 /// <summary>
 /// The pieces the room scenes are made of, built the way the scene files held them.
 /// </summary>
-public static class Fixture
+public static class EnemyScene
 {
     public const int GroundLayer = Scenes.PlatformLayer;
     public const int PlayerLayer = Scenes.PlayerLayer;

@@ -24,27 +24,12 @@ public abstract class MainMenuTest : GameTest, IDisposable
         Application.systemLanguage = SystemLanguage.English;
     }
 
+    /// <summary>Leaves no listener of this test's menu behind, and the save system ready as the menu leaves it.</summary>
     public new void Dispose()
     {
         base.Dispose();
         FreshRun();
-    }
-
-    /// <summary>
-    /// The game's statics as a new process has them (EngineLoop.Reset drops objects without their OnDestroy, so
-    /// static events would keep the destroyed menu's listeners).
-    /// </summary>
-    public static void FreshRun()
-    {
-        MainMenuManager.HAS_SHOWN_LOGOS = false;
-        SaveManager.SetCurrentSaveName(string.Empty);
-        PlaythroughOnlySaver.ClearRecords();
-        GameSaveWidget.CurrentBehaviour = GameSaveWidget.GameSaveButtonBehaviour.Load;
-        const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic;
-        typeof(GameSaveWidget).GetField("OnChangeCurrentBehaviour", statics).SetValue(null, null);
-        foreach (string field in new[] { "OnSaveSystemUpdated", "OnCloudFileSystemSupportChanged", "_defaultFileSystem", "_cloudFileSystem", "_backupFileSystem", "_currentFileSystem" })
-            typeof(FileSystemManager).GetField(field, statics).SetValue(null, null);
-        typeof(FileSystemManager).GetField("_initHasBeenCalled", statics).SetValue(null, false);
+        FileSystemManager.Init();
     }
 
     protected static void Press(int action)
@@ -116,6 +101,7 @@ public class MenuTests : MainMenuTest
         // The menu of that run saved another language; the next run starts in it, its texts at its size ratio.
         PlayerPrefs.SetString(LanguageSystemInit.PLAYER_PREFS_LANGCODE, "pt-BR");
         EngineLoop.Reset();
+        FreshRun();
         Scenes.Register();
         StartToTitle();
         Assert.Equal("pt-BR", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
@@ -301,6 +287,7 @@ public class MenuTests : MainMenuTest
         Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1f));
 
         EngineLoop.Reset();
+        FreshRun();
         Scenes.Register();
         StartToTitle();
         Assert.True(VolumeManager.instance.mainVolumeMixer.GetFloat("SFXVolume", out db));

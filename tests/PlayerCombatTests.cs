@@ -231,7 +231,7 @@ public class PlayerCombatTests : PlayerTest
         EngineLoop.Run(0.5f);
         player.Health.Change(1, HealthEffectType.Damage);
         Assert.False(player.IsFlasking());
-        EngineLoop.Run(1.5f);
+        EngineLoop.Run(player.inputLockedByDamageTime);
         Assert.Equal(1, player.Health.GetCurrentHealth());
         Assert.Equal(1, healthFlask.ItemCount());
 

@@ -90,6 +90,7 @@ public class SaveTests : MainMenuTest
         Assert.Equal("New game", TextAt("Canvas/Load/Slots/Slot2/Empty/NewGame"));
         Assert.Null(GameConsole.FindPath("Canvas/Load/Slots/Slot2/Info"));
         Assert.Null(GameConsole.FindPath("Canvas/Load/Slots/Slot2/Empty/Loading"));
+        Assert.Null(GameConsole.FindPath("Canvas/Load/ReSyncButton"));
         Assert.Empty(EngineLoop.Errors);
     }
 

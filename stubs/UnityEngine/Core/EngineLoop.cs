@@ -288,6 +288,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (GameObject g in gameObjects.ToList())
+                if (!g.destroyed && g.components.Count > 0 && g.transform.parent == null) DestroyNow(g);
             foreach (GameObject g in gameObjects) g.destroyed = true;
             foreach (Component c in components) c.destroyed = true;
             gameObjects.Clear();
