@@ -95,9 +95,8 @@ public class LeftRightScreenInputController : MonoBehaviour
 		
 		_controller.SetButtonValueById(7, 		_currentRightArea.ButtonValue);
 		_controller.SetButtonValueById(8, _currentRightArea.ReleaseValue);
-		// _forceOnEnableActivate is set on enable and keeps button 9 pressed on every update after
-		// that.
 		_controller.SetButtonValueById(9, 	(_currentRightArea.TapValue || _forceOnEnableActivate));
+		_forceOnEnableActivate = false;
 		
 		// Buttons 10 and 11 need a tap on one side while the other side is held.
 		_controller.SetButtonValueById(10, _currentLeftArea.TapValue && _currentRightArea.ButtonValue);

@@ -190,6 +190,7 @@ public class InputTests : ExtrasTest
         Assert.Equal(0.5f, player.GetAxis(0), 3);
         Assert.Equal(0f, player.GetAxis(2));
         Assert.True(player.GetButton(4));
+        Assert.False(player.GetButton(9));                  // pressed by the enable only once
 
         Press(right, Vector2.zero);
         EngineLoop.Step();
