@@ -19,7 +19,10 @@ public static partial class Scenes
         Projectile spit = EnemyShot(prefabs);
 
         Crawler(room, "Crawler", new Vector2(5.8f, 0f), 1.3f);
-        Turret(room, "Turret", new Vector2(8.8f, 0f), 0f, spit, 3.5f);
+        AIGun_Basic turret = Turret(room, "Turret", new Vector2(8.8f, 0f), 0f, spit, 3.5f);
+        Saver saver = turret.gameObject.AddComponent<Saver>();              // a turret shot down stays down until a rest
+        saver.link = turret.GetComponent<HealthContainer>();
+        saver.saveOnContainerDeath = true;
         Wisp(room, "Wisp", new Vector2(8.6f, 4.8f), new Vector2(3f, 5f));
     }
 
