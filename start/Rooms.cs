@@ -134,12 +134,7 @@ public static partial class Scenes
     /// <summary>A spawn point's spot with its JumpTarget just off the surface, and an interaction trigger.</summary>
     static GameObject SpawnSpot(Transform parent, string name, Vector2 position, float angle)
     {
-        GameObject go = Spot(parent, name, position, angle);
-        go.layer = InteractableLayer;
-        BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
-        trigger.isTrigger = true;
-        trigger.size = new Vector2(2f, 2f);
-        trigger.offset = new Vector2(0f, 1f);
+        GameObject go = InteractSpot(parent, name, position, angle);
         Child(go.transform, "JumpTarget", new Vector3(0f, 0.05f, 0f)).AddComponent<JumpTarget>();
         return go;
     }
@@ -147,29 +142,30 @@ public static partial class Scenes
     /// <summary>A camp: rest here (interact) to open the camp menu; its flag is up while this is the base camp.</summary>
     public static Camp Camp(Transform parent, string name, Vector2 position, float angle)
     {
-        GameObject go = SpawnSpot(parent, name, position, angle);
-        Camp camp = go.AddComponent<Camp>();
-        camp.spawnID = SpawnID.Camp;
+        Camp camp = CampSpot<Camp>(parent, name, position, angle);
         camp.onFlagRisenID = "UI.Camp.FlagRaised";
-        camp.checkpointDiscoveredID = "UI.Camp.Discovered";
-        camp.sfx_onSubscribe.clips = new[] { Clip("CampDiscovered", 1f) };
-        camp.events.onStartAfterSpawningHere.AddListener(camp.SubscribeTeleportPoint);
-        RaisedFlag(go);
         return camp;
     }
 
     /// <summary>A flag: interact to make this room the base camp.</summary>
     public static Checkpoint Checkpoint(Transform parent, string name, Vector2 position, float angle)
     {
-        GameObject go = SpawnSpot(parent, name, position, angle);
-        Checkpoint flag = go.AddComponent<Checkpoint>();
-        flag.spawnID = SpawnID.Camp;
+        Checkpoint flag = CampSpot<Checkpoint>(parent, name, position, angle);
         flag.onFlagRisenID = "UI.Camp.FlagRaised";
-        flag.checkpointDiscoveredID = "UI.Camp.Discovered";
-        flag.sfx_onSubscribe.clips = new[] { Clip("CampDiscovered", 1f) };
-        flag.events.onStartAfterSpawningHere.AddListener(flag.SubscribeTeleportPoint);
-        RaisedFlag(go);
         return flag;
+    }
+
+    /// <summary>What camps and flags share: a camp spawn, discovered on arrival, with a flag that rises.</summary>
+    static T CampSpot<T>(Transform parent, string name, Vector2 position, float angle) where T : TeleportPoint
+    {
+        GameObject go = SpawnSpot(parent, name, position, angle);
+        T point = go.AddComponent<T>();
+        point.spawnID = SpawnID.Camp;
+        point.checkpointDiscoveredID = "UI.Camp.Discovered";
+        point.sfx_onSubscribe.clips = new[] { Clip("CampDiscovered", 1f) };
+        point.events.onStartAfterSpawningHere.AddListener(point.SubscribeTeleportPoint);
+        RaisedFlag(go);
+        return point;
     }
 
     /// <summary>The raised flag shows (a child object) while the Switchable is on.</summary>
