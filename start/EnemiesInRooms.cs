@@ -30,6 +30,7 @@ public static partial class Scenes
     public static Projectile EnemyShot(Transform prefabs)
     {
         GameObject go = Child(prefabs, "Spit");
+        go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
         circle.radius = 0.15f;
         circle.isTrigger = true;

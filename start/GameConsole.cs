@@ -138,6 +138,11 @@ public class GameConsole
         if (player != null && player.Health != null && player.Gun != null)
             sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "player: health={0}/{1} ammo={2:0.##}/{3:0.##} money={4} locked={5}",
                 player.Health.GetCurrentHealth(), player.Health.GetMaxHealth(), player.Gun.ammo, player.Gun.maxAmmo, player.GetCurrentMoney(), player.IsLocked()));
+        if (Camera.main != null) sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera: orthographicSize={0:0.##}", Camera.main.orthographicSize));
+        Rewired.Joystick pad = Rewired.ReInput.controllers.GetLastActiveController() as Rewired.Joystick;
+        if (pad != null) sb.AppendLine("joystick: " + pad.name + " motors=" + string.Join(",", pad.vibrationLevels.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture))));
+        foreach (var e in UnityEngine.Analytics.Analytics.sentEvents)
+            sb.AppendLine("analytics: " + e.Key + " " + string.Join(" ", e.Value.Select(p => p.Key + "=" + Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
         if (GUILayout.lastLabels.Count > 0) sb.AppendLine("gui: " + string.Join(" | ", GUILayout.lastLabels));
         foreach (Transform t in Object.FindObjectsOfType<Transform>())
         {

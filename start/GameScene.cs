@@ -1,6 +1,8 @@
+using Dandara.Analytics;
 using Dandara.Audio;
 using Dandara.Input;
 using Dandara.Inventory;
+using Dandara.Rumble;
 using DialogueSystem;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,15 +38,17 @@ public static partial class Scenes
         PowerupManager powerups = GamePowerupManager();
         PlayerStatisticsManager statistics = new GameObject("PlayerStatisticsManager").AddComponent<PlayerStatisticsManager>();
         VFXManager vfx = new GameObject("VFXManager").AddComponent<VFXManager>();
-        PlayerMoney(prefabs, vfx);
+        GameObject[] money = PlayerMoney(prefabs, vfx);
         TeleportPointManager teleports = new GameObject("TeleportPointManager").AddComponent<TeleportPointManager>();
         HUDManager hud = GameHud();
         GameManager manager = new GameObject("GameManager").AddComponent<GameManager>();
         manager.blackScreenPrefab = BlackScreenPrefab(prefabs);
         ScreenTransitionManager transitions = GameTransitions();
         Camera camera = GameCamera();
-        DramaticZoomSettings();
+        ScreenFXManager screenFX = DramaticZoomSettings();
         PlayerController player = GamePlayer(prefabs);
+        GameRumble(camera);
+        AnalyticsManager analytics = new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();
         WorldInGame(player);
         MapManager map = GameMap();
         CampMenuManager camp = GameCampMenu(prefabs);
@@ -54,9 +58,9 @@ public static partial class Scenes
 
         manager.objectsToDeleteOnQuit = new[]
         {
-            prefabs.gameObject, eventSystem, save.gameObject, story.gameObject, powerups.gameObject, statistics.gameObject, vfx.gameObject,
+            analytics.gameObject, prefabs.gameObject, eventSystem, save.gameObject, story.gameObject, powerups.gameObject, statistics.gameObject, vfx.gameObject,
             teleports.gameObject, hud.gameObject, transitions.gameObject, camera.gameObject, player.gameObject,
-            map.gameObject, camp.gameObject, pause, dialogues.gameObject
+            map.gameObject, camp.gameObject, pause, dialogues.gameObject, money[0], money[1], screenFX.gameObject
         };
         GameExtras(manager, camp);
     }
@@ -134,7 +138,7 @@ public static partial class Scenes
     {
         Transform canvas = Canvas("ScreenTransition");
         ScreenTransitionManager manager = canvas.gameObject.AddComponent<ScreenTransitionManager>();
-        Set(manager, "_doorTransition", ScreenTransition(canvas, "DoorTransition", 0.5f, 0.5f, false));
+        Set(manager, "_doorTransition", ScreenTransition(canvas, "DoorTransition", 1.2f, 0.5f, false));
         Set(manager, "_deadTransition", ScreenTransition(canvas, "DeadTransition", 1f, 0.5f, true));
         Set(manager, "_gameOverTransition", ScreenTransition(canvas, "GameOverTransition", 2f, 1f, true));
         Set(manager, "_sleepTransition", ScreenTransition(canvas, "SleepTransition", 1.5f, 1f, false));
@@ -178,6 +182,15 @@ public static partial class Scenes
         go.AddComponent<CameraMovement>();
         go.AddComponent<PersistentObject>();
         return camera;
+    }
+
+    /// <summary>The rumble listeners, one a motor (left and right of the view's centre), under the camera on the game's plane.</summary>
+    static void GameRumble(Camera camera)
+    {
+        Transform rumble = Child(camera.transform, "RumbleListenerManager", new Vector3(0f, 0f, 10f)).transform;
+        Child(rumble, "Left", new Vector3(-1f, 0f, 0f)).AddComponent<RumbleListener>().positions = new[] { SerializedVibrationDevicePosition.Left };
+        Child(rumble, "Right", new Vector3(1f, 0f, 0f)).AddComponent<RumbleListener>().positions = new[] { SerializedVibrationDevicePosition.Right };
+        rumble.gameObject.AddComponent<RumbleListenerManager>();
     }
 
     // ---- the player ----

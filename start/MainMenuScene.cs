@@ -12,8 +12,8 @@ using UnityEngine.UI.Extensions;
 
 public static partial class Scenes
 {
-    /// <summary>The weapons the slot summaries know, by their character's story event (an ammo bar shows for these).</summary>
-    static readonly StoryEvent[] MenuWeaponEvents = { StoryEvent.PU_Ammo, StoryEvent.PU_Shield };
+    /// <summary>The player's weapons (PlayerInRooms), which the slot summaries know by their character's story event (an ammo bar shows for these).</summary>
+    static readonly StoryEvent[] MenuWeaponEvents = { StoryEvent.PU_Stone_Dreams, StoryEvent.PU_Stone_Intention };
 
     /// <summary>
     /// Scene 1: the title sequence (save warning, logos, title image, music, particles), the six sub-menus

@@ -121,18 +121,19 @@ public static partial class Scenes
     /// The money pool: coins of 1 and 5 that fall and are picked up by touching the player; and the sparkle the
     /// effects manager plays where money is picked up.
     /// </summary>
-    public static void PlayerMoney(Transform prefabs, VFXManager vfx)
+    public static GameObject[] PlayerMoney(Transform prefabs, VFXManager vfx)
     {
         var effects = new System.Collections.Generic.List<VFXManager.VFXStruct>(vfx.prefabsSetup ?? new VFXManager.VFXStruct[0]);
         effects.Add(new VFXManager.VFXStruct { type = VFXManager.VFXType.GetMoney, prefab = Child(prefabs, "MoneySparkle").AddComponent<DoEvent>() });
         vfx.prefabsSetup = effects.ToArray();
 
-        new GameObject("ObjectPoolingManager").AddComponent<ObjectPoolingManager>();
+        ObjectPoolingManager pool = new GameObject("ObjectPoolingManager").AddComponent<ObjectPoolingManager>();
         MoneyManager money = new GameObject("MoneyManager").AddComponent<MoneyManager>();
         money.spawnForce = 0.5f;
         money.spawnMaxRotation = 90f;
         money.orderedMoneyPrefabs.Add(Coin(prefabs, "Coin1", 1));
         money.orderedMoneyPrefabs.Add(Coin(prefabs, "Coin5", 5));
+        return new[] { pool.gameObject, money.gameObject };
     }
 
     static MoneyPickup Coin(Transform prefabs, string name, int value)
@@ -148,7 +149,7 @@ public static partial class Scenes
     }
 
     /// <summary>The screen effects' dramatic zoom: interacting with a chest or a lookout zooms the camera onto it.</summary>
-    public static void DramaticZoomSettings()
+    public static ScreenFXManager DramaticZoomSettings()
     {
         ScreenFXManager fx = new GameObject("ScreenFXManager").AddComponent<ScreenFXManager>();
         fx.dramaticZoomTypes = new[]
@@ -159,6 +160,7 @@ public static partial class Scenes
                 parameter = new CameraDramaticZoom.ZoomParameters { sizeMultiplier = 0.5f, zoomInDuration = 0.3f, zoomOutDuration = 0.3f }
             }
         };
+        return fx;
     }
 
     // ---- the HUD ----

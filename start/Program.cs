@@ -11,6 +11,8 @@ public static class Program
     public static int Main(string[] args)
     {
         Scenes.Register();
+        // The host's gamepad (two rumble motors), the last active controller until the game switches modes.
+        Rewired.InputFeed.SetLastActiveController(Rewired.ControllerType.Joystick, "Gamepad");
         SceneManager.LoadScene(0);
         EngineLoop.Step();
         EngineLoop.Step();

@@ -19,20 +19,17 @@ public class AnalyticsTests : ExtrasTest, IDisposable
     readonly StandInServer server = new StandInServer();
     AnalyticsManager analytics;
 
-    /// <summary>Enters the game with the analytics manager beside its managers, saving into slot "Slot1".</summary>
+    /// <summary>Enters the game, saving into slot "Slot1", with the Game scene's analytics manager set up before it starts.</summary>
     void EnterGame(bool send, int chunk = 500, int buffer = 5000)
     {
         FileSystemManager.Init();
         SaveManager.SetCurrentSaveName("Slot1");
         SceneManager.LoadScene("Game");
         EngineLoop.Step();
-        EngineLoop.Build(() =>
-        {
-            analytics = Make<AnalyticsManager>("AnalyticsManager");
-            analytics.doesActuallySaveAndSend = send;
-            analytics.chunkOfSendablesSize = chunk;
-            analytics.sizeOfSendablesBuffer = buffer;
-        });
+        analytics = AnalyticsManager.instance;
+        analytics.doesActuallySaveAndSend = send;
+        analytics.chunkOfSendablesSize = chunk;
+        analytics.sizeOfSendablesBuffer = buffer;
         EngineLoop.Run(2f);
     }
 

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -46,10 +45,18 @@ public class BootTests : GameTest
         Assert.True(highestBeforeActivation <= launch.barFillBeforeLoad + 1e-4f);
 
         launch.Start();
-        EngineLoop.Run(3f);
-        Assert.Equal(1f, bar.fillAmount);
-        Assert.Single(loads, "Game");
-        Assert.DoesNotContain("InitGame", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+        CanvasGroup canvas = GameConsole.FindPath("Canvas").GetComponent<CanvasGroup>();
+        float alpha = 1f, fill = 0f;
+        for (int i = 0; i < 300 && SceneManager.GetSceneByName("InitGame").isLoaded; i++)
+        {
+            alpha = canvas.alpha;
+            fill = bar.fillAmount;
+            EngineLoop.Step();
+        }
+        Assert.Equal(1f, fill);
+        Assert.Equal(0f, alpha);                                    // faded out, then unloaded by LaunchGame itself
+        Assert.Equal(new[] { "InitGame", "Game" }, loads);          // not yet the saved room
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.Empty(EngineLoop.Errors);
     }
 }

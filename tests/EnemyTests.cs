@@ -888,7 +888,8 @@ public class EnemyTests : GameTest
         player.Health.ResetState();
         door = GameConsole.FindPath("Room2/Door").GetComponentInChildren<JumpTarget>().transform;
         jumper.Teleport(door.position, door.rotation);
-        EngineLoop.Run(1.5f);
+        EngineLoop.Run(2.5f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<Projectile>(), p => Mathf.Abs(p.transform.position.x) > Scenes.HalfWidth);   // a stray shot ends on the wall
         Rewired.InputFeed.SetAxis(RewiredConsts.Action.AIM_ATTACK_HORIZONTAL, 1f);
         Rewired.InputFeed.SetButton(RewiredConsts.Action.SHOOT, true);
         EngineLoop.Run(3f);
@@ -940,7 +941,8 @@ public class EnemyTests : GameTest
             drops.drops = new[] { new RandomDropsOnDie.DropInfo { chance = 0f, prefabToInstantiate = heart }, new RandomDropsOnDie.DropInfo { chance = 1f, prefabToInstantiate = coin } };
         });
         int died = 0;
-        slime.OnDie += (t, h) => died++;
+        bool aiOnAtDeath = true;
+        slime.OnDie += (t, h) => { died++; aiOnAtDeath = slimeAI.enabled; };
 
         playerGun.SetAim(new Vector2(4, 0));
         playerGun.Shoot(playerGun.projectile);
@@ -951,7 +953,7 @@ public class EnemyTests : GameTest
         EngineLoop.Run(0.5f);
         Assert.Equal(1, died);
         Assert.True(slime == null && shadow == null);
-        Assert.False(slimeAI != null && slimeAI.enabled);
+        Assert.False(aiOnAtDeath);                              // the AI switched itself off as the slime died
         Assert.Equal(new[] { 1, 0, 1 }, new[] { Count("Heart(Clone)"), Count("Coin(Clone)"), Count("Puff(Clone)") });
         Assert.Equal(new Vector3(4, 0, 0), GameObject.Find("Heart(Clone)").transform.position);
         Assert.Equal(1, Count("Bullet(Clone)"));                // the third shot passed through the dying slime

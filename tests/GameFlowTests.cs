@@ -95,7 +95,7 @@ public class GameFlowTests : GameTest
         StoryManager.instance.UnlockEvent(StoryEvent.PU_Map);
         PlaceAt("Room1/Door");
         Press(Interact);
-        EngineLoop.Run(3f);
+        EngineLoop.Run(4f);
     }
 
     static string ActiveRoom
@@ -373,6 +373,7 @@ public class GameFlowTests : GameTest
         Assert.Null(Object.FindObjectOfType<GameManager>());
         Assert.Null(Object.FindObjectOfType<PlayerController>());
         Assert.Null(GameConsole.FindPath("HUD"));
+        Assert.True(Object.FindObjectOfType<MoneyManager>() == null && Object.FindObjectOfType<ObjectPoolingManager>() == null && Object.FindObjectOfType<ScreenFXManager>() == null);
         NoErrors();
     }
 
@@ -559,9 +560,10 @@ public class GameFlowTests : GameTest
         Assert.True(StoryManager.instance.GetEvent(StoryEvent.None));
         Assert.Contains(StoryEvent.PU_Shield, (List<StoryEvent>)SaveManager.instance.Get(StoryManager.SAVE_ID_STORY_STATE));
 
+        EngineLoop.Step();                                      // the arrival falls on a frame with a physics step
         PlaceAt("Room1/Door");
         Press(Interact);
-        EngineLoop.Run(3f);
+        EngineLoop.Run(4f);
         Assert.NotNull(GameConsole.FindPath("Room2/MapCutscene"));
         Assert.True(Player.IsLocked());
         Press(RewiredConsts.Action.SKIP);
@@ -571,9 +573,10 @@ public class GameFlowTests : GameTest
         Assert.Equal(new[] { StoryEvent.PU_Shield, StoryEvent.PU_Map }, unlocked);
 
         Press(Interact);
-        EngineLoop.Run(3f);
+        EngineLoop.Run(4f);
+        Assert.Equal("Room1", ActiveRoom);                      // the arrival door answers at once
         Press(Interact);
-        EngineLoop.Run(3f);
+        EngineLoop.Run(4f);
         Assert.Equal("Room2", ActiveRoom);
         Assert.Null(GameConsole.FindPath("Room2/MapCutscene"));
         NoErrors();
@@ -594,7 +597,7 @@ public class GameFlowTests : GameTest
         StoryManager.instance.UnlockEvent(StoryEvent.PU_Map);
         SaveManager.instance.Set(GameManager.SAVE_ID_GAME_STATE, "untouched");
         Manager.ChangeRoom("Room2", SpawnID.Door1, ScreenTransitionManager.TransitionStyle.Door, false);
-        EngineLoop.Run(2f);
+        EngineLoop.Run(3f);
         Assert.Equal("untouched", SaveManager.instance.Get(GameManager.SAVE_ID_GAME_STATE));
         Assert.Equal("Room2", ActiveRoom);
 

@@ -261,6 +261,7 @@ public class HealthTests : GameTest
         Assert.True(sprite.enabled && !animator.GetBool("Invincible"));
         Assert.Equal(Color.white, sprite.color);
         Assert.Equal(Vector3.one, glow.transform.localScale);   // punched, and back
+        Assert.Equal(Vector3.zero, sprite.transform.localPosition); // shaken in place on the pushed golem, and back
         Assert.NotEqual(shaken, camera.position);
 
         golem.Change(2, HealthEffectType.Heal);

@@ -32,6 +32,17 @@ public class InputRumbleTests : ExtrasTest
     }
 
     [Fact]
+    public void ThePadRumblesWhenThePlayerDiesInTheGame()
+    {
+        Joystick pad = (Joystick)InputFeed.SetLastActiveController(ControllerType.Joystick, "Xbox Pad");
+        SceneManager.LoadScene("Game");
+        EngineLoop.Run(2f);
+        PersistentSingleton<GameManager>.instance.GetPlayer().Health.Kill();
+        Assert.True(pad.GetVibration(0) > 0f && pad.GetVibration(1) > 0f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void RadialImpulseRumblesEachMotorByDistanceAndPanAndPauseStopsIt()
     {
         SceneManager.LoadScene("Game");

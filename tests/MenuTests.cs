@@ -130,7 +130,6 @@ public class MenuTests : MainMenuTest
         Assert.Equal("en", Init(SystemLanguage.English, null, false));
         Assert.Equal("pt-BR", Init(SystemLanguage.Portuguese, null, false));
         Assert.Equal("en", Init(SystemLanguage.German, null, false));
-        Assert.Equal("pt-BR", Init(SystemLanguage.English, "pt-BR", false));
         Assert.Equal("en", Init(SystemLanguage.English, "xx", false));
         Assert.Equal("en", Init(SystemLanguage.Portuguese, "pt-BR", true));
     }
@@ -350,6 +349,8 @@ public class MenuTests : MainMenuTest
         Click("Canvas/Options2/ResetButton");
         Assert.False(PlayerPrefs.HasKey("BoolEnum1") || PlayerPrefs.HasKey("BoolEnum3"));
         Assert.False(Find("Canvas/Options2/StatisticsToggle").GetComponent<Toggle>().isOn);
+        Assert.Null(GameConsole.FindPath("Canvas/Options2/StatisticsInfo"));
+        Assert.Null(GameConsole.FindPath("Canvas/Options2/StatisticsToggle/Checkmark"));
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -43,6 +43,17 @@ public class PlayerWorldTests : PlayerTest
     }
 
     [Fact]
+    public void ATapOnTheTouchOverlaysRightAreaTalksToTheElder()
+    {
+        Arrive();
+        JumpTo(-6f, 10f);
+        JumpTo(-6f, 0f);
+        Click("InputModeManager/TouchScreenController/RightArea");
+        Assert.True(At<DialogueController>("Room1/Elder").IsPlaying);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void AChestGivesItsPowerupOnceDuringAZoomLeavingUntouchFinishesATalkAndInteractablesFireTheirEvents()
     {
         Arrive();

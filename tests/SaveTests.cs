@@ -21,12 +21,12 @@ public class SaveTests : MainMenuTest
         };
         state.savedObjects[PlayerController.SAVE_ID_PLAYER_STATE] = new PlayerController.PlayerState
         {
-            currentHealth = 3, maxHealth = 5, currentAmmo = 5f, maxAmmo = 10f, currentMoney = 120, currentWeapon = StoryEvent.PU_Ammo
+            currentHealth = 3, maxHealth = 5, currentAmmo = 5f, maxAmmo = 10f, currentMoney = 120, currentWeapon = StoryEvent.PU_Stone_Dreams
         };
         var powerups = new PowerupManager.State { CurrentPlayerLevel = 3 };
         powerups.powerupStates[StoryEvent.PU_HealthFlask] = new Powerup.State { currentCount = 2 };
         state.savedObjects[PowerupManager.SAVE_ID_STATE] = powerups;
-        state.savedObjects[StoryManager.SAVE_ID_STORY_STATE] = new List<StoryEvent> { StoryEvent.PU_Ammo, StoryEvent.PU_HealthFlask, StoryEvent.PU_Stone_Creation, StoryEvent.PU_Map };
+        state.savedObjects[StoryManager.SAVE_ID_STORY_STATE] = new List<StoryEvent> { StoryEvent.PU_Ammo, StoryEvent.PU_HealthFlask, StoryEvent.PU_Stone_Creation, StoryEvent.PU_Stone_Dreams, StoryEvent.PU_Map };
         return state;
     }
 
@@ -74,12 +74,12 @@ public class SaveTests : MainMenuTest
         float[] hearts = Find(slot + "Hearts").GetComponentsInChildren<CanvasGroup>().Select(g => g.alpha).ToArray();
         Assert.Equal(new[] { 1f, 1f, 1f, 0f, 0f }, hearts);
         Assert.Equal(0.5f, Find(slot + "Ammo/Fill").GetComponent<Image>().fillAmount, 3);
-        Assert.True(Find(info + "Weapons/PU_Ammo").GetComponent<Image>().enabled);
-        Assert.False(Find(info + "Weapons/PU_Shield").GetComponent<Image>().enabled);
+        Assert.True(Find(info + "Weapons/PU_Stone_Dreams").GetComponent<Image>().enabled);
+        Assert.False(Find(info + "Weapons/PU_Stone_Intention").GetComponent<Image>().enabled);
         Assert.Equal("2", TextAt(info + "Powerups/PU_HealthFlask/Count"));
         Assert.Null(GameConsole.FindPath(info + "Powerups/PU_ManaFlask"));
-        Find(slot + "StoneOfCreation");
-        Assert.Null(GameConsole.FindPath(slot + "StoneOfDreams"));
+        Find(slot + "StoneOfDreams");
+        Assert.Null(GameConsole.FindPath(slot + "StoneOfIntention"));
         Find(slot + "Map");
 
         // Another summary of the save system (a resync) keeps one heart per max health.

@@ -35,13 +35,13 @@ namespace Dandara
             // None means no preference is bound, so the object is never toggled.
             if (playerPrefsBool == PlayerPrefsManager.PlayerPrefsBoolEnum.None) return;
 
-            // A None broadcast is treated as "everything changed": the bound value is re-read,
-            // though it only applies if boolEnum also matches.
+            // A None broadcast is treated as "everything changed": the bound value is re-read and
+            // applied.
             if (boolEnum == PlayerPrefsManager.PlayerPrefsBoolEnum.None)
             {
                 val = PersistentSingleton<PlayerPrefsManager>.instance.GetBool(playerPrefsBool);
             }
-            if (boolEnum == playerPrefsBool)
+            if (boolEnum == playerPrefsBool || boolEnum == PlayerPrefsManager.PlayerPrefsBoolEnum.None)
             {
                 // offWhenSet inverts: the object is hidden while the preference is true.
                 if (!offWhenSet)

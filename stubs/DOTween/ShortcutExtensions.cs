@@ -59,7 +59,7 @@ namespace DG.Tweening
         {
             return new Tweener(target, duration, t =>
             {
-                Vector3 start = target.position;
+                Vector3 start = target.localPosition;
                 int count = Math.Max(2, (int)Math.Round(vibrato * duration));
                 var points = new Vector3[count + 1];
                 points[0] = new Vector3(0f, 0f, 0f);
@@ -87,7 +87,7 @@ namespace DG.Tweening
                     {
                         p = new Vector3((float)Math.Round(p.x), (float)Math.Round(p.y), (float)Math.Round(p.z));
                     }
-                    target.position = p;
+                    target.localPosition = p;
                 };
             });
         }

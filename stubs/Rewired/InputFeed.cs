@@ -5,11 +5,14 @@ namespace Rewired
 {
     public static class InputFeed
     {
-        // A custom controller with this tag feeds its player's actions: element id k is action id k.
+        // A custom controller with this tag feeds its player's actions with no map: element id k is action id k.
         public const string FakeTag = "Fake";
 
         // Which map categories hold each action (the game's input manager asset); kept across EngineLoop.Reset.
         static readonly Dictionary<int, int[]> actionCategories = new Dictionary<int, int[]>();
+
+        // The custom controllers' maps (the input manager asset): by controller tag, element id -> action id.
+        static readonly Dictionary<string, Dictionary<int, int>> controllerMaps = new Dictionary<string, Dictionary<int, int>>();
 
         // An action with no registration answers in every category.
         public static void SetActionCategories(int actionId, params int[] categoryIds)
@@ -22,6 +25,25 @@ namespace Rewired
             {
                 actionCategories[actionId] = (int[])categoryIds.Clone();
             }
+        }
+
+        // Maps an element of the custom controllers with that tag to an action; kept across EngineLoop.Reset.
+        public static void MapControllerElement(string tag, int elementId, int actionId)
+        {
+            if (!controllerMaps.ContainsKey(tag))
+            {
+                controllerMaps[tag] = new Dictionary<int, int>();
+            }
+            controllerMaps[tag][elementId] = actionId;
+        }
+
+        // The action an element of a custom controller feeds: the Fake controller's element k is action k; false
+        // for an unmapped element.
+        internal static bool MappedAction(string tag, int elementId, out int actionId)
+        {
+            Dictionary<int, int> map;
+            actionId = elementId;
+            return tag == FakeTag || (tag != null && controllerMaps.TryGetValue(tag, out map) && map.TryGetValue(elementId, out actionId));
         }
 
         // Held until changed; takes effect at the start of the next frame.

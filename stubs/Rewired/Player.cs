@@ -97,24 +97,39 @@ namespace Rewired
             return values.TryGetValue(actionId, out v) ? v : 0f;
         }
 
-        // Start of a frame: the raw values (feed and "Fake" custom controllers of this player) become
-        // this frame's action values; actions whose categories are all disabled read 0.
+        // Start of a frame: the raw values (the feed, and every custom controller of this player through its map)
+        // become this frame's action values; actions whose categories are all disabled read 0.
         internal void UpdateFrame()
         {
-            SortedSet<int> ids = new SortedSet<int>(feedButtons.Keys);
-            ids.UnionWith(feedAxes.Keys);
-            List<CustomController> fakes = new List<CustomController>();
+            Dictionary<int, bool> buttons = new Dictionary<int, bool>(feedButtons);
+            Dictionary<int, float> axes = new Dictionary<int, float>(feedAxes);
             foreach (Controller c in ReInput.controllers.All)
             {
-                CustomController cc = c as CustomController;
-                if (cc != null && cc.playerId == id && cc.tag == InputFeed.FakeTag)
+                if (!(c is CustomController) || c.playerId != id)
                 {
-                    fakes.Add(cc);
-                    ids.UnionWith(cc.buttonValues.Keys);
-                    ids.UnionWith(cc.axisValues.Keys);
+                    continue;
+                }
+                int actionId;
+                foreach (KeyValuePair<int, bool> e in c.buttonValues)
+                {
+                    bool b;
+                    if (InputFeed.MappedAction(c.tag, e.Key, out actionId))
+                    {
+                        buttons[actionId] = e.Value || (buttons.TryGetValue(actionId, out b) && b);
+                    }
+                }
+                foreach (KeyValuePair<int, float> e in c.axisValues)
+                {
+                    float a;
+                    if (InputFeed.MappedAction(c.tag, e.Key, out actionId) && (!axes.TryGetValue(actionId, out a) || Math.Abs(e.Value) > Math.Abs(a)))
+                    {
+                        axes[actionId] = e.Value;
+                    }
                 }
             }
 
+            SortedSet<int> ids = new SortedSet<int>(buttons.Keys);
+            ids.UnionWith(axes.Keys);
             previous = current;
             current = new Dictionary<int, float>();
             foreach (int actionId in ids)
@@ -124,22 +139,9 @@ namespace Rewired
                     continue;
                 }
                 bool button;
-                feedButtons.TryGetValue(actionId, out button);
+                buttons.TryGetValue(actionId, out button);
                 float axis;
-                feedAxes.TryGetValue(actionId, out axis);
-                foreach (CustomController cc in fakes)
-                {
-                    bool b;
-                    if (cc.buttonValues.TryGetValue(actionId, out b) && b)
-                    {
-                        button = true;
-                    }
-                    float a;
-                    if (cc.axisValues.TryGetValue(actionId, out a) && Math.Abs(a) > Math.Abs(axis))
-                    {
-                        axis = a;
-                    }
-                }
+                axes.TryGetValue(actionId, out axis);
                 float v = axis != 0f ? axis : (button ? 1f : 0f);
                 if (v != 0f)
                 {

@@ -241,18 +241,18 @@ namespace UnityEngine
             phase = Phase.Other;
             Safe(BeforeFrame, "BeforeFrame");
             Time.Advance(FrameTime);
+            foreach (Component c in AllComponents())
+            {
+                if (c.started || c.destroyed || !c.awoken || !c.IsEnabledSelf || !c.gameObject.activeInHierarchy) continue;
+                c.started = true;
+                Call(c, "Start", null);
+            }
             while (Time.NextFixedStep())
             {
                 ForEachActive("FixedUpdate");
                 Coroutines.ResumeFixed();
                 Safe(FixedStep, "FixedStep");
                 Time.EndFixedStep();
-            }
-            foreach (Component c in AllComponents())
-            {
-                if (c.started || c.destroyed || !c.awoken || !c.IsEnabledSelf || !c.gameObject.activeInHierarchy) continue;
-                c.started = true;
-                Call(c, "Start", null);
             }
             phase = Phase.Update;
             ForEachActive("Update");
