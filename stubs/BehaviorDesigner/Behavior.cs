@@ -39,22 +39,6 @@ namespace BehaviorDesigner.Runtime
             return null;
         }
 
-        public void SetVariable(string name, SharedVariable item)
-        {
-            item.Name = name;
-            for (int i = 0; i < variables.Count; i++)
-            {
-                if (variables[i] != null && variables[i].Name == name)
-                {
-                    variables[i] = item;
-                    Rebind();
-                    return;
-                }
-            }
-            variables.Add(item);
-            Rebind();
-        }
-
         void Update()
         {
             LoadNewTasks();
@@ -155,18 +139,6 @@ namespace BehaviorDesigner.Runtime
                 {
                     task.OnAwake();
                 }
-            }
-        }
-
-        void Rebind()
-        {
-            if (loaded == null)
-            {
-                return;
-            }
-            foreach (Task task in loaded)
-            {
-                Bind(task);
             }
         }
 

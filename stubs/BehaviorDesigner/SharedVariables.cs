@@ -22,10 +22,6 @@ namespace BehaviorDesigner.Runtime
             get { return !string.IsNullOrEmpty(mName); }
         }
 
-        public abstract object GetValue();
-
-        public abstract void SetValue(object value);
-
         internal SharedVariable Copy()
         {
             return (SharedVariable)MemberwiseClone();
@@ -44,16 +40,6 @@ namespace BehaviorDesigner.Runtime
             set { mValue = value; }
         }
 
-        public override object GetValue()
-        {
-            return mValue;
-        }
-
-        public override void SetValue(object value)
-        {
-            mValue = (T)value;
-        }
-
         public override string ToString()
         {
             return mValue == null ? "(null)" : mValue.ToString();
@@ -67,12 +53,6 @@ namespace BehaviorDesigner.Runtime
     }
 
     [Serializable]
-    public class SharedInt : SharedVariable<int>
-    {
-        public static implicit operator SharedInt(int value) { return new SharedInt { Value = value }; }
-    }
-
-    [Serializable]
     public class SharedFloat : SharedVariable<float>
     {
         public static implicit operator SharedFloat(float value) { return new SharedFloat { Value = value }; }
@@ -81,7 +61,6 @@ namespace BehaviorDesigner.Runtime
     [Serializable]
     public class SharedVector3 : SharedVariable<Vector3>
     {
-        public static implicit operator SharedVector3(Vector3 value) { return new SharedVector3 { Value = value }; }
     }
 
     [Serializable]

@@ -23,9 +23,6 @@ namespace BehaviorDesigner.Runtime.Tasks
         Behavior owner;
 
         [NonSerialized]
-        protected GameObject gameObject;
-
-        [NonSerialized]
         protected Transform transform;
 
         public Behavior Owner
@@ -34,7 +31,6 @@ namespace BehaviorDesigner.Runtime.Tasks
             set
             {
                 owner = value;
-                gameObject = value != null ? value.gameObject : null;
                 transform = value != null ? value.transform : null;
             }
         }

@@ -18,11 +18,8 @@ namespace Rewired
 
     public struct InputActionEventData
     {
-        readonly Player owner;
-
         internal InputActionEventData(Player player, int action, InputActionEventType type)
         {
-            owner = player;
             playerId = player.id;
             actionId = action;
             eventType = type;
@@ -31,11 +28,6 @@ namespace Rewired
         public readonly int playerId;
         public readonly int actionId;
         public readonly InputActionEventType eventType;
-
-        public Player player
-        {
-            get { return owner; }
-        }
     }
 
     // Marks an int field as a Rewired action id (shown as a drop-down in the editor); no runtime effect.

@@ -68,11 +68,6 @@ namespace SmartLocalization
 
         public SmartCultureInfo CurrentlyLoadedCulture { get; private set; }
 
-        public int NumberOfSupportedLanguages
-        {
-            get { return supported.Count; }
-        }
-
         void Awake()
         {
             if (instance != null && instance != this)
@@ -168,11 +163,6 @@ namespace SmartLocalization
                 return value;
             }
             return null;
-        }
-
-        public bool HasKey(string key)
-        {
-            return key != null && texts.ContainsKey(key);
         }
 
         SmartCultureInfo Find(string languageCode)

@@ -25,18 +25,8 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal AnimatorState state;
-        internal float time;
 
         public int shortNameHash { get { return state != null ? state.nameHash : 0; } }
-        public int fullPathHash { get { return state != null ? Animator.StringToHash("Base Layer." + state.name) : 0; } }
-        public float length { get { return state != null ? state.length : 0f; } }
-        public float normalizedTime { get { return state == null ? 0f : state.length > 0f ? time / state.length : 1f; } }
-
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return state != null && (hash == shortNameHash || hash == fullPathHash);
-        }
     }
 
     public class Animator : Behaviour
@@ -92,12 +82,6 @@ namespace UnityEngine
 
         /// <summary>True once a controller is bound, while the Animator is active and enabled.</summary>
         public bool isInitialized { get { return Bind() && isActiveAndEnabled; } }
-
-        public float speed
-        {
-            get { return _speed; }
-            set { _speed = value; }
-        }
 
         public AnimatorControllerParameter[] parameters
         {
@@ -155,7 +139,6 @@ namespace UnityEngine
         public void SetBool(int id, bool value) { SetValue(id, null, AnimatorControllerParameterType.Bool, value ? 1f : 0f); }
         public void SetFloat(string name, float value) { SetValue(StringToHash(name), name, AnimatorControllerParameterType.Float, value); }
         public void SetFloat(int id, float value) { SetValue(id, null, AnimatorControllerParameterType.Float, value); }
-        public void SetInteger(string name, int value) { SetValue(StringToHash(name), name, AnimatorControllerParameterType.Int, value); }
         public void SetInteger(int id, int value) { SetValue(id, null, AnimatorControllerParameterType.Int, value); }
         public void SetTrigger(string name) { SetValue(StringToHash(name), name, AnimatorControllerParameterType.Trigger, 1f); }
         public void SetTrigger(int id) { SetValue(id, null, AnimatorControllerParameterType.Trigger, 1f); }
@@ -206,7 +189,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Bind();
-            return new AnimatorStateInfo { state = current, time = stateTime };
+            return new AnimatorStateInfo { state = current };
         }
 
         /// <summary>

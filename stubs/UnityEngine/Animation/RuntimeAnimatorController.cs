@@ -97,12 +97,7 @@ namespace UnityEngine
         /// </summary>
         public AnimatorState AddEvent(float time, string functionName, object argument = null)
         {
-            var e = new AnimationEvent { time = time, functionName = functionName };
-            if (argument is string s) e.stringParameter = s;
-            else if (argument is float f) e.floatParameter = f;
-            else if (argument is int i) e.intParameter = i;
-            else if (argument is Object o) e.objectReferenceParameter = o;
-            e.argument = argument;
+            var e = new AnimationEvent { time = time, functionName = functionName, argument = argument };
             events.Add(e);
             events.Sort((a, b) => a.time.CompareTo(b.time));
             return this;
@@ -133,8 +128,7 @@ namespace UnityEngine
         IfNot = 2,
         Greater = 3,
         Less = 4,
-        Equals = 6,
-        NotEqual = 7
+        Equals = 6
     }
 
     /// <summary>A transition; taken when all its conditions hold and, with exit time, when the source state has played that far.</summary>
@@ -175,10 +169,6 @@ namespace UnityEngine
     {
         public float time;
         public string functionName;
-        public string stringParameter = "";
-        public float floatParameter;
-        public int intParameter;
-        public Object objectReferenceParameter;
         internal object argument;
     }
 }

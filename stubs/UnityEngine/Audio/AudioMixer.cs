@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Audio.AudioMixer, AudioMixerSnapshot and AudioMixerGroup: exposed parameters and the current snapshot, no mixing.
+// Stand-in for UnityEngine.Audio.AudioMixer: exposed parameters, no mixing.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -7,7 +7,6 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> exposed = new Dictionary<string, float>();
-        readonly List<AudioMixerSnapshot> snapshots = new List<AudioMixerSnapshot>();
 
         public AudioMixer()
         {
@@ -17,9 +16,6 @@ namespace UnityEngine.Audio
         {
             this.name = name;
         }
-
-        /// <summary>The snapshot last transitioned to (null before any).</summary>
-        public AudioMixerSnapshot currentSnapshot { get; internal set; }
 
         public bool SetFloat(string name, float value)
         {
@@ -32,54 +28,5 @@ namespace UnityEngine.Audio
         {
             return exposed.TryGetValue(name ?? "", out value);
         }
-
-        /// <summary>Set-up: adds a named snapshot.</summary>
-        public AudioMixerSnapshot AddSnapshot(string name)
-        {
-            var s = new AudioMixerSnapshot(this) { name = name };
-            snapshots.Add(s);
-            return s;
-        }
-
-        /// <summary>Set-up: adds a named group.</summary>
-        public AudioMixerGroup AddGroup(string name)
-        {
-            return new AudioMixerGroup(this) { name = name };
-        }
-
-        public AudioMixerSnapshot FindSnapshot(string name)
-        {
-            return snapshots.Find(s => s.name == name);
-        }
-    }
-
-    public class AudioMixerSnapshot : Object
-    {
-        readonly AudioMixer mixer;
-
-        internal AudioMixerSnapshot(AudioMixer mixer)
-        {
-            this.mixer = mixer;
-        }
-
-        public AudioMixer audioMixer { get { return mixer; } }
-
-        /// <summary>Makes this the mixer's current snapshot (the blend time is not simulated).</summary>
-        public void TransitionTo(float timeToReach)
-        {
-            mixer.currentSnapshot = this;
-        }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        readonly AudioMixer mixer;
-
-        internal AudioMixerGroup(AudioMixer mixer)
-        {
-            this.mixer = mixer;
-        }
-
-        public AudioMixer audioMixer { get { return mixer; } }
     }
 }

@@ -30,14 +30,10 @@ namespace UnityEngine
         [SerializeField] float _volume = 1f;
         [SerializeField] float _pitch = 1f;
         [SerializeField] bool _loop;
-        [SerializeField] bool _mute;
         [SerializeField] bool _playOnAwake = true;
-        [SerializeField] Audio.AudioMixerGroup _output;
 
         bool playing;
-        bool paused;
         float position;
-        float oneShotLeft;
 
         static AudioSource()
         {
@@ -74,63 +70,26 @@ namespace UnityEngine
             set { _loop = value; }
         }
 
-        public bool mute
-        {
-            get { return _mute; }
-            set { _mute = value; }
-        }
-
         public bool playOnAwake
         {
             get { return _playOnAwake; }
             set { _playOnAwake = value; }
         }
 
-        public Audio.AudioMixerGroup outputAudioMixerGroup
-        {
-            get { return _output; }
-            set { _output = value; }
-        }
-
-        /// <summary>True while the clip or a one-shot sound plays (false while paused).</summary>
-        public bool isPlaying { get { return (playing && !paused) || oneShotLeft > 0f; } }
-
-        /// <summary>Playback position in the clip, in seconds.</summary>
-        public float time
-        {
-            get { return position; }
-            set { position = _clip != null ? Mathf.Clamp(value, 0f, _clip.length) : 0f; }
-        }
+        /// <summary>True while the clip plays.</summary>
+        public bool isPlaying { get { return playing; } }
 
         public void Play()
         {
             if (_clip == null) return;
             if (playing) position = 0f;
             playing = true;
-            paused = false;
         }
 
         public void Stop()
         {
             playing = false;
-            paused = false;
             position = 0f;
-            oneShotLeft = 0f;
-        }
-
-        public void Pause()
-        {
-            if (playing) paused = true;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip != null) oneShotLeft = Mathf.Max(oneShotLeft, clip.length);
         }
 
         void OnEnable()
@@ -159,8 +118,7 @@ namespace UnityEngine
 
         void Advance(float dt)
         {
-            oneShotLeft = Mathf.Max(0f, oneShotLeft - dt);
-            if (!playing || paused) return;
+            if (!playing) return;
             float length = _clip != null ? _clip.length : 0f;
             position += dt;
             if (position < length) return;

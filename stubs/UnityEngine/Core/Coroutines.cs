@@ -18,17 +18,9 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal int yieldFrame;
@@ -42,7 +34,7 @@ namespace UnityEngine
     {
         static readonly List<Coroutine> all = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (Object.IsNull(owner) || !owner.gameObject.activeInHierarchy)
@@ -50,7 +42,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner != null ? owner.name : "") + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, methodName = name };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             all.Add(co);
             Advance(co);
@@ -82,7 +74,6 @@ namespace UnityEngine
                     co.yieldFrame = Time.frameCount;
                     co.yieldPhase = EngineLoop.phase;
                     if (y is WaitForSeconds ws) co.resumeTime = Time.time + ws.seconds;
-                    else if (y is WaitForSecondsRealtime wr) co.resumeTime = Time.realtimeSinceStartup + wr.seconds;
                     return;
                 }
                 co.done = true;
@@ -99,7 +90,6 @@ namespace UnityEngine
             if (phase != EngineLoop.Phase.Update) return false;
             if (y is WaitForFixedUpdate) return false;
             if (y is WaitForSeconds) return later && Time.time >= co.resumeTime;
-            if (y is WaitForSecondsRealtime) return later && Time.realtimeSinceStartup >= co.resumeTime;
             if (y is Coroutine inner) return inner.done;
             if (y is AsyncOperation op) return op.isDone;
             return later;
@@ -126,16 +116,6 @@ namespace UnityEngine
             if (co == null || co.owner != (object)owner) return;
             co.done = true;
             all.Remove(co);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in all.Where(c => c.owner == (object)owner && c.stack.Contains(routine)).ToList()) Stop(owner, co);
-        }
-
-        internal static void Stop(MonoBehaviour owner, string name)
-        {
-            foreach (Coroutine co in all.Where(c => c.owner == (object)owner && c.methodName == name).ToList()) Stop(owner, co);
         }
 
         internal static void StopAll(MonoBehaviour owner)

@@ -44,14 +44,6 @@ namespace UnityEngine
 
         internal static IEnumerable<Component> AllComponents() { return components.Where(c => !c.destroyed && !c.gameObject.IsAsset).ToList(); }
 
-        /// <summary>A new prefab: an asset object tree that Instantiate copies and that never runs itself.</summary>
-        public static GameObject Prefab(string name)
-        {
-            var go = new GameObject(name);
-            go.isPrefabRoot = true;
-            return go;
-        }
-
         internal static int RootIndex(Transform t)
         {
             return gameObjects.Where(g => !g.destroyed && g.transform.parent == null && g.sceneData == t.gameObject.sceneData).ToList().IndexOf(t.gameObject);
@@ -207,7 +199,7 @@ namespace UnityEngine
             try
             {
                 object r = m.Invoke(c, ps.Length == 1 ? new[] { arg } : null);
-                if (r is System.Collections.IEnumerator e && c is MonoBehaviour mb) Coroutines.Start(mb, e, null);
+                if (r is System.Collections.IEnumerator e && c is MonoBehaviour mb) Coroutines.Start(mb, e);
             }
             catch (TargetInvocationException ex) { Report(ex.InnerException ?? ex, c, name); }
             return true;
@@ -228,11 +220,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour mb, string method)
         {
             invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Any(i => i.target == (object)mb && (method == null || i.method == method));
         }
 
         // ---- the frame ----

@@ -50,8 +50,6 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
-        public Scene scene { get { return new Scene(transform.root.gameObject.sceneData); } }
-
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
@@ -79,8 +77,6 @@ namespace UnityEngine
             if (data == null) return;
             sceneData = data;
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         // ---- components ----
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -138,25 +134,13 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string typeName)
-        {
-            foreach (Component c in components) if (!c.destroyed && c.GetType().Name == typeName) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>() { return Own(typeof(T)).Cast<T>().ToArray(); }
-
-        public Component[] GetComponents(Type type) { return Own(type).ToArray(); }
-
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Own(typeof(T)).Cast<T>()); }
 
         internal IEnumerable<Component> Own(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToList(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive) { return InChildren(type, includeInactive).FirstOrDefault(); }
 
@@ -190,8 +174,6 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
 
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
-
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             for (Transform t = transform; t != null; t = t.parent)
@@ -203,21 +185,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) result.AddRange(t.gameObject.Own(typeof(T)).Cast<T>());
-            return result.ToArray();
-        }
-
-        // ---- messages ----
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
@@ -226,11 +193,6 @@ namespace UnityEngine
                 if (!c.destroyed && EngineLoop.Call(c, methodName, value)) any = true;
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in InChildren(typeof(Transform), false).Cast<Transform>()) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
 
         // ---- find ----
@@ -260,10 +222,5 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
     }
 }

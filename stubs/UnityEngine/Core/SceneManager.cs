@@ -8,11 +8,9 @@ namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        internal Action activate;
         public bool allowSceneActivation { get; set; } = true;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal void Finish()
@@ -45,9 +43,7 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data?.name; } }
         public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public int handle { get { return data != null ? data.handle : 0; } }
         public bool IsValid() { return data != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -90,34 +86,19 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount { get { return loaded.Count; } }
 
-        public static int sceneCountInBuildSettings { get { return buildList.Count; } }
-
         public static Scene GetActiveScene()
         {
             if (active == null) active = NewScene("Untitled", -1);
             return new Scene(active);
         }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.data == null || !scene.data.loaded) return false;
-            SceneData old = active;
-            active = scene.data;
-            activeSceneChanged?.Invoke(new Scene(old), scene);
-            return true;
-        }
-
         public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
 
         public static Scene GetSceneByName(string name) { return new Scene(loaded.FirstOrDefault(s => s.name == name)); }
 
-        public static Scene GetSceneByBuildIndex(int index) { return new Scene(loaded.FirstOrDefault(s => s.buildIndex == index)); }
-
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 
         public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName), LoadSceneMode.Single); }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(IndexOf(sceneName), mode); }
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
@@ -125,19 +106,11 @@ namespace UnityEngine.SceneManagement
             if (op != null) op.progress = 0.9f;
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(sceneBuildIndex, LoadSceneMode.Single); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(IndexOf(sceneName), LoadSceneMode.Single); }
-
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(sceneBuildIndex, mode); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(IndexOf(sceneName), mode); }
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Unload(loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex)); }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return Unload(loaded.FirstOrDefault(s => s.name == sceneName)); }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return Unload(scene.data); }
 
         static int IndexOf(string name)
         {
@@ -183,7 +156,6 @@ namespace UnityEngine.SceneManagement
             {
                 SceneData old = active;
                 active = d;
-                Time.levelLoadTime = Time.time;
                 activeSceneChanged?.Invoke(new Scene(old), new Scene(d));
             }
             SceneData outer = building;

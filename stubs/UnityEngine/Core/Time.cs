@@ -19,10 +19,7 @@ namespace UnityEngine
             get { return fixedDelta; }
             set { fixedDelta = value < 0.0001f ? 0.0001f : value; }
         }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static int frameCount { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        internal static float levelLoadTime;
 
         public static float timeScale
         {
@@ -33,10 +30,6 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : scaledDelta; } }
 
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
-
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-
-        public static float smoothDeltaTime { get { return deltaTime; } }
 
         internal static void Advance(float dt)
         {
@@ -59,7 +52,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = unscaledTime = realtimeSinceStartup = fixedTime = levelLoadTime = 0f;
+            time = unscaledTime = realtimeSinceStartup = fixedTime = 0f;
             scaledDelta = unscaledDelta = 0f;
             scale = 1f;
             fixedDeltaTime = 0.02f;

@@ -67,14 +67,6 @@ namespace UnityEngine
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true;
-            return false;
-        }
-
-        public void DetachChildren() { foreach (Transform c in new List<Transform>(children)) c.SetParent(null); }
-
         public Transform Find(string n)
         {
             Transform t = this;
@@ -155,8 +147,6 @@ namespace UnityEngine
             return parentTransform != null ? parentTransform.TransformPoint(q) : q;
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 q = parentTransform != null ? parentTransform.InverseTransformPoint(p) : p;
@@ -166,21 +156,11 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-        public Vector3 InverseTransformDirection(Vector3 d) { return Inverse(rotation) * d; }
-
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-
-        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
-
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public void Rotate(Vector3 eulers) { _localRotation = _localRotation * Quaternion.Euler(eulers); }
 
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 axis, float angle) { rotation = rotation * Quaternion.AngleAxis(angle, axis); }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -188,10 +168,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-
-        public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up); }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         internal static Quaternion Inverse(Quaternion q)
         {
@@ -206,7 +182,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         [SerializeField] Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField] Vector2 _anchorMax = new Vector2(0.5f, 0.5f);

@@ -38,12 +38,6 @@ namespace UnityEngine.EventSystems
             get { return selected; }
         }
 
-        // True while a selection change is calling its select/deselect handlers.
-        public bool alreadySelecting
-        {
-            get { return selecting; }
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();

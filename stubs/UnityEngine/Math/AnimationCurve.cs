@@ -57,8 +57,6 @@ namespace UnityEngine
             }
         }
 
-        public int length { get { return Keys.Length; } }
-
         Keyframe[] Keys { get { return _keys ?? (_keys = new Keyframe[0]); } }
 
         /// <summary>

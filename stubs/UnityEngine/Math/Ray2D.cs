@@ -6,12 +6,6 @@ namespace UnityEngine
         Vector2 _origin;
         Vector2 _direction;
 
-        public Ray2D(Vector2 origin, Vector2 direction)
-        {
-            _origin = origin;
-            _direction = direction.normalized;
-        }
-
         public Vector2 origin { get { return _origin; } set { _origin = value; } }
         public Vector2 direction { get { return _direction; } set { _direction = value.normalized; } }
     }

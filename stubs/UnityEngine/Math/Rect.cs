@@ -34,12 +34,6 @@ namespace UnityEngine
         public float width { get { return _width; } set { _width = value; } }
         public float height { get { return _height; } set { _height = value; } }
 
-        public Vector2 position
-        {
-            get { return new Vector2(_xMin, _yMin); }
-            set { _xMin = value.x; _yMin = value.y; }
-        }
-
         public Vector2 size
         {
             get { return new Vector2(_width, _height); }
@@ -88,16 +82,6 @@ namespace UnityEngine
         {
             get { return new Vector2(xMax, yMax); }
             set { xMax = value.x; yMax = value.y; }
-        }
-
-        public static bool operator ==(Rect a, Rect b)
-        {
-            return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
-        }
-
-        public static bool operator !=(Rect a, Rect b)
-        {
-            return !(a == b);
         }
 
         public bool Equals(Rect other) { return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height); }

@@ -14,7 +14,6 @@ namespace UnityEngine
         Belarusian,
         Bulgarian,
         Catalan,
-        Chinese,
         Czech,
         Danish,
         Dutch,

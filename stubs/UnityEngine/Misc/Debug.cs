@@ -8,10 +8,8 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
-        Log = 3,
-        Exception = 4
+        Log = 3
     }
 
     public interface ILogger

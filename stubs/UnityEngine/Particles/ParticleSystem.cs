@@ -31,7 +31,6 @@ namespace UnityEngine
         [SerializeField] float _duration = 5f;
         [SerializeField] bool _loop = true;
         [SerializeField] MinMaxCurve _startLifetime = new MinMaxCurve(5f);
-        [SerializeField] bool _emissionEnabled = true;
         [SerializeField] MinMaxCurve _rateOverTime = new MinMaxCurve(10f);
         [SerializeField] MinMaxCurve _rateOverDistance = new MinMaxCurve(0f);
 
@@ -216,18 +215,6 @@ namespace UnityEngine
                 set { system._playOnAwake = value; }
             }
 
-            public float duration
-            {
-                get { return system._duration; }
-                set { system._duration = value; }
-            }
-
-            public bool loop
-            {
-                get { return system._loop; }
-                set { system._loop = value; }
-            }
-
             public MinMaxCurve startLifetime
             {
                 get { return system._startLifetime; }
@@ -243,12 +230,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem system)
             {
                 this.system = system;
-            }
-
-            public bool enabled
-            {
-                get { return system._emissionEnabled; }
-                set { system._emissionEnabled = value; }
             }
 
             public MinMaxCurve rateOverTime

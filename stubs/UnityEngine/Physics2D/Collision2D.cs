@@ -22,29 +22,5 @@ namespace UnityEngine
         public Rigidbody2D rigidbody { get; private set; }
         public Rigidbody2D otherRigidbody { get; private set; }
         public Vector2 relativeVelocity { get; private set; }
-
-        /// <summary>
-        /// The other side's body object when it has a body, else its collider's object.
-        /// </summary>
-        public GameObject gameObject
-        {
-            get
-            {
-                if (rigidbody != null)
-                {
-                    return rigidbody.gameObject;
-                }
-                return collider != null ? collider.gameObject : null;
-            }
-        }
-
-        public Transform transform
-        {
-            get
-            {
-                GameObject g = gameObject;
-                return g != null ? g.transform : null;
-            }
-        }
     }
 }

@@ -12,18 +12,11 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static Vector2 gravity
         {
             get { return Physics2DWorld.Gravity; }
             set { Physics2DWorld.Gravity = value; }
-        }
-
-        public static bool queriesHitTriggers
-        {
-            get { return Physics2DWorld.QueriesHitTriggers; }
-            set { Physics2DWorld.QueriesHitTriggers = value; }
         }
 
         /// <summary>

@@ -32,20 +32,5 @@ namespace UnityEngine
         {
             get { return _collider; }
         }
-
-        public Transform transform
-        {
-            get { return _collider != null ? _collider.transform : null; }
-        }
-
-        public Rigidbody2D rigidbody
-        {
-            get { return _collider != null ? _collider.attachedRigidbody : null; }
-        }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit._collider != null;
-        }
     }
 }

@@ -74,22 +74,10 @@ namespace UnityEngine
             set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         }
 
-        public float mass
-        {
-            get { return _mass; }
-            set { _mass = Math.Max(value, 0.0001f); }
-        }
-
         public float drag
         {
             get { return _drag; }
             set { _drag = Math.Max(value, 0); }
-        }
-
-        public float angularDrag
-        {
-            get { return _angularDrag; }
-            set { _angularDrag = Math.Max(value, 0); }
         }
 
         public float gravityScale

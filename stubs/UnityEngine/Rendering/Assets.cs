@@ -15,12 +15,6 @@ namespace UnityEngine
             this.name = name;
         }
 
-        public Sprite(string name, Rect rect)
-        {
-            this.name = name;
-            pixelRect = rect;
-        }
-
         public Rect rect { get { return pixelRect; } }
     }
 
@@ -29,34 +23,10 @@ namespace UnityEngine
         public Font()
         {
         }
-
-        public Font(string name)
-        {
-            this.name = name;
-        }
     }
 
     public class TextAsset : Object
     {
-        readonly byte[] data;
-
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            data = System.Text.Encoding.UTF8.GetBytes(text ?? "");
-        }
-
-        public TextAsset(byte[] bytes)
-        {
-            data = bytes ?? new byte[0];
-        }
-
-        public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
-
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
     }
 
     public class Mesh : Object

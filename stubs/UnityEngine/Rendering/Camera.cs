@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         static readonly List<Camera> all = new List<Camera>();
 
-        [SerializeField] bool _orthographic = true;
         [SerializeField] float _orthographicSize = 5f;
         [SerializeField] Color _backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 
@@ -42,12 +41,6 @@ namespace UnityEngine
                 }
                 return any;
             }
-        }
-
-        public bool orthographic
-        {
-            get { return _orthographic; }
-            set { _orthographic = value; }
         }
 
         /// <summary>Half the height of the view in world units.</summary>

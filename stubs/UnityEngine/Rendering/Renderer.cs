@@ -33,8 +33,6 @@ namespace UnityEngine
             set { _enabled = value; }
         }
 
-        public bool isVisible { get { return visible; } }
-
         static void UpdateVisibility()
         {
             Camera cam = Camera.main;
@@ -58,8 +56,6 @@ namespace UnityEngine
     {
         [SerializeField] Sprite _sprite;
         [SerializeField] Color _color = Color.white;
-        [SerializeField] bool _flipX;
-        [SerializeField] bool _flipY;
 
         public Sprite sprite
         {
@@ -71,18 +67,6 @@ namespace UnityEngine
         {
             get { return _color; }
             set { _color = value; }
-        }
-
-        public bool flipX
-        {
-            get { return _flipX; }
-            set { _flipX = value; }
-        }
-
-        public bool flipY
-        {
-            get { return _flipY; }
-            set { _flipY = value; }
         }
     }
 }

@@ -14,12 +14,6 @@ namespace UnityEngine.UI
             set { _interactable = value; }
         }
 
-        public Graphic targetGraphic
-        {
-            get { return _targetGraphic; }
-            set { _targetGraphic = value; }
-        }
-
         public Image image
         {
             get { return _targetGraphic as Image; }
@@ -53,17 +47,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        // Makes this the current selection of the event system.
-        public virtual void Select()
-        {
-            EventSystem system = EventSystem.current;
-            if (system == null || system.alreadySelecting)
-            {
-                return;
-            }
-            system.SetSelectedGameObject(gameObject);
         }
 
         // A press on an interactable control selects it.
