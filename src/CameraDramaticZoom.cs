@@ -41,11 +41,6 @@ public class CameraDramaticZoom
         }
     }
 
-    public float Weight
-    {
-        get { return weight; }
-    }
-
     public void ZoomIn()
     {
         TweenWeight(1f, parameters.zoomInDuration, parameters.zoomInEase, null);

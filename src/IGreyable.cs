@@ -3,5 +3,4 @@
 /// </summary>
 public interface IGreyable
 {
-    void SetGrayed(bool grayed);
 }

@@ -3,6 +3,4 @@
 /// </summary>
 public interface IMovementRotation
 {
-    void DoTheMovement();
-    void ReturnToOriginalPosition();
 }

@@ -3,9 +3,4 @@
 /// </summary>
 public interface ISwitchable
 {
-    void TurnOn();
-    void TurnOff();
-    void TurnOnImmediate();
-    void TurnOffImmediate();
-    void Switch();
 }

@@ -6,16 +6,11 @@ using UnityEngine.UI;
 /// </summary>
 public class SelectableGroup : MonoBehaviour
 {
-    public Selectable firstSelectable;
-
     /// <summary>
-    /// The chosen firstSelectable, or else the first interactable selectable among the active
-    /// children.
+    /// The first interactable selectable among the active children.
     /// </summary>
     public virtual Selectable GetFirstSelectable()
     {
-        if (firstSelectable != null)
-            return firstSelectable;
         foreach (Selectable s in GetComponentsInChildren<Selectable>())
         {
             if (s.interactable)

@@ -7,7 +7,5 @@ public enum SpawnID
     None,
     Camp,
     Door1,
-    Door2,
-    Door3,
-    Door4
+    Door2
 }

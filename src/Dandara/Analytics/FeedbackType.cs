@@ -6,10 +6,7 @@ namespace Dandara.Analytics
     public enum FeedbackType
     {
         Liked,
-        Disliked,
         TooHard,
-        TooEasy,
-        Lost,
         Bug
     }
 }

@@ -5,6 +5,5 @@ namespace Dandara.Analytics
     /// </summary>
     public interface IAnalyticsInfoView
     {
-        void GUI();
     }
 }

@@ -15,18 +15,6 @@ namespace Dandara.Movement
         public Vector2 vel;
         public bool addToGlobalMovementPool;
 
-        public Vector2 Velocity
-        {
-            get
-            {
-                return vel;
-            }
-            set
-            {
-                vel = value;
-            }
-        }
-
         public static void AddToGlobal(IConstantMovement movement)
         {
             if (movement != null && !global.Contains(movement))
@@ -38,17 +26,6 @@ namespace Dandara.Movement
         public static void RemoveFromGlobal(IConstantMovement movement)
         {
             global.Remove(movement);
-        }
-
-        /// <summary>
-        /// Gives every mover in the global pool the same velocity.
-        /// </summary>
-        public static void SetGlobalVelocity(Vector2 velocity)
-        {
-            foreach (IConstantMovement movement in global.ToArray())
-            {
-                movement.Velocity = velocity;
-            }
         }
 
         private void OnEnable()

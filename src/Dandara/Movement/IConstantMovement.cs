@@ -1,12 +1,9 @@
-using UnityEngine;
-
 namespace Dandara.Movement
 {
     /// <summary>
-    /// Something that moves (or makes things move) at a constant velocity that can be read and set.
+    /// Something that moves (or makes things move) at a constant velocity.
     /// </summary>
     public interface IConstantMovement
     {
-        Vector2 Velocity { get; set; }
     }
 }
