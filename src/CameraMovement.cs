@@ -16,6 +16,8 @@ public class CameraMovement : MonoBehaviour
     /// </summary>
     public interface ICameraShake
     {
+        bool IsConstantShake();
+        Vector3 GetStrength();
     }
 
     public delegate void DelCameraMove(Vector3 movement);

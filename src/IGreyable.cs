@@ -3,4 +3,5 @@
 /// </summary>
 public interface IGreyable
 {
+    void SetGrayed(bool grayed);
 }

@@ -3,4 +3,6 @@
 /// </summary>
 public interface IMovementRotation
 {
+    void DoTheMovement();
+    void ReturnToOriginalPosition();
 }

@@ -3,4 +3,9 @@
 /// </summary>
 public interface ISwitchable
 {
+    void TurnOn();
+    void TurnOff();
+    void TurnOnImmediate();
+    void TurnOffImmediate();
+    void Switch();
 }

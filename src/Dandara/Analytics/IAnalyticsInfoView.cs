@@ -5,5 +5,6 @@ namespace Dandara.Analytics
     /// </summary>
     public interface IAnalyticsInfoView
     {
+        void GUI();
     }
 }

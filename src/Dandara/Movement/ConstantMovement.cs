@@ -15,6 +15,18 @@ namespace Dandara.Movement
         public Vector2 vel;
         public bool addToGlobalMovementPool;
 
+        public Vector2 Velocity
+        {
+            get
+            {
+                return vel;
+            }
+            set
+            {
+                vel = value;
+            }
+        }
+
         public static void AddToGlobal(IConstantMovement movement)
         {
             if (movement != null && !global.Contains(movement))

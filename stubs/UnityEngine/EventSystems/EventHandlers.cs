@@ -22,10 +22,12 @@ namespace UnityEngine.EventSystems
 
     public interface IDragHandler : IEventSystemHandler
     {
+        void OnDrag(PointerEventData eventData);
     }
 
     public interface IPointerEnterHandler : IEventSystemHandler
     {
+        void OnPointerEnter(PointerEventData eventData);
     }
 
     public interface ISelectHandler : IEventSystemHandler
