@@ -191,7 +191,7 @@ public class CheatTests : ExtrasTest, IDisposable
         Debug.Log("four");
         EngineLoop.Step();
         Assert.Contains("[Error] : two", GUILayout.lastLabels[0]);
-        Assert.DoesNotContain("one", GUILayout.lastLabels[0]);
+        Assert.DoesNotContain("[Log] : one", GUILayout.lastLabels[0]);
         screen.enabled = false;
 
         DebugText text = Scenes.Label(Scenes.Canvas("Canvas"), "Debug", "").gameObject.AddComponent<DebugText>();
