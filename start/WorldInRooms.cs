@@ -6,9 +6,9 @@ using UnityEngine;
 /// Game: the player carries a CameraTriggerDetector, so camera zones hear it.
 /// Room2 (floor top y=0, ceiling y=Height, walls x=±HalfWidth; the player arrives on the floor at x=-5):
 /// a Seesaw at (0,5), a block that tilts when jumped on or off and turns a quarter round on a push near its ends;
-/// a Lift at (7,2) that rises 5 while stood on and comes back when left; a Brittle ledge at (-6.5,7) that breaks a
-/// second after it is stepped on (riders are knocked off, debris falls); and a CameraZone over the right third of the
-/// room that brings the camera closer.
+/// a Lift at (7,2.3), clear of a player standing under it, that rises 5 while stood on and comes back when left; a
+/// Brittle ledge at (-6.5,7) that breaks a second after it is stepped on (riders are knocked off, debris falls); and a
+/// CameraZone over the right third of the room that brings the camera closer.
 /// </summary>
 public static partial class Scenes
 {
@@ -34,7 +34,7 @@ public static partial class Scenes
         turn.events.whileTweeningRotate.objects = new[] { Hidden(seesaw.transform, "Turning") };
 
         // The lift: up while someone stands on it, down when left.
-        Platform lift = Surface(room, "Lift", new Vector2(7f, 2f), new Vector2(2f, 0.6f));
+        Platform lift = Surface(room, "Lift", new Vector2(7f, 2.3f), new Vector2(2f, 0.6f));
         MovementRotation rise = lift.gameObject.AddComponent<MovementRotation>();
         rise.destinationPos = new Vector3(0f, 5f, 0f);
         rise.addWithBeginning = true;

@@ -222,6 +222,23 @@ public class PlayerMovementTests : PlayerTest
     }
 
     [Fact]
+    public void AHitAtTakeOffDriftsBackIntoTheFloorItStandsOnAndStopsThere()
+    {
+        Arrive();
+        AimAt(5f, 10f);
+        Hold(RewiredConsts.Action.JUMP, true);
+        Assert.True(jumper.IsMoving());
+        Vector3 hitAt = player.transform.position;               // a corner still in the floor, facing the jump
+        player.Health.Change(1, HealthEffectType.DamageExplosion);
+        Hold(RewiredConsts.Action.JUMP, false);
+        Stick(0f, 0f);
+        EngineLoop.Run(2f);
+        Assert.False(player.GetComponent<Rigidbody2D>().isKinematic);
+        Near(hitAt, player.transform.position, 0.05f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void DamageKindsAndLostGroundKnockOffHealsDoNotAndATeleportGrounds()
     {
         Arrive();

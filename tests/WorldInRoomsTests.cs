@@ -56,19 +56,19 @@ public class WorldInRoomsTests : WorldTest
         Transform brittle = GameObject.Find("Room2/Brittle").transform;
         GameObject cracks = GameObject.Find("Room2/Brittle/Cracks");
 
-        Jump(0.98f, 0.18f);                              // onto the lift: it rises with the player, in the camera zone
+        Jump(0.98f, 0.2f);                               // onto the lift: it rises with the player, in the camera zone
         Assert.Same(lift, player.transform.parent);
         Assert.InRange(lift.position.y, 6f, 7f);
         Near(6f * 1.0296296f, view.orthographicSize, 0.15f);
         Jump(-0.5f, -0.86f, 2.5f);                       // down to the floor: the lift goes back, the view widens
         Assert.Equal("Floor", player.transform.parent.name);
-        Near(new Vector3(7, 2), lift.position);
+        Near(new Vector3(7, 2.3f), lift.position);
         Near(wide, view.orthographicSize, 0.05f);
 
         Jump(0.1f, 1f);                                  // onto an end of the seesaw: it turns a quarter with the player
         Assert.Same(seesaw, player.transform.parent);
         Near(90f, Angle(seesaw), 0.5f);
-        Near(new Vector3(0.3f, 6.72f), player.transform.position, 0.1f);
+        Near(new Vector3(0.3f, 6.59f), player.transform.position, 0.1f);
 
         Jump(0.3f, 0.95f);                               // to the ceiling, then onto the brittle ledge
         Jump(-0.95f, -0.3f, 0.5f);

@@ -150,10 +150,11 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves a dynamic body to its new pose unless that makes one of its solid colliders
-        /// overlap a static solid it did not overlap before. Then the body goes as far as it can
-        /// along the move (bisection, rotation kept), slides along x and/or y with the rest, and
-        /// loses the velocity along each blocked axis. No bounce and no push-out; other bodies
-        /// are passed through.
+        /// overlap a static solid it did not overlap before, or brings it nearer the centre of one
+        /// it already overlaps (it may leave that one, never go deeper). Then the body goes as far
+        /// as it can along the move (bisection, rotation kept), slides along x and/or y with the
+        /// rest, and loses the velocity along each blocked axis. No bounce and no push-out; other
+        /// bodies are passed through.
         /// </summary>
         public static void MoveDynamic(Rigidbody2D body, Vector2 fromPosition, float fromRotation, Vector2 toPosition, float toRotation)
         {
@@ -163,13 +164,13 @@ namespace UnityEngine
                 body.SetPose(toPosition, toRotation);
                 return;
             }
-            HashSet<Collider2D> before = new HashSet<Collider2D>();
+            Dictionary<(Collider2D, Collider2D), float> before = new Dictionary<(Collider2D, Collider2D), float>();
             foreach (var hit in Overlapping(own))
             {
-                before.Add(hit.Item2);
+                before[(hit.Item1, hit.Item2)] = hit.Item3;
             }
             body.SetPose(toPosition, toRotation);
-            List<(Collider2D, Collider2D)> hits = Overlapping(own, before);
+            var hits = Overlapping(own, before);
             if (hits.Count == 0)
             {
                 return;
@@ -212,9 +213,11 @@ namespace UnityEngine
             body.StopAxes(stopX, stopY);
         }
 
-        private static List<(Collider2D, Collider2D)> Overlapping(List<Collider2D> own, HashSet<Collider2D> except = null)
+        // Each overlapping pair with the squared distance between the shapes' centres; a pair in
+        // before counts only when that distance has shrunk.
+        private static List<(Collider2D, Collider2D, float)> Overlapping(List<Collider2D> own, Dictionary<(Collider2D, Collider2D), float> before = null)
         {
-            List<(Collider2D, Collider2D)> result = new List<(Collider2D, Collider2D)>();
+            List<(Collider2D, Collider2D, float)> result = new List<(Collider2D, Collider2D, float)>();
             foreach (Collider2D c in own)
             {
                 Shape2D shape = c.GetWorldShape();
@@ -224,9 +227,10 @@ namespace UnityEngine
                 }
                 foreach (ColliderShape solid in staticSolids)
                 {
-                    if ((except == null || !except.Contains(solid.Collider)) && shape.Overlaps(solid.Shape))
+                    float gap = Shape2D.SqrDistance(shape.Center, solid.Shape.Center), was;
+                    if (shape.Overlaps(solid.Shape) && (before == null || !before.TryGetValue((c, solid.Collider), out was) || gap < was))
                     {
-                        result.Add((c, solid.Collider));
+                        result.Add((c, solid.Collider, gap));
                     }
                 }
             }
