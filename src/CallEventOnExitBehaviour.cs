@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// This <see cref="CallEventOutside"/> calls the action OnEnter only.
+/// This <see cref="CallEventOutside"/> calls the action OnExit only.
 /// </summary>
 public class CallEventOnExitBehaviour : CallEventOutside {
 
@@ -9,6 +9,6 @@ public class CallEventOnExitBehaviour : CallEventOutside {
     /// Fires each time the animator leaves the state this behaviour is attached to.
     /// </summary>
     public override void OnStateExit (Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-        CallEvent (AnimatorStateEvent.OnEnter);
+        CallEvent (AnimatorStateEvent.OnExit);
     }
 }

@@ -32,14 +32,14 @@ public class CheckStateBehaviour : StateMachineBehaviour {
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
         if (eventHandlers.ContainsKey(stateInfo.shortNameHash)) {
-            foreach (var h in eventHandlers[stateInfo.shortNameHash]) {
+            foreach (var h in eventHandlers[stateInfo.shortNameHash].ToArray()) {
                 h.Invoke(AnimatorStateEvent.OnEnter);
             }
         }
     }
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
         if (eventHandlers.ContainsKey(stateInfo.shortNameHash)) {
-            foreach (var h in eventHandlers[stateInfo.shortNameHash]) {
+            foreach (var h in eventHandlers[stateInfo.shortNameHash].ToArray()) {
                 h.Invoke(AnimatorStateEvent.OnExit);
             }
         }

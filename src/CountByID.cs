@@ -78,6 +78,9 @@ public class CountByID : MonoBehaviour {
             Unsign();
         }
         _id = id;
-        Sign();
+        // An inactive object is counted by OnEnable once it is enabled.
+        if (isActiveAndEnabled) {
+            Sign();
+        }
     }
 }

@@ -114,10 +114,9 @@ public class GameManager : PersistentSingleton<GameManager>
         {
             float unscaledDeltaTime = Time.unscaledDeltaTime;
 
-            // Time.deltaTime / Time.deltaTime is 1, so this skips frames longer than 5 real
-            // seconds, such as a hitch or a return from background; if deltaTime is 0 the limit is
-            // NaN, the test is false and that frame is not counted.
-            if(unscaledDeltaTime <= Time.deltaTime / Time.deltaTime * 5f)
+            // Skips frames longer than 5 real seconds, such as a hitch or a return from
+            // background; a time scale of 0 still counts.
+            if(unscaledDeltaTime <= 5f)
             {
                 _gameState.playedTime += unscaledDeltaTime;
             }
@@ -550,12 +549,10 @@ public class GameManager : PersistentSingleton<GameManager>
                                                     x => Time.timeScale = x,
                                                     timeScale,
                                                     timeToAchieveTimeScale));
-            // The target is read now, from the current scale, not the new one; for example, going
-            // from 1 to 0.5 over 1 second ends fixedDeltaTime at 1 × the original step while
-            // timeScale reaches 0.5.
+            // fixedDeltaTime follows timeScale to the new scale's step.
             _timeScaleSequence.Join(DOTween.To(() => Time.fixedDeltaTime,
                                                     x => Time.fixedDeltaTime = x,
-                                                    Time.timeScale * _originalFixedDeltaTime,
+                                                    timeScale * _originalFixedDeltaTime,
                                                     timeToAchieveTimeScale));
         }
     }

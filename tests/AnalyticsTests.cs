@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 using System.Threading;
@@ -173,6 +174,19 @@ public class AnalyticsTests : ExtrasTest, IDisposable
         Assert.Equal(0.25f, rect.sizeDelta.y, 4);
         Assert.Equal(new Color(1f, 0.5f, 0.5f), arrow.GetComponent<Image>().color);
         Assert.Equal("Room1 -> Room2", arrow.name);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // comma decimals here; the server's stay dots
+        try
+        {
+            room.SetRoomInfo(new RoomInfoReturn { room = "Room2", avg_health_diff = "2.5" });
+            Assert.Equal(new Color(1f, 0.25f, 0.25f), room.GetComponent<Image>().color);
+            arrow.SetTransitionInfo(new TransitionInfoReturn { pre_room = "Room1", pos_room = "Room2", user_count = "30", avg_health = "1.5" }, totals, map);
+            Assert.Equal(new Color(1f, 0.5f, 0.5f), arrow.GetComponent<Image>().color);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
 
         AnalyticsTransitionView quit = Scenes.UI<Image>(null, "Quit").gameObject.AddComponent<AnalyticsTransitionView>();
         quit.SetTransitionInfo(new TransitionInfoReturn { pre_room = "Room1", pos_room = "quit", user_count = "60", avg_health = "3" }, totals, map);

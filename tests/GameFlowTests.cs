@@ -294,6 +294,7 @@ public class GameFlowTests : GameTest
         Assert.InRange(Time.timeScale, 0.51f, 0.99f);
         EngineLoop.Run(2f);
         Assert.Equal(0.5f, Time.timeScale, 3);
+        Assert.Equal(0.01f, Time.fixedDeltaTime, 4);     // the physics step follows to the new scale
 
         Manager.Pause();
         Manager.Pause();

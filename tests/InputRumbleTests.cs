@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using Dandara.Input;
 using Dandara.Rumble;
 using Rewired;
@@ -138,8 +139,9 @@ public class InputRumbleTests : ExtrasTest
             RumbleSource.PositionalData data = source.PositionData;
             Assert.Equal(0.25f, data.GetDistanceFactor(3f, 0f), 4);
             Assert.Equal(0f, data.GetDistanceFactor(5f, 0f));
-            data.arc = 90f;
-            Assert.Equal(0f, data.GetDistanceFactor(1f, 45f));
+            data.arc = 90f;                              // within 90 degrees of up: full; beyond: none
+            Assert.Equal(1f, data.GetDistanceFactor(1f, 0f));
+            Assert.Equal(0f, data.GetDistanceFactor(1f, 135f));
             source.transform.position = new Vector3(3f, 4f, 0f);
             Assert.Equal(new Vector3(3f, 4f, 0f), source.GetDistance(new GameObject("Origin").transform));
             Assert.NotNull(Make<RumbleListenerValueGetter>("Pad").GetComponent<RumbleListener>());
@@ -149,5 +151,27 @@ public class InputRumbleTests : ExtrasTest
             RumbleSource.OnAddRumbleSource -= added;
             RumbleSource.OnRemoveRumbleSource -= removed;
         }
+    }
+
+    [Fact]
+    public void ThreadSafeRandomDrawsOnAnotherThreadWithoutTheEngineRandom()
+    {
+        T OnWorker<T>(System.Func<T> draw)
+        {
+            T result = default(T);
+            System.Exception error = null;
+            Thread worker = new Thread(() => { try { result = draw(); } catch (System.Exception e) { error = e; } });
+            worker.Start();
+            worker.Join();
+            Assert.Null(error);
+            return result;
+        }
+        EngineLoop.Reset();
+        float first = UnityEngine.Random.value;
+        EngineLoop.Reset();
+        ThreadSafeRandom random = new ThreadSafeRandom();   // made on this thread, drawn from others
+        Assert.True(OnWorker(random.Next) >= 0);
+        Assert.InRange(OnWorker(() => random.Range(2f, 4f)), 2f, 4f);
+        Assert.Equal(first, UnityEngine.Random.value);     // the engine's main-thread random is left alone
     }
 }

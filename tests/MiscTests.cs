@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Xunit;
 
 /// <summary>
 /// Base of the glossary, input, rumble, analytics and cheat tests: builds pieces the way a scene holds them.
@@ -30,5 +31,22 @@ public abstract class ExtrasTest : GameTest
             manager.powerups.AddRange(powerups);
         });
         return manager;
+    }
+}
+
+public class MiscTests : WorldTest
+{
+    [Fact]
+    public void CountByIDCountsAnInactiveObjectOnlyOnceItIsEnabled()
+    {
+        GameObject spark = null;
+        EngineLoop.Build(() => spark = Prefab("Spark"));
+        CountByID.CountThisObject(spark, "MiscTests.Spark");     // pooled, not yet active
+        Assert.Equal(0, CountByID.QuantityOfObjects("MiscTests.Spark"));
+        spark.transform.parent.gameObject.SetActive(true);
+        Assert.Equal(1, CountByID.QuantityOfObjects("MiscTests.Spark"));
+        spark.SetActive(false);
+        Assert.Equal(0, CountByID.QuantityOfObjects("MiscTests.Spark"));
+        NoErrors();
     }
 }

@@ -244,6 +244,21 @@ public class SaveTests : MainMenuTest
     }
 
     [Fact]
+    public void ThePreferencesStoreIsReadyAtOnceOrAfterItsFakeDelay()
+    {
+        FileSystemUnityPlayerPrefs store = new FileSystemUnityPlayerPrefs();
+        store.ReSync();
+        store.Save("Slot1", new byte[] { 1, 2, 3 });
+        Assert.Equal(new byte[] { 1, 2, 3 }, store.Load("Slot1"));
+        FileSystemUnityPlayerPrefs slow = new FileSystemUnityPlayerPrefs(0.5f);
+        slow.ReSync();
+        Assert.Null(slow.Load("Slot1"));
+        EngineLoop.Run(0.6f);
+        Assert.Equal(new byte[] { 1, 2, 3 }, slow.Load("Slot1"));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void SaversRememberTheWorldObjectsOnTheNextVisit()
     {
         FileSystemManager.Init();

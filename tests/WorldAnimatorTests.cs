@@ -38,7 +38,12 @@ public class WorldAnimatorTests : WorldTest
         });
         var states = new List<string>();
         AnimatorStateEventHandler onState = e => states.Add(e.ToString());
+        AnimatorStateEventHandler once = null;
+        once = e => { states.Add("once"); anim.GetBehaviour<CheckStateBehaviour>().RemoveEventListener("On", once); };
+        anim.GetBehaviour<CheckStateBehaviour>().AddEventListener("On", once);   // leaves while being called
         anim.GetBehaviour<CheckStateBehaviour>().AddEventListener("On", onState);
+        var exits = new List<AnimatorStateEvent>();
+        anim.GetBehaviour<CallEventOnExitBehaviour>().AddEventListener(exits.Add);
         Assert.False(light.activeSelf);
 
         anim.SetBool("On", true);
@@ -48,7 +53,8 @@ public class WorldAnimatorTests : WorldTest
         EngineLoop.Step();
         Assert.False(light.activeSelf);
         Assert.Equal(1, leftOn);
-        Assert.Equal(new[] { "OnEnter", "OnExit" }, states);
+        Assert.Equal(new[] { "once", "OnEnter", "OnExit" }, states);
+        Assert.Equal(new[] { AnimatorStateEvent.OnExit }, exits);
 
         anim.GetBehaviour<CheckStateBehaviour>().RemoveEventListener("On", onState);
         feedback.enabled = false;                        // unhooked while disabled
@@ -58,7 +64,7 @@ public class WorldAnimatorTests : WorldTest
         EngineLoop.Step();
         Assert.False(light.activeSelf);
         Assert.Equal(1, leftOn);
-        Assert.Equal(2, states.Count);
+        Assert.Equal(3, states.Count);
         NoErrors();
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -74,15 +75,15 @@ namespace Dandara.Analytics
             switch (_options.roomViewStyle)
             {
                 case RoomViewStyle.MoneyLost:
-                    // The server sends numbers as strings. float.Parse uses the current culture
-                    // and throws on an empty or malformed value.
-                    factor = GetFactor(float.Parse(room_info.avg_money_diff));
+                    // The server sends numbers as dot-decimal strings. float.Parse throws on an
+                    // empty or malformed value.
+                    factor = GetFactor(float.Parse(room_info.avg_money_diff, CultureInfo.InvariantCulture));
                     break;
                 case RoomViewStyle.AmmoLost:
-                    factor = GetFactor(float.Parse(room_info.avg_ammo_diff));
+                    factor = GetFactor(float.Parse(room_info.avg_ammo_diff, CultureInfo.InvariantCulture));
                     break;
                 case RoomViewStyle.HealthLost:
-                    factor = GetFactor(float.Parse(room_info.avg_health_diff));
+                    factor = GetFactor(float.Parse(room_info.avg_health_diff, CultureInfo.InvariantCulture));
                     break;
             }
 

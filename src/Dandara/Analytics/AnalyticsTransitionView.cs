@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Dandara.Analytics
@@ -44,7 +45,7 @@ namespace Dandara.Analytics
 
             // With 30 of 120 users, value is 0.25. A user_count of zero in generalInfo gives
             // infinity or NaN.
-            float value = (float.Parse(transition_info.user_count) / float.Parse(generalInfo.user_count));
+            float value = (float.Parse(transition_info.user_count, CultureInfo.InvariantCulture) / float.Parse(generalInfo.user_count, CultureInfo.InvariantCulture));
 
             if (posRoomName != "quit")
             {
@@ -73,7 +74,7 @@ namespace Dandara.Analytics
 
             _arrow.SetWidth(value);
             // An average health of 3 or more is fully white; lower averages shade toward red.
-            Color col = Color.Lerp(Color.red, Color.white, (float.Parse(transition_info.avg_health) / 3));
+            Color col = Color.Lerp(Color.red, Color.white, (float.Parse(transition_info.avg_health, CultureInfo.InvariantCulture) / 3));
             _arrow.SetColor(col);
         }
     }

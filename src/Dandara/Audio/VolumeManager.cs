@@ -48,8 +48,7 @@ namespace Dandara.Audio {
 		}
 
 		/// <summary>
-		/// If the mixer lacks the parameter, GetFloat overwrites val through the out argument, so
-		/// the default set above is not what gets returned.
+		/// If the mixer lacks the parameter, the default is returned.
 		/// </summary>
 		public float GetSFXVolume() {
 			float val = defaultSFXVolume;
@@ -57,7 +56,7 @@ namespace Dandara.Audio {
 				return DecibelToLinear(val);
 			}
 
-			return val;
+			return defaultSFXVolume;
 		}
 
 		public float GetMusicVolume() {
@@ -66,7 +65,7 @@ namespace Dandara.Audio {
 				return DecibelToLinear(val);
 			}
 
-			return val;
+			return defaultMusicVolume;
 		}
 
 		public void LoadVolume() {

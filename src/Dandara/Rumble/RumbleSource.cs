@@ -18,10 +18,10 @@ namespace Dandara.Rumble {
 
 			public float GetDistanceFactor(float distanceMagnitude, float angleFromUp)
 			{
-				// Outside a full half-circle arc, an angle below the arc gives no rumble at all.
+				// Below a full half-circle arc, an angle beyond the arc gives no rumble at all.
 				if(arc < 180.0f)
 				{
-					if(angleFromUp < arc)
+					if(angleFromUp > arc)
 						return 0.0f;
 				}
 

@@ -28,6 +28,11 @@ namespace Dandara.Rumble
 
         public int Next()
         {
+            // A thread other than the constructing one gets its own generator on first use.
+            if (_local == null)
+            {
+                _local = new Random(GetGlobal());
+            }
             return _local.Next();
         }
 
@@ -50,7 +55,9 @@ namespace Dandara.Rumble
             }
 			else
 			{
-                return UnityEngine.Random.Range(min, max);
+                // The engine's random is main-thread only, so this thread gets its own generator.
+                _local = new Random(GetGlobal());
+                return Range(min, max);
             }
 		}
 

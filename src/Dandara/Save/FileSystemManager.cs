@@ -220,7 +220,7 @@ namespace Dandara.Save
 			{
 				var bf = new BinaryFormatter();
 				bf.Serialize(ws, state);
-				byte[] data = ws.GetBuffer();
+				byte[] data = ws.ToArray();
 				_currentFileSystem.Save(saveName, data);
 
 				if (_backupFileSystem != null && _backupFileSystem.IsReady())

@@ -21,6 +21,10 @@ namespace Dandara.Save
 			{
 				_fakeTime = fakeTime;
 			}
+			else
+			{
+				_isReady = true;
+			}
 		}
 
 		private static string GetDataKey(string fileName)
