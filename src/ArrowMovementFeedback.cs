@@ -228,7 +228,8 @@ public class ArrowMovementFeedback : MonoBehaviour
 	void Knock(float sign)
 	{
 		// Tween To back
-		rotation.BackToRestPosition();
+		if (rotation != null)
+			rotation.BackToRestPosition();
 		shakeOnViolentPositionChange.BackToNatural();
 
 		// Knock it

@@ -28,7 +28,7 @@ public class FakeLineRenderer : MonoBehaviour {
       endOfLine.position = end;
 
 
-    toMakeALine.position = (beginning + end) * 0.5f;
+    toMakeALine.position = beginning;
     // The scale on y is the length in units times pixelToUnitRatio.
     toMakeALine.localScale = new Vector3(1, dif.magnitude * pixelToUnitRatio, 1);
     // The angle is measured from the x axis. Subtracting 90 makes the sprite's up axis point along

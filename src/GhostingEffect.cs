@@ -19,6 +19,10 @@ public class GhostingEffect : MonoBehaviour {
 	/// keep track of how many ghost have been done
 	/// </summary>
 	int ghostCounter;
+	/// <summary>
+	/// the pending call that makes the next ghost
+	/// </summary>
+	Tween nextCreation;
 
 	/// <summary>
 	/// all the ghost in a stack. When it's finished, go back to beggining
@@ -55,6 +59,8 @@ public class GhostingEffect : MonoBehaviour {
 	}
 
 	void OnEnable() {
+		// A call still pending from before a disable is dropped, so only one creation loop runs.
+		nextCreation.Kill();
 		StartGhost();
 	}
 
@@ -82,7 +88,7 @@ public class GhostingEffect : MonoBehaviour {
 
 		// Reschedules itself, so creation repeats every timeBetweenEachCreation seconds until
 		// CanStartNewGhost fails; the loop ends only by disabling this component.
-		DOVirtual.DelayedCall(parameters.timeBetweenEachCreation, StartGhost);
+		nextCreation = DOVirtual.DelayedCall(parameters.timeBetweenEachCreation, StartGhost);
 	}
 
     /// <summary>

@@ -32,8 +32,8 @@ public class LimitedLifetime : MonoBehaviour {
 		timeLeft -= Time.deltaTime;
 
 		if (timeLeft < 0) {
-			// Destroy runs every frame after the time runs out if destroyThisObject is false,
-			// because timeLeft stays negative.
+			// Runs once: an object kept by destroyThisObject false waits for its next enable.
+			timeLeft = float.PositiveInfinity;
 			Destroy();
 		}
 	}

@@ -173,9 +173,8 @@ public class ObjectPoolingManager : PersistentSingleton<ObjectPoolingManager> {
 		private void Activate(VFXPoolNode instance, Transform where, bool follow) {
 			instance.transform.position = where.position;
 			IReusable reusable = instance.Reusable;
-			if (follow) {
-				instance.Follower.Follow(where);
-			}
+			// Without follow a reused node drops the target it followed for an earlier request.
+			instance.Follower.Follow(follow ? where : null);
 			// Skips Play when the reusable component has been destroyed on the Unity side.
 			if (!reusable.Equals(null)) {
 				reusable.MakeItReusable();

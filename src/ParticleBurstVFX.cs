@@ -40,10 +40,10 @@ public class ParticleBurstVFX : ParticleVFX {
             case ParticleSystemCurveMode.Constant:
                 return ParticleSystem.main.startLifetime.constant;
             case ParticleSystemCurveMode.Curve:
-                return GetCurveMax(ParticleSystem.main.startLifetime.curve);
+                return GetCurveMax(ParticleSystem.main.startLifetime.curve) * ParticleSystem.main.startLifetime.curveMultiplier;
             case ParticleSystemCurveMode.TwoCurves:
                 // For two curves only the upper curve is checked, since it bounds the lifetime.
-                return GetCurveMax(ParticleSystem.main.startLifetime.curveMax);
+                return GetCurveMax(ParticleSystem.main.startLifetime.curveMax) * ParticleSystem.main.startLifetime.curveMultiplier;
             case ParticleSystemCurveMode.TwoConstants:
                 return ParticleSystem.main.startLifetime.constantMax;
             default:

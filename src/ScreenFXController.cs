@@ -30,9 +30,8 @@ public class ScreenFXController : MonoBehaviour {
 
     [Button]
     public void Do() {
-        // Checks that GameManager exists but then uses ScreenFXManager, unlike DoInversed which
-        // checks ScreenFXManager itself.
-        if (PersistentSingleton<GameManager>.instance == null) return;
+        // Needs the GameManager, and the ScreenFXManager that it uses.
+        if (PersistentSingleton<GameManager>.instance == null || PersistentSingleton<ScreenFXManager>.instance == null) return;
 
         // A zero or negative duration sets the target colour at once instead of tweening.
         if (duration > 0) {

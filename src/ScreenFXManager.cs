@@ -126,8 +126,8 @@ public class ScreenFXManager : PersistentSingleton<ScreenFXManager> {
     }
 
     public void OverlayFade(float duration, Color to, Ease easing, ScreenOverlayStyle style) {
-        // The starting colour always comes from the full-screen image, whatever style is targeted.
-        Fade(GetImage(style), duration, _environmentFullScreen.color, to, easing, false);
+        // The starting colour is the targeted image's present colour.
+        Fade(GetImage(style), duration, GetImage(style).color, to, easing, false);
     }
 
     public void SetOverlayColor(Color color, ScreenOverlayStyle style) {

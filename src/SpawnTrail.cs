@@ -52,6 +52,7 @@ public class SpawnTrail : MonoBehaviour {
         if (vfxsOnSpawn != null) {
             vfxsOnSpawn.Instantiate(newTrail.transform);
         }
+        OnSpawn.Invoke(index);
 
     }
 }

@@ -128,8 +128,8 @@ public class SpriteVanish : MonoBehaviour {
 
         sequence.OnStart(WhenBeforeVanish);
         sequence.OnComplete(WhenAfterVanish);
-        // The previous sequence is not killed, so starting Vanish during Reappear leaves both
-        // tweens fighting over alpha.
+        // A fade still running is killed, so only the newest one sets alpha and the animators.
+        vanishTween.Kill();
         vanishTween = sequence;
     }
 
@@ -145,6 +145,7 @@ public class SpriteVanish : MonoBehaviour {
 
         sequence.OnStart(WhenBeforeAppear);
         sequence.OnComplete(WhenAfterAppear);
+        vanishTween.Kill();
         vanishTween = sequence;
     }
 

@@ -86,7 +86,8 @@ public class VFXManager : PersistentSingleton<VFXManager>
 	/// </summary>
 	void Start()
 	{
-		// Built in Start, so Play before Start would find the table null.
+		// Built once, here or by a Play that comes before Start.
+		if (vfxs != null) return;
 		vfxs = new Dictionary<VFXType, List<VFXStruct>>();
 
 		foreach (var item in prefabsSetup)
@@ -129,6 +130,9 @@ public class VFXManager : PersistentSingleton<VFXManager>
 	/// <param name="type">El tipo de efecto.</param>
 	public void Play(Vector2 position, VFXType type)
 	{
+		// Built here when an effect is asked for before Start.
+		if (vfxs == null) Start();
+
 		if (type == VFXType.None || !vfxs.ContainsKey(type))
 		{
 			Debug.LogError("What!? Trying to play a type of dying particles that doesn't exist!");

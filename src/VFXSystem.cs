@@ -235,6 +235,9 @@ public class VFXSystem : MonoBehaviour, IReusable
 		{
 			vfx.Stop();
 		}
+		// The timed sequence ends too, so no later entry spawns.
+		StopAllCoroutines();
+		playing = false;
 	}
 
 	/// <summary>

@@ -77,8 +77,8 @@ public class VFXSystemChildren : MonoBehaviour,  IReusable
 
 	IEnumerator PlayRoutine()
 	{
-		// With loop off nothing plays and OnFinish fires at once; with loop on it runs until Stop.
-		while(loop)
+		// With loop off the children play once and OnFinish fires; with loop on it runs until Stop.
+		do
 		{
 			foreach (var child in list)
 			{
@@ -94,7 +94,10 @@ public class VFXSystemChildren : MonoBehaviour,  IReusable
 
 				child.Play();
 			}
-		}
+
+			// A pass with no child left still waits a frame, so a loop cannot freeze the game.
+			yield return null;
+		} while(loop);
 	
 		if (OnFinish != null)
 		{

@@ -143,6 +143,11 @@ public class WorldScreenTests : WorldTest
         flash.DoInversed();                              // no time: set at once, clear, so hidden
         Assert.Equal(new Color(1, 1, 1, 0), vignette.color);
         Assert.False(vignette.gameObject.activeSelf);
+        fx.SetOverlayColor(Color.red, ScreenFXManager.ScreenOverlayStyle.EnvironmentVignette);
+        fx.OverlayFade(1f, new Color(1, 0, 0, 0), Ease.Linear, ScreenFXManager.ScreenOverlayStyle.EnvironmentVignette);
+        EngineLoop.Run(0.5f);                            // from the vignette's own red, not the clear full screen
+        Near(1f, vignette.color.r);
+        Near(0.5f, vignette.color.a, 0.03f);
         Assert.Null(fx.GetDramaticZoomParameters(ScreenFXManager.DramaticZoomStyle.Lever));
         NoErrors();
     }
@@ -233,6 +238,14 @@ public class WorldScreenTests : WorldTest
         Assert.Equal((0.8f, 1f), (body.color.a, cape.color.a));
         Assert.True(anim.enabled);
         Assert.Equal(new[] { "before vanish", "after vanish", "after appear" }, log);
+        vanish.Vanish();
+        EngineLoop.Run(0.6f);
+        vanish.Reappear();
+        EngineLoop.Run(0.2f);
+        vanish.Vanish();                                 // the running reappear is dropped
+        EngineLoop.Run(0.6f);
+        Assert.Equal((0f, 0f), (body.color.a, cape.color.a));
+        Assert.False(anim.enabled);
         NoErrors();
     }
 

@@ -62,6 +62,11 @@ public class WorldVfxTests : WorldTest
         Assert.Equal(2, smokes.Length);                   // the first smoke still plays: a second one
         system.Stop();
         Assert.All(smokes, s => Assert.False(s.gameObject.activeSelf));
+        system.Play();
+        system.Stop();                                    // stopped mid-sequence: no smoke comes later
+        Assert.False(system.IsPlaying());
+        EngineLoop.Run(0.55f);
+        Assert.All(smokes, s => Assert.False(s.gameObject.activeSelf));
         system.enabled = false;                           // a disabled system drops the call
         system.Play();
         Assert.False(system.IsPlaying());
@@ -149,9 +154,45 @@ public class WorldVfxTests : WorldTest
     }
 
     [Fact]
+    public void ChildrenSystemPlaysEachChildOnceOrLoopsWithoutFreezing()
+    {
+        VFXSystemChildren once = null, empty = null;
+        GameObject[] bulbs = null;
+        EngineLoop.Build(() =>
+        {
+            once = Obj("Garland").AddComponent<VFXSystemChildren>();
+            once.delayBetweenPlays = 0.2f;
+            bulbs = Enumerable.Range(0, 2).Select(i => Obj("Bulb" + i, i, 0, once.transform)).ToArray();
+            foreach (GameObject b in bulbs)
+            {
+                b.AddComponent<VFX>();
+                b.SetActive(false);
+            }
+            empty = Obj("Bare").AddComponent<VFXSystemChildren>();
+            empty.loop = true;
+        });
+        int done = 0;
+        once.OnFinish += () => done++;
+        once.Play();                                     // loop off (the default): each child once, then finish
+        Assert.Equal(0, done);
+        EngineLoop.Run(0.5f);
+        Assert.True(bulbs.All(b => b.activeSelf));
+        Assert.Equal(1, done);
+        Assert.False(once.IsPlaying());
+
+        var play = new System.Threading.Thread(() => empty.Play()) { IsBackground = true };
+        play.Start();
+        Assert.True(play.Join(5000), "a loop with no children froze the game");
+        EngineLoop.Run(0.1f);
+        Assert.True(empty.IsPlaying());
+        empty.Stop();
+        NoErrors();
+    }
+
+    [Fact]
     public void ParticleEffectsPlayStopFinishAndFollowDistance()
     {
-        ParticleBurstVFX burst = null;
+        ParticleBurstVFX burst = null, curved = null;
         ParticleLoopVariableMinMax loop = null;
         ParticleChangeByDistance wind = null;
         Transform walker = null;
@@ -161,6 +202,10 @@ public class WorldVfxTests : WorldTest
             var main = b.AddComponent<ParticleSystem>().main;
             main.startLifetime = 1f;
             burst = b.AddComponent<ParticleBurstVFX>();
+            GameObject c = Obj("Curved");
+            var curveMain = c.AddComponent<ParticleSystem>().main;
+            curveMain.startLifetime = new ParticleSystem.MinMaxCurve { mode = ParticleSystemCurveMode.Curve, curve = AnimationCurve.Linear(0, 0.2f, 1, 0.5f), curveMultiplier = 2f };
+            curved = c.AddComponent<ParticleBurstVFX>();
             GameObject l = Obj("Loop");
             l.AddComponent<ParticleSystem>();
             loop = l.AddComponent<ParticleLoopVariableMinMax>();
@@ -174,16 +219,18 @@ public class WorldVfxTests : WorldTest
             walker = Obj("Walker", -1, 3).transform;
             wind.target = walker;
         });
-        int burstDone = 0, loopDone = 0;
+        int burstDone = 0, loopDone = 0, curvedDone = 0;
         burst.OnFinish += () => burstDone++;
+        curved.OnFinish += () => curvedDone++;
         loop.OnFinish += () => loopDone++;
 
         burst.TurnOn();
+        curved.TurnOn();
         Assert.True(burst.IsPlaying());
         EngineLoop.Run(0.9f);
-        Assert.Equal(0, burstDone);
+        Assert.Equal((0, 0), (burstDone, curvedDone));   // the curve's 0.5 times its multiplier 2: one second
         EngineLoop.Run(0.2f);
-        Assert.Equal(1, burstDone);                      // after the longest lifetime
+        Assert.Equal((1, 1), (burstDone, curvedDone));   // after the longest lifetime
 
         loop.Stop();
         loopDone = 0;
@@ -275,11 +322,16 @@ public class WorldVfxTests : WorldTest
             chest.positionTransform = chest.transform;
             chest.type = VFXManager.VFXType.GetMoney;
             chest.playOnStart = true;
+            VFXDiePlay lamp = Obj("Lamp", -2, 5).AddComponent<VFXDiePlay>();
+            lamp.positionTransform = lamp.transform;
+            lamp.type = VFXManager.VFXType.GetMoney;
+            lamp.playOnEnabled = true;                   // plays on enable, before the manager's Start
             crate = Obj("Crate", -4, 0).AddComponent<HealthContainer>();
             crate.onDieParticles = VFXManager.VFXType.MoneyExplode;
         });
-        EngineLoop.Step();
         DoEvent coins = manager.GetComponentsInChildren<DoEvent>().Single(d => d.name == "Coins(Clone)");
+        Near(new Vector3(-2, 5), coins.transform.position);
+        EngineLoop.Step();
         DoEvent burst = manager.GetComponentsInChildren<DoEvent>().Single(d => d.name == "Burst(Clone)");
         Assert.Equal(2, manager.transform.childCount);
         int[] coinPlays = Counter(coins.unityEvent), burstPlays = Counter(burst.unityEvent);
@@ -326,7 +378,9 @@ public class WorldVfxTests : WorldTest
         a.Stop();
         IReusable c = pool.GetFromPool(glow, new Vector3(5, 5, 0), Quaternion.identity, hand, false);
         Assert.Same(a, c);
-        Near(new Vector3(5, 5), c.transform.position);
+        hand.position = new Vector3(1, 1, 0);
+        EngineLoop.Step();
+        Near(new Vector3(5, 5), c.transform.position);   // reused without follow: stays put
 
         torch.gameObject.SetActive(true);
         IReusable lit = torch.instance;
@@ -391,6 +445,48 @@ public class WorldVfxTests : WorldTest
         ghosting.enabled = false;
         EngineLoop.Run(0.3f);
         Assert.All(ghosts, g => Assert.False(g.enabled));  // all faded out, none started
+        NoErrors();
+    }
+
+    [Fact]
+    public void LifetimeAndTrailSpawnTheirEffectsOnceAndTellIt()
+    {
+        LimitedLifetime lantern = null;
+        SpawnTrail head = null;
+        EngineLoop.Build(() =>
+        {
+            lantern = Obj("Lantern", 4, 4).AddComponent<LimitedLifetime>();
+            lantern.time = 0.2f;
+            lantern.destroyThisObject = false;
+            lantern.onDestroyInstantiate.prefabsToInstantiate = new[] { Prefab("Ash") };
+            head = Obj("Fire").AddComponent<SpawnTrail>();
+            head.totalAmountInTheTrail = 3;
+            head.delayBetweenSpawns = 0.2f;
+        });
+        var spawned = new System.Collections.Generic.List<int>();
+        head.OnSpawn.AddListener(spawned.Add);
+        EngineLoop.Run(0.5f);
+        Assert.True(lantern != null);                    // kept, and its effect made once
+        Assert.Equal(1, Clones("Ash"));
+        Assert.Equal(new[] { 0, 1 }, spawned);
+        NoErrors();
+    }
+
+    [Fact]
+    public void FakeLineStartsAtTheBeginningAndReachesTheEnd()
+    {
+        FakeLineRenderer line = null;
+        EngineLoop.Build(() =>
+        {
+            line = Obj("Aim").AddComponent<FakeLineRenderer>();
+            line.toMakeALine = Obj("Ray").transform;        // its sprite's pivot is at the bottom
+            line.pixelToUnitRatio = 1f;
+            line.percentageLength = 0.5f;
+        });
+        line.SetPosition(new Vector2(1, 1), new Vector2(1, 9));
+        Near(new Vector3(1, 1), line.toMakeALine.position);
+        Near(new Vector3(1, 4, 1), line.toMakeALine.localScale);
+        Near(new Vector3(0, 1), line.toMakeALine.up);
         NoErrors();
     }
 }
