@@ -61,7 +61,8 @@ public class AIA_AimToPlayerAndAttack : AI_Agent
             var hit = Physics2D.Raycast(transform.position, transform.up, 100f, groundLayer.value);
             // A floor normal of (0, 1) gives 90 + 90 = 180, which turns local up toward the
             // surface.
-            float rotationZ = Mathf.Atan2(hit.normal.y, hit.normal.x) * Mathf.Rad2Deg + 90f;
+            // With no ground in reach the body keeps its orientation.
+            float rotationZ = hit.collider != null ? Mathf.Atan2(hit.normal.y, hit.normal.x) * Mathf.Rad2Deg + 90f : transform.rotation.eulerAngles.z;
 
             if (rotationZ != transform.rotation.eulerAngles.z)
             {

@@ -155,6 +155,7 @@ public class AIA_FollowPlayer_Ram : AIA_FollowPlayer
         }
         else
         {
+            _chargeImpulse = distanceToPlayer;
             Charge(GetNextImpulseDirection());
         }
     }

@@ -90,6 +90,12 @@ public class AIJ_Follower : AIJ_Base
 			angle = -angle;
 		}
 
+		// A range past 180, like the default 0 to 360, holds a target on the right at 360 less its angle.
+		if (angle < minAngle && angle + 360f <= maxAngle)
+		{
+			angle += 360f;
+		}
+
 		if (angle < minAngle)
 		{
 			// We just passed behind!

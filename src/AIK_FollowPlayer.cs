@@ -40,7 +40,7 @@ public class AIK_FollowPlayer : AI_Kinematic, IForceable2D
 
 	private bool WillDump()
 	{
-		return !onlyDampIfTargetIsAlive || (onlyDampIfTargetIsAlive & bounds.Target != null);
+		return !onlyDampIfTargetIsAlive || (onlyDampIfTargetIsAlive & (bounds != null && bounds.Target != null));
 	}
 
 	private void DampVelocity()

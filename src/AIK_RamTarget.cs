@@ -216,7 +216,7 @@ public class AIK_RamTarget : AI_Kinematic
 
 			// The counter serves two waits: the gap before deciding and the delay between deciding
 			// and charging.
-			if (count <= 0f)
+			if (count <= 0f && (IsDecided || bounds.InBounds))
 			{
 				StartRamming();
 			}
@@ -227,8 +227,8 @@ public class AIK_RamTarget : AI_Kinematic
 	{
 		if (!IsDecided)
 		{
-			// Deciding needs a target in the bounds; GetCorrectDirection reads TargetHealth
-			// without a null check.
+			// Deciding needs a target in the bounds (FixedUpdate waits for one); GetCorrectDirection
+			// reads TargetHealth without a null check.
 			rammingDirection = GetCorrectDirection(out nextRam);
 			IsDecided = true;
 

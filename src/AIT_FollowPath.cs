@@ -88,8 +88,8 @@ public class AIT_FollowPath : AI_Agent {
             if (vfx_onTeleport != null) {
                 vfx_onTeleport.Play ();
             }
-            if (sfx_onMove != null) {
-                sfx_onMove.PlaySound (where);
+            if (sfx_onTeleport != null) {
+                sfx_onTeleport.PlaySound (where);
             }
         }
     }
@@ -199,7 +199,7 @@ public class AIT_FollowPath : AI_Agent {
     private Transform Teleport (int where, bool feedback) {
         Transform newTarget = GetSpecificNode (where);
         rb.rotation = GetRotationAngleTarget (rb.transform, newTarget);
-        transform.position = newTarget.position;
+        rb.transform.position = newTarget.position;
 
         if (feedback) {
             TeleportFeedback ();

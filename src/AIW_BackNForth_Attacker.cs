@@ -17,7 +17,6 @@ public class AIW_BackNForth_Attacker : AIW_BackNForth {
 
     protected override void OnEnable () {
         if (stopWalker && oldState != Walker.Movement.FALL) {
-            oldState = walker.movingState;
             walker.SetMovement (oldState);
         }
 
@@ -34,12 +33,14 @@ public class AIW_BackNForth_Attacker : AIW_BackNForth {
     }
     protected virtual void Attack () {
         sfxOnDetect.PlaySound (transform);
+        // Saved before the attack starts, as the attack may already move or stop the walker.
+        Walker.Movement movement = walker.movingState;
         if (attack != null) {
             // Activate disables this component until the attack deactivates and re-enables it.
             attack.Activate (this, distanceChecker.Target);
         }
         if (stopWalker) {
-            oldState = walker.movingState;
+            oldState = movement;
             walker.SetMovement (Walker.Movement.STOP);
         }
     }

@@ -85,7 +85,7 @@ public class AI_Boss_GeneralHead : AI_Agent {
 
 	// Movement Tween
 	private bool alreadyAppeared;
-	private Tweener moveTween;
+	private Tween moveTween;
 	private int doneMovements;
 
 	// --------------------------------------
@@ -152,6 +152,11 @@ public class AI_Boss_GeneralHead : AI_Agent {
 	public void TurnOff() {
 		mainSwitchable.TurnOff();
 		interactableSwitchable.TurnOff();
+		// Ends the running state and movement sequence, so nothing shoots, decides or leaves later.
+		ChangeState(State.END);
+		if (moveTween != null) {
+			moveTween.Kill();
+		}
 
 		body.DOMove(possibleTweenRect.center, movementDuration * 3)
 			.SetEase(movementEase)
@@ -267,6 +272,7 @@ public class AI_Boss_GeneralHead : AI_Agent {
 
 	private void MakeMovements() {
 		Sequence seq = DOTween.Sequence();
+		moveTween = seq;
 		seq.Pause();
 
 		this.usedAppearVFX = false;
@@ -328,6 +334,7 @@ public class AI_Boss_GeneralHead : AI_Agent {
 		}
 
 		if (timeCount >= this.appearingDelaySeconds) {
+			alreadyAppeared = true;
 			ChangeState(State.Moving);
 		}
 	}

@@ -69,7 +69,7 @@ public class AI_LookAt : AI_Agent {
 
     void Update()
     {
-        if (target == null && healthContainerTarget == null && Time.deltaTime > 0f)
+        if ((target == null && healthContainerTarget == null) || Time.deltaTime <= 0f)
             return;
 
         // The health container's target position takes priority over the transform position.

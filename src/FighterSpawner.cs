@@ -16,8 +16,9 @@ public abstract class FighterSpawner : MonoBehaviour {
 
 	private void Start () {
         // A period of zero or less would make the catch-up loop in Update never end, so the
-        // spawner removes itself.
+        // spawner switches off (Update still runs this frame before Destroy takes effect) and removes itself.
         if(timeBetweenGenerations <= 0) {
+            enabled = false;
             Destroy(this);
             return;
         }

@@ -115,18 +115,19 @@ public class TurnOnCheckBoundsEvent : MonoBehaviour {
 
     public void Turn() {
 
+        // Finishing a running tween first makes its finish feedback fire before the new turn
+        // begins, so onTurn and onFinishTurn stay paired; it lands on its own destination, as the
+        // fields below still hold it.
+        if (rotationTween != null && rotationTween.IsPlaying ()) {
+            rotationTween.Complete ();
+        }
+
         tweenBeginning = direction.GetDirection(toDirect).normalized;
         // The turn is capped at maximumRotation degrees. At the default 180 the object can face
         // the bounds vector fully, whatever its current heading.
         tweenDestination = Vector3.RotateTowards (tweenBeginning, bounds.DistanceVector().normalized, maximumRotation * Mathf.Deg2Rad, 0f);
 
         if (WillTween ()) {
-            // Finishing a running tween first makes its finish feedback fire before the new turn
-            // begins, so onTurn and onFinishTurn stay paired.
-            if (rotationTween != null && rotationTween.IsPlaying ()) {
-                rotationTween.Complete ();
-            }
-
             FeedbackBeginTurn ();
 
             _tweenProgress = 0f;

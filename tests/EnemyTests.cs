@@ -182,10 +182,11 @@ public class EnemyTests : GameTest
     public void RammersChargeAndBrakeDriftersPushOffAndWatchersTurnAndAttack()
     {
         HealthContainer player = null;
-        Rigidbody2D ram = null, drifter = null, shy = null, keeper = null, aimer = null;
+        Rigidbody2D ram = null, drifter = null, shy = null, keeper = null, aimer = null, butt = null;
         AIA_FollowPlayer_Ram rammer = null;
         AI_Single_Simple keeperAttack = null, aimerAttack = null;
         Transform head = null, pointer = null;
+        AI_LookAt look = null;
         EngineLoop.Build(() =>
         {
             EnemyScene.Manager();
@@ -199,6 +200,13 @@ public class EnemyTests : GameTest
             rammer.chargeInitialVelocity = 8f;
             rammer.postChargeDelay = 0.6f;
             rammer.brakeDelay = 0.3f;
+
+            go = EnemyScene.Obj("Butt", 0, 8);
+            butt = EnemyScene.Floater(go);
+            AIA_FollowPlayer_Ram eager = go.AddComponent<AIA_FollowPlayer_Ram>();
+            Scenes.Set(eager, "_detection", EnemyScene.Sight(go.transform, 20));
+            eager.chargeDelay = 0f;
+            eager.chargeInitialVelocity = 8f;
 
             drifter = EnemyScene.Floater(EnemyScene.Obj("Drifter", 0, 40));
             drifter.gameObject.AddComponent<AIA_FloatRandom>().impulseStrength = 3f;
@@ -224,7 +232,7 @@ public class EnemyTests : GameTest
 
             go = EnemyScene.Obj("Statue", -3, 3);
             head = EnemyScene.Obj("Head", -3, 3, go.transform).transform;
-            AI_LookAt look = go.AddComponent<AI_LookAt>();
+            look = go.AddComponent<AI_LookAt>();
             look.transformToRotate = head;
             look.instantFollow = true;
 
@@ -236,6 +244,7 @@ public class EnemyTests : GameTest
         EngineLoop.Run(0.2f);
         Assert.Equal(Vector2.zero, ram.velocity);               // spotted: winding up
         Assert.False(rammer.ramFeedback.Charging);
+        Assert.True(butt.velocity.y < -7f);                     // no delay: charged down at the player at once
         Assert.Equal(3f, drifter.velocity.magnitude, 3);
         Assert.Equal(new Vector2(0, -2), shy.velocity);         // straight away from the player
         Assert.True(Vector2.Distance(head.up, new Vector2(1, -1).normalized) < 0.01f);   // the player is to its right and below
@@ -256,6 +265,11 @@ public class EnemyTests : GameTest
         Assert.False(rammer.ramFeedback.Charging);
         EngineLoop.Run(0.3f);
         Assert.True(rammer.ramFeedback.Charging);               // and winds up again while it sees the player
+
+        look.SetTarget(pointer);                                // a plain target, then none, while paused: the statue waits
+        look.SetTarget(null);
+        Time.timeScale = 0f;
+        EngineLoop.Run(0.1f);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -266,9 +280,9 @@ public class EnemyTests : GameTest
     {
         HealthContainer player = null;
         AIK_FollowPlayer crawler = null;
-        AIK_RamTarget rhino = null;
+        AIK_RamTarget rhino = null, goat = null;
         GameObject preLeft = null, ramLeft = null;
-        var lifts = new AIT_FollowPath[3];
+        var lifts = new AIT_FollowPath[4];
         EngineLoop.Build(() =>
         {
             EnemyScene.Manager();
@@ -307,8 +321,14 @@ public class EnemyTests : GameTest
                 }
             });
 
-            var styles = new[] { AIT_FollowPath.PathStyle.Ping_Pong, AIT_FollowPath.PathStyle.Circular, AIT_FollowPath.PathStyle.Teleport };
-            for (int i = 0; i < 3; i++)
+            go = EnemyScene.Obj("Goat", 80, 0);
+            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            goat = go.AddComponent<AIK_RamTarget>();
+            goat.bounds = EnemyScene.Sight(go.transform, 4);
+            Scenes.Set(goat, "possibleRamDirections", new AIK_RamTarget.RamInformation[0]);
+
+            var styles = new[] { AIT_FollowPath.PathStyle.Ping_Pong, AIT_FollowPath.PathStyle.Circular, AIT_FollowPath.PathStyle.Teleport, AIT_FollowPath.PathStyle.Teleport };
+            for (int i = 0; i < 4; i++)
             {
                 go = EnemyScene.Obj("Lift" + i, 30 + 10 * i, 0);
                 Transform path = EnemyScene.Obj("Path", 30 + 10 * i, 0).transform;
@@ -317,7 +337,7 @@ public class EnemyTests : GameTest
                 EnemyScene.Obj("N2", 32 + 10 * i, 2, path);
                 Rigidbody2D body = go.AddComponent<Rigidbody2D>();
                 body.bodyType = RigidbodyType2D.Kinematic;
-                lifts[i] = go.AddComponent<AIT_FollowPath>();
+                lifts[i] = (i < 3 ? go : EnemyScene.Obj("Brain", 60, 0, go.transform)).AddComponent<AIT_FollowPath>();   // the last one's agent on a child of its body
                 lifts[i].rb = body;
                 lifts[i].getPathFromChildren = path;
                 lifts[i].pathStyle = styles[i];
@@ -329,16 +349,17 @@ public class EnemyTests : GameTest
         rhino.OnRam += d => rammed = d;
         int ends = 0;
         rhino.events.OnEndRam.AddListener(() => ends++);
-        var visits = new string[3][];
-        for (int i = 0; i < 3; i++) visits[i] = new string[4];
+        var visits = new string[4][];
+        for (int i = 0; i < 4; i++) visits[i] = new string[4];
 
         EngineLoop.Run(0.25f);
         Assert.True(crawler.transform.position.x < 5.5f);       // after the player
         Assert.True(preLeft.activeSelf && !ramLeft.activeSelf); // decided: the player is to its left
+        Assert.False(goat.IsDecided);                           // nobody in its bounds: it waits
         for (int k = 0; k < 4; k++)
         {
             EngineLoop.Run(1f);
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 4; i++)
             {
                 Vector3 at = lifts[i].rb.transform.position - lifts[i].getPathFromChildren.position;
                 visits[i][k] = at == Vector3.zero ? "N0" : at == new Vector3(2, 0) ? "N1" : at == new Vector3(2, 2) ? "N2" : at.ToString();
@@ -363,6 +384,7 @@ public class EnemyTests : GameTest
         Assert.Equal(new[] { "N1", "N2", "N1", "N0" }, visits[0]);   // there and back
         Assert.Equal(new[] { "N1", "N2", "N0", "N1" }, visits[1]);   // round
         Assert.Equal(new[] { "N1", "N0", "N1", "N0" }, visits[2]);   // jumps back to the start after the last
+        Assert.Equal(visits[2], visits[3]);                     // the body jumps, not just its agent's child
         Assert.True(crawler.transform.position.y > 1f);         // pushed up, then
         Vector3 still = crawler.transform.position;
         EngineLoop.Run(0.2f);
@@ -454,7 +476,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void AFrogJumpsToAPlatformInItsConeAndAFleaHopsWhereThePlayerJumps()
     {
-        JumperEnemy frog = null, toad = null;
+        JumperEnemy frog = null, toad = null, newt = null;
         Jumper player = null;
         Hopper flea = null;
         Platform lily = null, roof = null;
@@ -476,6 +498,10 @@ public class EnemyTests : GameTest
             AIJ_Follower follower = toad.gameObject.AddComponent<AIJ_Follower>();
             follower.groundedMinAngle = -80f;
             follower.groundedMaxAngle = 80f;
+
+            EnemyScene.Ground("Shore", -20, -10.5f, 6);
+            newt = EnemyScene.Jumper<JumperEnemy>(EnemyScene.Obj("Newt", -20, -10));
+            newt.gameObject.AddComponent<AIJ_Follower>();                 // the whole turn, 0 to 360 degrees
 
             EnemyScene.Ground("Field", 40, -0.5f, 10);
             roof = EnemyScene.Ground("Roof", 40, 6.5f, 10);
@@ -499,6 +525,8 @@ public class EnemyTests : GameTest
         Assert.True(frogLook.GetBool("Aiming") && frogLook.GetBool("JumpingTargeted") && frogLook.GetBool("Grounded"));
         Vector2 toPlayer = (Vector2)(player.transform.position - toad.transform.position);
         Assert.True(Vector2.Angle(toPlayer, toad.AimDirection) < 5f);   // the toad aims at the player
+        Assert.True(Vector2.Angle((Vector2)(player.transform.position - newt.transform.position), newt.AimDirection) < 5f);   // and so does the newt, to its right
+        Object.Destroy(newt.gameObject);
         player.Teleport(player.transform.position, Quaternion.identity);
         Assert.True(player.IsGrounded() && flea.IsGrounded());
 
@@ -611,6 +639,7 @@ public class EnemyTests : GameTest
         Assert.True(knight.transform.position.x < x - 1.5f);    // lunged at the player
         Assert.Equal(1, finished);
         Assert.True(patrol.enabled && !tackle.enabled);         // and handed control back
+        Assert.Equal(Walker.Movement.RIGHT, knight.movingState);   // walking on as before the lunge
         Assert.Equal(2f, knight.groundSpeed);
         Assert.True(GameObject.Find("Lance") == null);
 
@@ -626,8 +655,13 @@ public class EnemyTests : GameTest
         Assert.True(nestGuard.enabled && archerGuard.enabled);  // both done
         Assert.False(nest.enabled || archer.enabled);
 
+        string told = "";
+        dropper.OnStartAttack += m => told += "start ";
+        dropper.OnFinishAttack += m => told += "finish";
         dropper.Activate(dash, null);
         Assert.Equal(1, Count("Egg(Clone)"));                   // spawned and finished at once
+        Assert.Equal("start finish", told);
+        Assert.True(GameObject.Find("Hatch") == null);
         Assert.True(dash.enabled && !dropper.enabled);
         Assert.True(GameObject.Find("Wings") == null);
         dash.Activate(dropper, null);
@@ -833,6 +867,18 @@ public class EnemyTests : GameTest
         Assert.True(leaving);                                   // after its third attack
         head.TurnOff();
         Assert.False(head.IsOn() || gunObject.activeSelf);
+        foreach (var at in new[] { AI_Boss_GeneralHead.State.Moving, AI_Boss_GeneralHead.State.Lasers })   // on again, off while moving, then while shooting
+        {
+            head.TurnOn();
+            for (int i = 0; i < 600 && head.currentState != at; i++) EngineLoop.Step();
+            EngineLoop.Run(0.2f);
+            Assert.Equal(at == AI_Boss_GeneralHead.State.Lasers, gunObject.activeSelf);
+            head.TurnOff();
+            leaving = false;
+            bool shotAgain = false;
+            for (int i = 0; i < 300; i++) { EngineLoop.Step(); shotAgain |= gunObject.activeSelf; }
+            Assert.False(shotAgain || leaving);
+        }
 
         health.Change(2);
         Assert.Equal(4, health.GetCurrentHealth());
@@ -898,6 +944,43 @@ public class EnemyTests : GameTest
         EngineLoop.Run(2f);
         Assert.True(GameObject.Find("Crawler") == null && GameObject.Find("Turret") == null && GameObject.Find("Wisp") == null);
         Assert.Equal("Room2", SceneManager.GetActiveScene().name);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // ---- spawners ----
+
+    /// <summary>The scene's spawner, with a guard that stops an endless spawn loop after 50 enemies.</summary>
+    class GuardedSpawner : TransformEnemySpawner
+    {
+        public int spawned;
+
+        protected override void Spawn()
+        {
+            if (++spawned > 50) throw new System.InvalidOperationException("endless spawn loop");
+            base.Spawn();
+        }
+    }
+
+    [Fact]
+    public void ASpawnerMakesAnEnemyEachPeriodAndOneWithoutAPeriodMakesNone()
+    {
+        GuardedSpawner nest = null, broken = null;
+        EngineLoop.Build(() =>
+        {
+            EnemyScene.Manager();
+            EnemyScene.Player(0, 0, 99);
+            HealthContainer grub = EnemyScene.Health(EnemyScene.Obj("Grub", 0, 0, EnemyScene.Prefabs()), 1);
+            nest = EnemyScene.Obj("Nest", 5, 0).AddComponent<GuardedSpawner>();
+            nest.enemyToCreate = grub;
+            nest.timeBetweenGenerations = 0.5f;
+            broken = EnemyScene.Obj("Broken", -5, 0).AddComponent<GuardedSpawner>();
+            broken.enemyToCreate = grub;
+        });
+        EngineLoop.Run(1.1f);
+        Assert.Equal(3, nest.spawned);                          // at once, then every half second
+        Assert.Equal(new Vector3(5, 0), GameObject.Find("Grub(Clone)").transform.position);
+        Assert.Equal(0, broken.spawned);                        // removed itself instead of looping
+        Assert.True(broken == null);
         Assert.Empty(EngineLoop.Errors);
     }
 
