@@ -27,6 +27,7 @@ public class BlinkingOnInvincible : HealthContainerFeedback, HealthContainerInvi
             if (feedback == null) continue;
             if (!feedback.enabled) feedback.enabled = true;
         }
+        appearing = true;
     }
 
     public void UpdateInvincible()

@@ -182,6 +182,12 @@ public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatfor
     private void OnDisable()
     {
         StopAllCoroutines();
+        // A bump cut short here never clears bumpRoutine or its feedback by itself.
+        if (bumpRoutine != null)
+        {
+            StopBumpFeedback();
+            KillBump();
+        }
     }
 
     /// <summary>
@@ -196,6 +202,8 @@ public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatfor
         {
             KillBump();
             bumpRoutine = StartCoroutine(BumpingRoutine(forceInfo));
+            // With no bump-in tween the routine has already ended inside StartCoroutine.
+            if (bumpTween == null) bumpRoutine = null;
         }
     }
 

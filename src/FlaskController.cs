@@ -96,11 +96,12 @@ public class FlaskController : MonoBehaviour
     {
         FeedbackStartFlask();
 
-        // Returns null when no feedback entry matches type, and reading AnimationTriggerHash on
-        // null then throws.
+        // Returns null when no feedback entry matches type; the drink then runs without its
+        // animation trigger and feedback.
         FlaskFeedback feedbackToUse = GetFlaskFeedback(type);
 
-        anim.SetTrigger(feedbackToUse.AnimationTriggerHash);
+        if (feedbackToUse != null)
+            anim.SetTrigger(feedbackToUse.AnimationTriggerHash);
 
         // Stays true from the start of the drink until the effect is applied. The interrupt uses
         // it to decide whether FlaskStep is still owed.

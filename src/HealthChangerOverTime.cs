@@ -109,13 +109,14 @@ public class HealthChangerOverTime : HealthChanger
     }
 
     /// <summary>
-    /// The list is cleared without unsubscribing OnJustBeenDisabled, so subscriptions from earlier
-    /// entries remain.
+    /// Each entry's OnJustBeenDisabled subscription is removed before the list is cleared.
     /// </summary>
     private void OnDisable()
     {
         if (_hittingEnemies != null)
         {
+            foreach (var hittingEnemy in _hittingEnemies)
+                hittingEnemy.GetHealthContainer().OnJustBeenDisabled -= OnEnteredHealthJustDisabled;
             _hittingEnemies.Clear();
         }
     }

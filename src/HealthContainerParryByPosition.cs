@@ -42,7 +42,8 @@ public class HealthContainerParryByPosition : HealthContainer
             return false;
 
         // The angle from Vector2.Angle is in degrees, from 0 to 180, measured against the
-        // reference's up. A hit inside the cone is parried when ifInAngleParry is set.
+        // reference's up. A hit inside the cone is parried when ifInAngleParry is set, one
+        // outside it when it is not.
         if (GetAngle(origin.transform) < angleDifferenceFromUp)
         {
             if (ifInAngleParry)
@@ -51,7 +52,7 @@ public class HealthContainerParryByPosition : HealthContainer
             return false;
         }
 
-        return false;
+        return !ifInAngleParry;
     }
 
     private float GetAngle(Transform damageOrigin)

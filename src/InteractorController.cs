@@ -30,6 +30,7 @@ public class InteractorController : MonoBehaviour
         if (interactable == null || interactable.Equals(null) || interactable != _currentInteractable)
             return;
 
+        _currentInteractable.OnDisabled -= OnInteractableDisabled;
         _currentInteractable = null;
         if (OnInteractableUpdated != null)
             OnInteractableUpdated();
@@ -55,7 +56,7 @@ public class InteractorController : MonoBehaviour
                 // Entering a new trigger replaces the current target, so the old one gets its
                 // untouch feedback first.
                 if (_currentInteractable != null)
-                    _currentInteractable.UntouchedFeedback();
+                    RemoveInteractable();
 
                 _currentInteractable = interactable;
                 _currentInteractable.OnDisabled += OnInteractableDisabled;
@@ -114,6 +115,7 @@ public class InteractorController : MonoBehaviour
         if (_currentInteractable != null)
         {
             _currentInteractable.UntouchedFeedback();
+            _currentInteractable.OnDisabled -= OnInteractableDisabled;
             _currentInteractable = null;
         }
     }

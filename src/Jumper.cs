@@ -53,6 +53,7 @@ public class Jumper : Platformer {
 	private Transform _raycastTarget;
 	private Transform _jumpTarget;
 	private Transform _freeTarget;
+	private Transform _freeRaycastTarget;
 
 	private Vector2 _raycastBlock;
 	private bool _isAiming;
@@ -90,22 +91,23 @@ public class Jumper : Platformer {
 	public event DelOnStateUpdated OnUnsetJumpTarget;
 
 	/// <summary>
-	/// There is one reusable object per jumper, and each call moves it onto the given transform.
-	/// Every transform returned from here is that same object and follows the most recent call.
+	/// There is one reusable object per jumper and holder (the jump target's, the kept raycast
+	/// target's), and each call moves it onto the given transform. Every transform returned for a
+	/// holder is that same object and follows the most recent call.
 	/// </summary>
-	private Transform GetFreeTarget(Transform targetTransform) {
+	private Transform GetFreeTarget(Transform targetTransform, ref Transform holder) {
 		if ( targetTransform == null ) {
 			return null;
 		}
-		if( _freeTarget == null ) {
+		if( holder == null ) {
 			GameObject freeTarget = new GameObject("FreeTarget_"+gameObject.name);
-			_freeTarget = freeTarget.transform;
+			holder = freeTarget.transform;
 		}
-		_freeTarget.parent = targetTransform.parent;
-		_freeTarget.position = targetTransform.position;
-		_freeTarget.rotation = targetTransform.rotation;
-		_freeTarget.localScale = targetTransform.localScale;
-		return _freeTarget;
+		holder.parent = targetTransform.parent;
+		holder.position = targetTransform.position;
+		holder.rotation = targetTransform.rotation;
+		holder.localScale = targetTransform.localScale;
+		return holder;
 	}
 
 	public void StartBoost () {
@@ -200,7 +202,7 @@ public class Jumper : Platformer {
 		if( newRaycastTarget != null ) {
 			Transform jumpTarget = FindJumpTarget(platform,hit);
 			if( jumpTarget != null ) {
-				SetRaycastTarget(platform,targetCollider,raycastTarget);
+				SetRaycastTarget(platform,targetCollider,GetFreeTarget(raycastTarget,ref _freeRaycastTarget));
 				SetJumpTarget(jumpTarget);
 			} else {
 				ResetRaycastTarget();
@@ -361,14 +363,14 @@ public class Jumper : Platformer {
 		if ( platform == null ) {
 			return null;
 		}
-		return GetFreeTarget(platform.GetRaycastTarget(hit));
+		return platform.GetRaycastTarget(hit);
 	}
 
 	protected virtual Transform FindJumpTarget (Platform platform, RaycastHit2D hit) {
 		if ( platform == null ) {
 			return null;
 		}
-		return GetFreeTarget(platform.GetJumpTarget(hit));
+		return GetFreeTarget(platform.GetJumpTarget(hit),ref _freeTarget);
 	}
 
 	public float GetMaximumDistance () {
@@ -534,7 +536,7 @@ public class Jumper : Platformer {
 		// If is jumping from reactive platform it should apply seesaw force
 		if( currentReactivePlatform != null && !currentReactivePlatform.Equals(null) ) {
 			// On take-off the seesaw is pushed opposite to the jump, scaled by mass.
-			currentReactivePlatform.ApplyForce(-LastJumpDirection * mass, _rigidbody.position + _rigidbody.centerOfMass);
+			currentReactivePlatform.ApplyForce(-LastJumpDirection * mass, _rigidbody.worldCenterOfMass);
 		}
 		RemoveFromGround();
 		SetMovingState(true);
@@ -593,7 +595,7 @@ public class Jumper : Platformer {
 	private void OnCompleteJump () {
 		if( currentReactivePlatform != null && !currentReactivePlatform.Equals(null) ) {
 			// On landing the push is along the jump direction.
-			currentReactivePlatform.ApplyForce(LastJumpDirection * mass, _rigidbody.position + _rigidbody.centerOfMass);
+			currentReactivePlatform.ApplyForce(LastJumpDirection * mass, _rigidbody.worldCenterOfMass);
 		}
 		StopMoving();
 	}

@@ -81,11 +81,14 @@ public class PlatformGenerator : MonoBehaviour, IConstantMovement
         }
     } 
 	void Update () {
+        // Standing still, nothing travels, so the countdown waits.
+        if (velocityOfThem == Vector2.zero) return;
         timeCount -= Time.deltaTime;
         float curr = GetTimeBetweenGenerations();
         // If the velocity changed, the countdown is shifted by the interval's change, so the next
-        // spawn keeps the new spacing.
-        timeCount -= timeBetweenGenerations - curr;
+        // spawn keeps the new spacing; an interval left infinite by a start at rest has none.
+        if (!float.IsInfinity(timeBetweenGenerations))
+            timeCount -= timeBetweenGenerations - curr;
         timeBetweenGenerations = curr;
         // A long frame can spawn several platforms at once, all at the generator's position.
         while (timeCount < 0)

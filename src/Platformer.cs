@@ -69,7 +69,7 @@ public abstract class Platformer : MonoBehaviour
         {
             // Turns the normal into a Z rotation where a normal of (0,1) gives 0 degrees and (1,0)
             // gives -90.
-            angle = -(Mathf.Atan2(oldHit.normal.y, oldHit.normal.x) * Mathf.Rad2Deg - 90);
+            angle = Mathf.Atan2(oldHit.normal.y, oldHit.normal.x) * Mathf.Rad2Deg - 90;
         }
         else
         {

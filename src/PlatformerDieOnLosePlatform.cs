@@ -23,8 +23,7 @@ public class PlatformerDieOnLosePlatform : MonoBehaviour {
 
     void OnDisable()
     {
-        if (toDie != null)
-            platformer.OnGroundBeingDestroyed -= KillHealth;
+        platformer.OnGroundBeingDestroyed -= KillHealth;
     }
 
     public void KillHealth()

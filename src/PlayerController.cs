@@ -270,6 +270,7 @@ public class PlayerController : MonoBehaviour
         SceneManager.sceneLoaded -= OnSceneLoaded;
         UnsubscribeRewiredActions();
         ScreenTransitionManager.OnTransitionBlackScreen -= OnBeforeChangingScene;
+        RemoveAllEvents();
     }
     #endregion
 

@@ -47,11 +47,11 @@ public class ReactivePlatformEvents : MonoBehaviour, IReactivePlatform
     }
 
     /// <summary>
-    /// Rigidbody2D.centerOfMass is in the body's local space, while origin is a world position.
+    /// Both the world centre of mass and origin are world positions.
     /// </summary>
     Vector2 GetOriginToCenterVector(Rigidbody2D bae, Vector2 origin)
     {
-        return bae.centerOfMass - origin;
+        return bae.worldCenterOfMass - origin;
     }
 
     bool IReactivePlatform.enabled

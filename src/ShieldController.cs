@@ -127,6 +127,7 @@ public class ShieldController : MonoBehaviour
 	private void OnDisable()
 	{
 		health.OnParry -= OnParriedOK;
+		Force = 0;
 	}
 
 	void UnsetForce()

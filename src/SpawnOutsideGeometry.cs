@@ -72,7 +72,7 @@ public class SpawnOutsideGeometry : MonoBehaviour
     /// </summary>
     Vector3 GetPlace(int x, int y)
     {
-        Vector3 result = Vector3.one * crossDistance;
+        Vector3 result = Vector2.one * crossDistance;
         result.x *= x;
         result.y *= y;
     

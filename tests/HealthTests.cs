@@ -180,6 +180,16 @@ public class HealthTests : GameTest
         shot.transform.position = new Vector3(33, 0);           // from the side: hurt
         shot.OnTriggerEnter2D(shell.GetComponent<Collider2D>());
         Assert.Equal(2, shell.GetCurrentHealth());
+        ((HealthContainerParryByPosition)shell).ifInAngleParry = false;   // inverted: the side parries, the top is open
+        shot.gameObject.SetActive(false);
+        shot.gameObject.SetActive(true);
+        shot.OnTriggerEnter2D(shell.GetComponent<Collider2D>());
+        Assert.Equal(2, shell.GetCurrentHealth());
+        shot.gameObject.SetActive(false);
+        shot.gameObject.SetActive(true);
+        shot.transform.position = new Vector3(30, 3);
+        shot.OnTriggerEnter2D(shell.GetComponent<Collider2D>());
+        Assert.Equal(1, shell.GetCurrentHealth());
 
         Assert.True(walker.IsGrounded());
         Assert.Equal(3, bug.GetCurrentHealth());                // grounded: only watched

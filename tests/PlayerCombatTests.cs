@@ -214,10 +214,13 @@ public class PlayerCombatTests : PlayerTest
         var saved = (InventoryItem.ItemState)PersistentSingleton<SaveManager>.instance.Get("InventoryItemPU_HealthFlask");
         Assert.Equal(1, saved.itemCount);
 
+        FlaskController flasks = player.GetComponentInChildren<FlaskController>();
+        flasks.feedbacksOfFlasks = flasks.feedbacksOfFlasks.Take(1).ToArray();   // no feedback entry for mana: it still works
         player.TakeAmmo(6f);
         Press(A.MANA_FLASK);
         EngineLoop.Run(1.8f);
         Assert.Equal(9f, player.Gun.ammo);
+        Assert.False(player.IsFlasking());
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -101,6 +101,8 @@ public class PlayerMovementTests : PlayerTest
         Assert.True(jumper.IsAiming());
         Assert.True(jumper.IsJumpTargeted());
         Near(new Vector2(0f, 10f), jumper.JumpTarget.position);
+        Near(new Vector2(0f, 10f), jumper.RaycastTarget.position);
+        Assert.NotSame(jumper.JumpTarget, jumper.RaycastTarget);          // each kept in its own object
         Near(new Vector2(0f, 10f), At<Transform>("Room1/Floor/Player/LandingMarker").position);
         Assert.True(camera.transform.position.y > cameraY + 0.5f);
 
@@ -136,15 +138,32 @@ public class PlayerMovementTests : PlayerTest
     }
 
     [Fact]
+    public void ADestroyedPlayerNoLongerHearsTheInputMode()
+    {
+        Arrive();
+        Dandara.Input.InputModeManager modes = PersistentSingleton<Dandara.Input.InputModeManager>.instance;
+        System.Func<bool> hears = () => ((System.Delegate)typeof(Dandara.Input.InputModeManager)
+            .GetField("OnChangeInputMode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(modes))?.GetInvocationList().Any(d => ReferenceEquals(d.Target, player)) == true;
+        Assert.True(hears());
+        Object.Destroy(player.gameObject);                  // e.g. back to the menu
+        EngineLoop.Step();
+        Assert.False(hears());
+        Rewired.InputFeed.SetLastActiveController(Rewired.ControllerType.Joystick, "Xbox Controller");
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void AJumpLeavesThePlatformLandsOnTheNextAndPushesTheReactiveOnes()
     {
         Arrive();
         Platform floor = At<Platform>("Room1/Floor");
         Platform swing = At<Platform>("Room1/Swing");
-        int steppedOff = 0, steppedIn = 0, pushes = 0;
+        int steppedOff = 0, steppedIn = 0, pushes = 0, sideways = 0;
         floor.OnJustSteppedOut += p => steppedOff++;
         swing.GetComponent<PlatformEvents>().OnStepIn.AddListener(() => steppedIn++);
         swing.GetComponent<ReactivePlatformEvents>().onAnyForce.AddListener(() => pushes++);
+        swing.GetComponent<ReactivePlatformEvents>().onForceToSide.AddListener(() => sideways++);
         PlayerStatisticsManager statistics = PersistentSingleton<PlayerStatisticsManager>.instance;
 
         JumpTo(8.5f, 4.5f);
@@ -155,6 +174,7 @@ public class PlayerMovementTests : PlayerTest
         Assert.Equal(1, steppedOff);
         Assert.Equal(1, steppedIn);
         Assert.Equal(1, pushes);
+        Assert.Equal(1, sideways);                          // the landing pushes from the upside-down player's middle, below the swing
         Assert.Equal(1f, statistics.GetStat(PlayerStatisticsManager.StatisticType.CountJumps));
 
         JumpTo(8.5f, 0f);

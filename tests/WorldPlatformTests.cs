@@ -1,5 +1,6 @@
 using System.Linq;
 using Dandara.Movement;
+using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,52 @@ public class WorldPlatformTests : WorldTest
         NoErrors();
     }
 
+    /// <summary>A reactive platform whose bump has no tween.</summary>
+    public class StillBlock : DiscreteReactivePlatform
+    {
+        public int bumpsIn;
+        protected override void BackToRestBumpPosition() { }
+        protected override Tween TweenInBump(ForceInfo info, TweenCallback onBumpEnd = null) { bumpsIn++; return null; }
+        protected override Tween TweenOutBump(ForceInfo info) { return null; }
+        protected override Tween TweenMove(ForceInfo info) { return null; }
+    }
+
+    [Fact]
+    public void ABumpCutShortByDisablingOrEndedAtOnceLetsTheNextOneStart()
+    {
+        RotatingReactivePlatform block = null;
+        StillBlock still = null;
+        GameObject bumping = null;
+        EngineLoop.Build(() =>
+        {
+            GameObject go = Obj("Block");
+            block = go.AddComponent<RotatingReactivePlatform>();
+            bumping = Obj("Bumping", 0, 0, go.transform);
+            block.events.whileTweeningBump.objects = new[] { bumping };
+            still = Obj("Still", 5, 0).AddComponent<StillBlock>();
+        });
+        int bumps = 0;
+        block.OnBump += () => bumps++;
+        EngineLoop.Step();
+
+        block.ApplyForce(new Vector2(0, -10), new Vector2(1, 0));
+        EngineLoop.Run(0.08f);
+        Assert.True(bumping.activeSelf);
+        block.enabled = false;                   // cut short while held in
+        Assert.False(bumping.activeSelf);
+        Near(0f, Angle(block.transform), 0.5f);
+        block.enabled = true;
+        block.ApplyForce(new Vector2(0, -10), new Vector2(1, 0));
+        EngineLoop.Run(0.08f);
+        Assert.Equal(2, bumps);
+
+        still.ApplyForce(new Vector2(0, -10), new Vector2(6, 0));
+        EngineLoop.Run(0.5f);
+        still.ApplyForce(new Vector2(0, -10), new Vector2(6, 0));
+        Assert.Equal(2, still.bumpsIn);
+        NoErrors();
+    }
+
     [Fact]
     public void ReactivePlatformEventsHearTheRiderAndSortForcesByAngle()
     {
@@ -84,6 +131,11 @@ public class WorldPlatformTests : WorldTest
         events.enabled = false;                                                // disabled platforms feel nothing
         rider.ApplyForceToGround(new Vector2(0, -5), new Vector2(0, 2));
         Assert.Equal(4, any[0]);
+
+        events.enabled = true;
+        events.transform.position = new Vector3(10, 0);                        // away from the origin
+        rider.ApplyForceToGround(new Vector2(0, -5), new Vector2(10, 2));      // straight down from above the centre
+        Assert.Equal((5, 3, 1), (any[0], inside[0], side[0]));
         NoErrors();
     }
 
@@ -152,6 +204,8 @@ public class WorldPlatformTests : WorldTest
         int[] stepIn = Counter(events.OnStepIn), stepOut = Counter(events.OnStepOut);
         EngineLoop.Run(0.5f);
         Assert.Equal((1, 0), (stepIn[0], stepOut[0]));
+        rider.Teleport(rider.transform.position, rider.transform.rotation);    // grounded again on the same platform: no step
+        Assert.Equal((1, 0), (stepIn[0], stepOut[0]));
         rider.SetMovement(Walker.Movement.FALL);
         Assert.Equal((1, 1), (stepIn[0], stepOut[0]));
 
@@ -159,6 +213,32 @@ public class WorldPlatformTests : WorldTest
         EngineLoop.Run(0.5f);
         Assert.True(rider.IsGrounded());
         Assert.Equal(1, stepIn[0]);
+        NoErrors();
+    }
+
+    public class Caster : Platformer
+    {
+        public override void StopMoving() { }
+        public RaycastHit2D Cast(RaycastHit2D oldHit, Vector2 size) { return BoxCastBasedOnRaycastPlatforms(oldHit, Vector2.down, transform, size, 10f, false); }
+    }
+
+    [Fact]
+    public void ABoxCastAfterAHitOnASlopeLiesFlatAgainstIt()
+    {
+        Caster caster = null;
+        EngineLoop.Build(() =>
+        {
+            GameObject slope = Obj("Slope");
+            Box(slope, 20, 1);
+            slope.transform.rotation = Quaternion.Euler(0, 0, 30);
+            caster = Obj("Caster", 0, 5).AddComponent<Caster>();
+            Scenes.Set(caster, "_platformLayers", (LayerMask)(1 << GroundLayer));
+        });
+        EngineLoop.Step();
+        RaycastHit2D slopeHit = Physics2D.Raycast(new Vector2(0, 5), Vector2.down, 10f, 1 << GroundLayer);
+        RaycastHit2D hit = caster.Cast(slopeHit, new Vector2(4, 0.2f));
+        Assert.True(hit.collider != null);
+        Near(4.33f, hit.distance, 0.05f);       // its whole lower face meets the slope; tilted the other way, a corner meets it sooner
         NoErrors();
     }
 
@@ -191,6 +271,24 @@ public class WorldPlatformTests : WorldTest
         EngineLoop.Run(1f);
         Assert.Equal(8, rocks().Length);
         Assert.Equal(new Vector2(4, 0), rocks().OrderBy(r => r.transform.position.x).First().vel);
+
+        generator.Velocity = Vector2.zero;       // stopped: none, then on again
+        EngineLoop.Run(1f);
+        Assert.Equal(8, rocks().Length);
+        generator.Velocity = new Vector2(4, 0);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(10, rocks().Length);
+
+        PlatformGenerator still = null;          // at rest from the start
+        EngineLoop.Build(() =>
+        {
+            still = Obj("Still").AddComponent<PlatformGenerator>();
+            still.platformToCreate = generator.platformToCreate;
+        });
+        EngineLoop.Run(0.5f);
+        still.Velocity = new Vector2(2, 0);
+        EngineLoop.Run(0.9f);
+        Assert.Equal(2, still.GetComponentsInChildren<ConstantMovement>().Length);
         NoErrors();
     }
 

@@ -172,6 +172,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The centre of mass in world space.</summary>
+        public Vector2 worldCenterOfMass
+        {
+            get { return WorldCenterOfMass(); }
+        }
+
         public int attachedColliderCount
         {
             get { return Physics2DWorld.AttachedColliders(this, false).Count; }
