@@ -174,9 +174,8 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
             // If the destination equals the original position this divides by zero and the result
             // is not a finite number, so the snap check fails.
             float dist = (dest - originalPosition).magnitude;
-            // Uses world position even when localMovement is set, while the endpoints follow the
-            // local or world choice.
-            return timeToMove * (((toMove.position - beg)).magnitude / dist);
+            // The current position follows the same local or world choice as the endpoints.
+            return timeToMove * (((position - beg)).magnitude / dist);
         }
         else return timeToMove;
     }
@@ -202,7 +201,7 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
         {
             // Snapping raises the end notification without a start notification and without the
             // complete events.
-            OnFinishMovement(false);
+            OnFinishMovement(true);
             TurnOffImmediate();
         }
         else
@@ -264,7 +263,7 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
 
         if (timeToMove < timeToSnap)
         {
-            OnFinishMovement(true);
+            OnFinishMovement(false);
             TurnOnImmediate();
         }
         else
@@ -394,9 +393,9 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
 
     protected virtual Vector3 GetDestinationPosition()
     {
-        // A destination transform wins over the vectors; addWithBeginning treats destinationPos as
-        // an offset from the captured start.
-        return destination != null ? destination.position : (addWithBeginning ? (destinationPos + originalPosition) : destinationPos);
+        // A destination transform wins over the vectors (taken into the parent's space for local
+        // movement); addWithBeginning treats destinationPos as an offset from the captured start.
+        return destination != null ? (localMovement && toMove.parent != null ? toMove.parent.InverseTransformPoint(destination.position) : destination.position) : (addWithBeginning ? (destinationPos + originalPosition) : destinationPos);
     }
 
     protected virtual Quaternion GetDestinationRotation()
@@ -467,7 +466,7 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
             foreach (Transform mover in toDoTheSameMovement)
             {
                 if (!disablePosition)
-                    mover.position += (destinationPosition - originalPosition);
+                    SetPosition(mover, destinationPosition);
                 if (!disableRotation)
                     SetRotation(mover, localRotation, destinationRotation) ;
             }
@@ -485,7 +484,7 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
         didMovement = false;
         // Captured before the reset so companions can be moved back by the same amount the main
         // object moved.
-        Vector3 prevPos = toMove.position;
+        Vector3 prevPos = position;
         if (!disablePosition)
             position = originalPosition;
         if (!disableRotation)
@@ -496,7 +495,7 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
             foreach (Transform mover in toDoTheSameMovement)
             {
                 if (!disablePosition)
-                    mover.position += (originalPosition - prevPos);
+                    SetPosition(mover, GetPosition(mover) + (originalPosition - prevPos));
                 if (!disableRotation)
                     SetRotation(mover, localRotation, originalRotation);
             }

@@ -110,7 +110,7 @@ public class RotationAnimation : MonoBehaviour
         }
     }
 	
-	void Start () 
+	void Awake () 
     {
         // Uses the shortest layer's frame count so every layer has a sprite for each index;
         // animationLayers needs at least as many entries as layers.

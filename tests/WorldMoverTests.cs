@@ -87,6 +87,61 @@ public class WorldMoverTests : WorldTest
     }
 
     [Fact]
+    public void SnappedMovesTellTheirDirectionAndPlaceCompanionsOnce()
+    {
+        MovementRotation door = null;
+        Transform gear = null;
+        EngineLoop.Build(() =>
+        {
+            door = Obj("Door", 0, 0).AddComponent<MovementRotation>();
+            door.destinationPos = new Vector3(0, 3, 0);
+            door.addWithBeginning = true;
+            door.disableRotation = true;
+            door.timeToSnap = 2f;                        // every move snaps
+            gear = Obj("Gear", 5, 0).transform;
+            door.toDoTheSameMovement = new[] { gear };
+        });
+        var ends = new List<bool>();
+        door.OnEndMovementEvent += isReturn => ends.Add(isReturn);
+        EngineLoop.Step();
+        door.DoTheMovement();
+        door.DoTheMovement();                            // again: the companion stays at the target
+        Near(new Vector3(0, 3), gear.position);
+        door.ReturnToOriginalPosition();
+        Assert.Equal(new[] { false, false, true }, ends);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LocalMoverUnderAnOffsetParentKeepsToItsParentsSpace()
+    {
+        MovementRotation lift = null;
+        Transform gear = null;
+        EngineLoop.Build(() =>
+        {
+            Transform frame = Obj("Frame", 10, 0).transform;
+            lift = Obj("Lift", 10, 0, frame).AddComponent<MovementRotation>();
+            lift.localMovement = true;
+            lift.useDistanceToCalculateTime = true;
+            lift.destinationPos = new Vector3(0, 4, 0);
+            lift.addWithBeginning = true;
+            lift.disableRotation = true;
+            gear = Obj("Gear", 10, 0, frame).transform;
+            lift.toDoTheSameMovement = new[] { gear };
+        });
+        EngineLoop.Step();
+        lift.DoTheMovement();                            // 4 of 4 units left: the whole second
+        EngineLoop.Run(1.1f);
+        Near(new Vector3(10, 4), lift.transform.position);
+        lift.TurnOffImmediate();
+        Near(new Vector3(10, 0), gear.position);         // moved back by what the lift moved
+        lift.destination = Obj("Mark", 10, 6).transform;
+        lift.TurnOnImmediate();
+        Near(new Vector3(10, 6), lift.transform.position);
+        NoErrors();
+    }
+
+    [Fact]
     public void MoverTurnsBackOnContactAndFindsItsDestinationByRay()
     {
         MovementRotationInterruptOnCollision piston = null;
@@ -165,6 +220,25 @@ public class WorldMoverTests : WorldTest
         wheel.enabled = true;                            // back to rest
         EngineLoop.Step();
         Assert.Same(frames[0], look.sprite);
+        NoErrors();
+    }
+
+    [Fact]
+    public void RotationAnimationRestsOnItsInitialFrameFromTheStart()
+    {
+        SpriteRenderer look = null;
+        Sprite[] frames = Sprites(8);
+        EngineLoop.Build(() =>
+        {
+            GameObject go = Obj("Wheel");
+            look = go.AddComponent<SpriteRenderer>();
+            RotationAnimation wheel = go.AddComponent<RotationAnimation>();
+            Scenes.Set(wheel, "layers", new[] { look });
+            Scenes.Set(wheel, "animationLayers", new[] { new RotationAnimation.LayerAnimation { animation = frames } });
+            Scenes.Set(wheel, "initialFrame", 3);
+        });
+        EngineLoop.Step();
+        Assert.Same(frames[3], look.sprite);
         NoErrors();
     }
 
