@@ -53,7 +53,8 @@ public class CanvasGroupFade : MonoBehaviour, ISwitchable {
         if (group != null) group.DOFade (fadeOff, fadeDuration).SetEase (fadeEase);
     }
     public void Switch () {
-        TurnOff ();
+        // Turns on from any alpha short of fadeOn, off from fadeOn.
+        if (group != null && group.alpha != fadeOn) TurnOn (); else TurnOff ();
     }
     /// <summary>
     /// The immediate setters skip the tween entirely.

@@ -48,8 +48,11 @@ public class Fade : MonoBehaviour, ISwitchable {
       rend = GetComponent<SpriteRenderer>();
     }
 
-    // With DO_NOTHING, faded stays false and childFades is never filled. Children then get no
-    // signal.
+    if (signalsToChildFades) {
+      childFades = GetComponentsInChildren<Fade>();
+    }
+
+    // With DO_NOTHING, faded stays false and the colour is left as it is.
     if (awakeMode == AwakingMode.DO_NOTHING) {
       return;
     }
@@ -63,11 +66,7 @@ public class Fade : MonoBehaviour, ISwitchable {
       break;
     }
 
-    if (signalsToChildFades) {
-      childFades = GetComponentsInChildren<Fade>();
-    }
-
-    // awakeMode decides this colour even inside OnEnable.
+    // awakeMode decides this colour; OnEnable's follows enableMode.
     SetColor(GetAwakingColor());
   }
 
@@ -82,7 +81,7 @@ public class Fade : MonoBehaviour, ISwitchable {
         break;
       }
 
-      SetColor(GetAwakingColor());
+      SetColor(faded ? inColor : outColor);
     }
     if (fadeInOnEnable) {
       FadeIn();

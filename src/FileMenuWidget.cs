@@ -116,7 +116,7 @@ public abstract class FileMenuWidget : MonoBehaviour
         // Every optional field is hidden first, so an empty slot shows none of a previous save's
         // data.
         playTimeInfoText.gameObject.SetActive(false);
-        // The money text's parent is hidden here but only the text itself is shown again below.
+        // The money text's parent is hidden here and shown again below with a save.
         moneyInfoText.transform.parent.gameObject.SetActive(false);
         levelInfoText.gameObject.SetActive(false);
         healthInfoContainer.gameObject.SetActive(false);
@@ -130,7 +130,7 @@ public abstract class FileMenuWidget : MonoBehaviour
         if (HasSaveState())
         {
             if (playTimeInfoText != null) playTimeInfoText.gameObject.SetActive(true);
-            if (moneyInfoText != null) moneyInfoText.gameObject.SetActive(true);
+            if (moneyInfoText != null) moneyInfoText.transform.parent.gameObject.SetActive(true);
             if (healthInfoContainer != null) healthInfoContainer.gameObject.SetActive(true);
             if (levelInfoText != null) levelInfoText.gameObject.SetActive(true);
             

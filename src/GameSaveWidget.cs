@@ -206,6 +206,10 @@ public class GameSaveWidget : FileMenuWidget
         }
         else
         {
+            if (loadingObject != null)
+            {
+                loadingObject.SetActive(false);
+            }
             if (activateWhenNoFile)
             {
                 activateWhenNoFile.SetActive(false);

@@ -103,6 +103,13 @@ public class HUDFillBar : MonoBehaviour {
 
     public void SetRate(float value, bool tweens = true)
     {
+        // Finishing a running tween first makes the direction, and the next tween, start from the
+        // last target value rather than a midway value.
+        if(_fillTween != null && _fillTween.IsPlaying())
+        {
+            _fillTween.Complete();
+        }
+
         // Equal values count as decreasing and use the shorter down duration.
         bool decreasing = GetCurrentShownRate() >= value;
 
@@ -110,13 +117,6 @@ public class HUDFillBar : MonoBehaviour {
 
         if(tweens && duration > 0)
         {
-            // Finishing a running tween first makes the next tween start from the last target
-            // value rather than a midway value.
-            if(_fillTween != null && _fillTween.IsPlaying())
-            {
-                _fillTween.Complete();
-            }
-
             if(highlightColor != fillColor)
             {
                 // Flashes the highlight colour, then fades back to the fill colour.

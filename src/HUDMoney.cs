@@ -22,13 +22,16 @@ public class HUDMoney : MonoBehaviour
         if(player != null)
         {
             player.OnMoneyChange += MoneyChange;
+            score.UpdateScore(player.GetCurrentMoney());
         }
-        score.UpdateScore(player.GetCurrentMoney());
     }
 
     private void Start()
     {
-        score.UpdateScore(player.GetCurrentMoney());
+        if(player != null)
+        {
+            score.UpdateScore(player.GetCurrentMoney());
+        }
     }
 
     private void MoneyChange(int money)
@@ -41,10 +44,10 @@ public class HUDMoney : MonoBehaviour
         if(player != null)
         {
             player.OnMoneyChange -= MoneyChange;
+            // Snaps the counter to the current money, so the next enable starts from the right value
+            // with no popup.
+            score.UpdateScoreImmediate(player.GetCurrentMoney());
         }
-        // Snaps the counter to the current money, so the next enable starts from the right value
-        // with no popup.
-        score.UpdateScoreImmediate(player.GetCurrentMoney());
     }
     
 }

@@ -6,6 +6,7 @@ public class LanguageDependantTextProperties : MonoBehaviour
 {
 	public bool ignoreFontSize = false;
 	[SerializeField] private string _forceFormatForLanguageCode = string.Empty;
+	private int _originalFontSize;
 	
 	void Start ()
 	{
@@ -26,8 +27,12 @@ public class LanguageDependantTextProperties : MonoBehaviour
 		if(format.font != null)
 			textComp.font = format.font;
 			
+		// The ratio always applies to the size the text had before the first format, so formatting again
+		// does not compound it.
+		if(_originalFontSize == 0)
+			_originalFontSize = textComp.fontSize;
 		if(!ignoreFontSize)
-			textComp.fontSize = Mathf.CeilToInt(textComp.fontSize * format.sizeRatio);
+			textComp.fontSize = Mathf.CeilToInt(_originalFontSize * format.sizeRatio);
     }
 
     public void SetForceFormatForLanguage(string langCode)

@@ -50,13 +50,17 @@ public class MapManager : PersistentSingleton<MapManager>{
 		
 		// Action 11 opens the map and action 13 closes it; they are separate actions, not a
 		// toggle.
-		_player.RewiredPlayer.AddInputEventDelegate(TurnOnMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 11);
-		_player.RewiredPlayer.AddInputEventDelegate(TurnOffMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 13);
+		if(_player != null){
+			_player.RewiredPlayer.AddInputEventDelegate(TurnOnMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 11);
+			_player.RewiredPlayer.AddInputEventDelegate(TurnOffMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 13);
+		}
 	}
 	
-	private void Destroy(){
-		_player.RewiredPlayer.RemoveInputEventDelegate(TurnOnMap);
-		_player.RewiredPlayer.RemoveInputEventDelegate(TurnOffMap);
+	private void OnDestroy(){
+		if(_player != null){
+			_player.RewiredPlayer.RemoveInputEventDelegate(TurnOnMap);
+			_player.RewiredPlayer.RemoveInputEventDelegate(TurnOffMap);
+		}
 		
 		if(_player != null && _player.Health != null){
 			_player.Health.OnHealthChange -= OnPlayerHealthChange;

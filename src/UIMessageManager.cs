@@ -31,7 +31,7 @@ public class UIMessageManager : PersistentSingleton<UIMessageManager>
 
         // On any missing setup Awake stops early, leaving the prefab fields null, so Show would
         // later fail.
-        if(screenContentCanvasGroup == null)
+        if(buttonsContainer == null || screenContentCanvasGroup == null)
         {
             Debug.LogWarning("ButtonContainer is required for UIMessageManager to work");
             return;

@@ -60,6 +60,25 @@ public class GlossaryTests : ExtrasTest
     }
 
     [Fact]
+    public void HudMoneyAndMapBuiltBeforeThereIsAPlayerStartAndStopQuietly()
+    {
+        HUDMoney money = null;
+        EngineLoop.Build(() =>
+        {
+            new GameObject("GameManager").AddComponent<GameManager>().enabled = false;
+            Transform canvas = Scenes.Canvas("HUD");
+            HUDScore score = Scenes.UI<HUDScore>(canvas, "Money");
+            score.score = Scenes.Label(score.transform, "Score", "0");
+            money = score.gameObject.AddComponent<HUDMoney>();
+            Scenes.UI<MapManager>(canvas, "Map").scrollRect = Scenes.UI<ScrollRect>(canvas, "View");
+        });
+        EngineLoop.Step();
+        money.enabled = false;
+        Assert.Equal("0", TextAt("HUD/Money/Score"));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void OlderGlossaryAddsEveryPowerupAndTogglesLockedAndUnlockedLooks()
     {
         DialogueCharacter shield = Scenes.Character("Shield", "UI.Camp.SetAsBase", "", StoryEvent.PU_Shield);

@@ -243,6 +243,12 @@ public class InputTests : ExtrasTest
         EngineLoop.Step();
         EngineLoop.Step();
         Assert.Same(low.gameObject, EventSystem.current.currentSelectedGameObject);
+
+        // The page comes back without its destroyed button: nothing is left to select.
+        low.gameObject.SetActive(false);
+        page.TurnOff();
+        page.TurnOn();
+        Assert.Null(EventSystem.current.currentSelectedGameObject);
         Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -264,6 +264,9 @@ public class MenuTests : MainMenuTest
         Assert.Contains("ButtonDisabled", Playing());
         EngineLoop.Run(1f);
         Assert.True(IsOn("Language"));
+        // Each page has its own language's size (pt-BR: 0.8 of 14), however often the format is applied.
+        LanguagePage[] pages = Find("Canvas/Language/List").GetComponentsInChildren<LanguagePage>();
+        Assert.Equal(new[] { "pt-BR 12", "en 14" }, pages.Select(p => p.cultureInfo.languageCode + " " + p.textLanguage.fontSize));
         Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
         Assert.Null(Pref(LanguageSystemInit.PLAYER_PREFS_LANGCODE));
     }
@@ -351,6 +354,71 @@ public class MenuTests : MainMenuTest
         Assert.False(Find("Canvas/Options2/StatisticsToggle").GetComponent<Toggle>().isOn);
         Assert.Null(GameConsole.FindPath("Canvas/Options2/StatisticsInfo"));
         Assert.Null(GameConsole.FindPath("Canvas/Options2/StatisticsToggle/Checkmark"));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void ASavedSlotShowsItsMoneyInItsOwnBox()
+    {
+        var state = new SaveManager.SaveState();
+        state.savedObjects[GameManager.SAVE_ID_GAME_STATE] = new GameManager.GameState { currentRoomNameID = "Map.Room1" };
+        state.savedObjects[PlayerController.SAVE_ID_PLAYER_STATE] = new PlayerController.PlayerState { maxHealth = 1, currentMoney = 12 };
+        state.savedObjects[StoryManager.SAVE_ID_STORY_STATE] = new System.Collections.Generic.List<StoryEvent>();
+        FileSystemManager.Init();
+        FileSystemManager.SaveSaveState("Slot1", state);
+        StartToTitle();
+        Click("Canvas/Title/PlayButton");
+
+        // A slot whose money label sits in a box of its own, beside the file's other details.
+        GameObject box = new GameObject("MoneyBox");
+        box.transform.SetParent(Find("Canvas/Load/Slots/Slot1").transform, false);
+        Find("Canvas/Load/Slots/Slot1/Info/Money").transform.SetParent(box.transform, false);
+        FileSystemManager.ReSync();
+        EngineLoop.Step();
+        Assert.Equal("12", TextAt("Canvas/Load/Slots/Slot1/MoneyBox/Money"));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void FadesSwitchBothWaysFollowTheirEnableModeAndSignalTheirChildren()
+    {
+        CanvasGroupFade group = null;
+        Fade shown = null, parent = null, child = null;
+        EngineLoop.Build(() =>
+        {
+            group = new GameObject("Group").AddComponent<CanvasGroupFade>();
+            group.fadeDuration = 0.5f;
+            shown = new GameObject("Shown").AddComponent<Fade>();
+            shown.gameObject.AddComponent<SpriteRenderer>();
+            shown.enableMode = Fade.AwakingMode.IN;
+            parent = new GameObject("Parent").AddComponent<Fade>();
+            parent.gameObject.AddComponent<SpriteRenderer>();
+            parent.awakeMode = Fade.AwakingMode.DO_NOTHING;
+            parent.enableMode = Fade.AwakingMode.IN;
+            parent.signalsToChildFades = true;
+            child = new GameObject("Child").AddComponent<Fade>();
+            child.transform.SetParent(parent.transform);
+            child.gameObject.AddComponent<SpriteRenderer>();
+        });
+        CanvasGroup alpha = group.GetComponent<CanvasGroup>();
+        group.Switch();
+        EngineLoop.Run(0.6f);
+        Assert.Equal(1f, alpha.alpha);
+        group.Switch();
+        EngineLoop.Run(0.6f);
+        Assert.Equal(0f, alpha.alpha);
+
+        // Enabled faded in: it shows the in colour, so switching fades it out.
+        Assert.Equal(Color.white, shown.rend.color);
+        shown.Switch();
+        EngineLoop.Run(1.1f);
+        Assert.Equal(Color.black, shown.rend.color);
+
+        Assert.Equal(Color.white, parent.rend.color);
+        Assert.Equal(Color.black, child.rend.color);
+        parent.FadeIn();
+        EngineLoop.Run(1.1f);
+        Assert.Equal(Color.white, child.rend.color);
         Assert.Empty(EngineLoop.Errors);
     }
 

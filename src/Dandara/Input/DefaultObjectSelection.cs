@@ -26,7 +26,7 @@ namespace Dandara.Input
 				if (_s != null)
 				{
 					// The Switchable's on/off events reuse the enable hooks, so toggling it
-					// registers or unregisters this object.
+					// registers or unregisters this object; OnDestroy takes them off again.
 					_s.eventOff.AddListener(OnDisable);
 					_s.eventOn.AddListener(OnEnable);
 				}
@@ -56,6 +56,11 @@ namespace Dandara.Input
 
 		public void OnDestroy()
 		{
+			if (_s != null)
+			{
+				_s.eventOff.RemoveListener(OnDisable);
+				_s.eventOn.RemoveListener(OnEnable);
+			}
 			RemoveFromManager();
 		}
 
