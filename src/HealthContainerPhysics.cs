@@ -41,7 +41,7 @@ public class HealthContainerPhysics : MonoBehaviour
     {
         // Pushes away from the changer. If the changer sits exactly at the centre, normalizing
         // gives a zero vector and no push.
-        return (body.position + body.centerOfMass - (Vector2)origin.transform.position).normalized;
+        return (body.worldCenterOfMass - (Vector2)origin.transform.position).normalized;
     }
 
     private float GetImpulseForce(float amountDamage)
