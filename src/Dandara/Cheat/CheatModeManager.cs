@@ -172,10 +172,10 @@ namespace Dandara.Cheat
             _rePlayer = ReInput.players.GetPlayer(0);
             // The numbers are Rewired action ids; removal in OnDestroy must use the same ids and
             // delegates.
-            _rePlayer.AddInputEventDelegate(UpAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 39);
-            _rePlayer.AddInputEventDelegate(DownAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 40);
-            _rePlayer.AddInputEventDelegate(LeftAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 41);
-            _rePlayer.AddInputEventDelegate(RightAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 42);
+            _rePlayer.AddInputEventDelegate(UpAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_UP);
+            _rePlayer.AddInputEventDelegate(DownAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_DOWN);
+            _rePlayer.AddInputEventDelegate(LeftAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_LEFT);
+            _rePlayer.AddInputEventDelegate(RightAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_RIGHT);
 
             if (PersistentSingleton<GameManager>.instance != null)
             {
@@ -190,10 +190,10 @@ namespace Dandara.Cheat
         {
             if (_rePlayer != null)
             {
-                _rePlayer.RemoveInputEventDelegate(UpAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 39);
-                _rePlayer.RemoveInputEventDelegate(DownAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 40);
-                _rePlayer.RemoveInputEventDelegate(LeftAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 41);
-                _rePlayer.RemoveInputEventDelegate(RightAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 42);
+                _rePlayer.RemoveInputEventDelegate(UpAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_UP);
+                _rePlayer.RemoveInputEventDelegate(DownAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_DOWN);
+                _rePlayer.RemoveInputEventDelegate(LeftAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_LEFT);
+                _rePlayer.RemoveInputEventDelegate(RightAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_RIGHT);
             }
         }
 
