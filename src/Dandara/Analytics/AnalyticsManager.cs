@@ -486,10 +486,6 @@ namespace Dandara.Analytics
 			Debug.LogFormat("Sending death feedback {0} {1} {2} {3} {4} {5} {6}",
                 room, level, maxLife, maxAmmo, posX, posY, seconds);
 
-            // The event name sent is the enum name, for example "Death", so renaming CustomEvent
-            // members renames the analytics events.
-            int feedback = (int) CustomEvent.Death;
-
             Dictionary<string, object> _dict = new Dictionary<string, object>();
             _dict.Add("version", Application.version);
             _dict.Add("room", room);
@@ -500,7 +496,9 @@ namespace Dandara.Analytics
             _dict.Add("posY", posY);
             _dict.Add("seconds", seconds);
 
-            return SendFeedback((CustomEvent)feedback, _dict);
+            // The event name sent is the enum name, for example "Death", so renaming CustomEvent
+            // members renames the analytics events.
+            return SendFeedback(CustomEvent.Death, _dict);
         }
         public AnalyticsResult SendStoryFeedback(string storyID,    // StoryEvent type
             int level,
@@ -512,8 +510,6 @@ namespace Dandara.Analytics
             Debug.LogErrorFormat("Sending story feedback {0} {1} {2} {3} {4} {5} {6}",
                 storyID, level, life, maxLife, ammo, maxAmmo, seconds);
 
-            int feedback = (int) CustomEvent.Story;
-
             Dictionary<string, object> _dict = new Dictionary<string, object>();
             _dict.Add("version", Application.version);
             _dict.Add("id", storyID);
@@ -524,7 +520,7 @@ namespace Dandara.Analytics
             _dict.Add("maxAmmo", maxAmmo);
             _dict.Add("seconds", seconds);
             
-            return SendFeedback((CustomEvent)feedback, _dict);
+            return SendFeedback(CustomEvent.Story, _dict);
         }
         public AnalyticsResult SendFeedback(CustomEvent feedback, System.Collections.Generic.IDictionary<string, object> dict)
         {
