@@ -27,7 +27,7 @@ namespace Dandara.Analytics
 
 		
 
-		private string      oldSceneName    = String.Empty;
+		private string      currentSceneName = String.Empty;
 
 
         // How tho count numbers of things
@@ -435,9 +435,9 @@ namespace Dandara.Analytics
 
 		private void OnPlayerDie(HealthEffectType type, IHealthContainer health)
 		{
-            // oldSceneName holds the scene chosen at the last transition, so the death is reported
+            // currentSceneName holds the scene chosen at the last transition, so the death is reported
             // for the room it happened in.
-            SendDeathFeedback(oldSceneName,
+            SendDeathFeedback(currentSceneName,
                 GetPlayerLevel(),
                 Player.Health.GetMaxHealth(),
                 Player.Gun.maxAmmo,
@@ -447,9 +447,8 @@ namespace Dandara.Analytics
 		}
 		private void OnTransitionMiddle(string nextSceneName)
 		{
-            // Stores the destination scene despite the field name; it is read later as the current
-            // room.
-            oldSceneName = nextSceneName;
+            // Stores the destination scene; it is read later as the current room.
+            currentSceneName = nextSceneName;
         }
         public void OnEventUnlocked(StoryEvent eventID)
         {
