@@ -35,9 +35,7 @@ namespace Dandara
         /// </summary>
         private void Check()
         {
-            bool activated = false;
-
-            activated = Android;
+            bool activated = Android;
 
             if (activated)
             {
