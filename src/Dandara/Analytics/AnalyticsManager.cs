@@ -27,7 +27,7 @@ namespace Dandara.Analytics
 
 		
 
-		private string      oldSceneName    = String.Empty;
+		private string      currentSceneName = String.Empty;
 
 
         // How tho count numbers of things
@@ -435,9 +435,9 @@ namespace Dandara.Analytics
 
 		private void OnPlayerDie(HealthEffectType type, IHealthContainer health)
 		{
-            // oldSceneName holds the scene chosen at the last transition, so the death is reported
+            // currentSceneName holds the scene chosen at the last transition, so the death is reported
             // for the room it happened in.
-            SendDeathFeedback(oldSceneName,
+            SendDeathFeedback(currentSceneName,
                 GetPlayerLevel(),
                 Player.Health.GetMaxHealth(),
                 Player.Gun.maxAmmo,
@@ -447,9 +447,8 @@ namespace Dandara.Analytics
 		}
 		private void OnTransitionMiddle(string nextSceneName)
 		{
-            // Stores the destination scene despite the field name; it is read later as the current
-            // room.
-            oldSceneName = nextSceneName;
+            // Stores the destination scene; it is read later as the current room.
+            currentSceneName = nextSceneName;
         }
         public void OnEventUnlocked(StoryEvent eventID)
         {
@@ -486,10 +485,6 @@ namespace Dandara.Analytics
 			Debug.LogFormat("Sending death feedback {0} {1} {2} {3} {4} {5} {6}",
                 room, level, maxLife, maxAmmo, posX, posY, seconds);
 
-            // The event name sent is the enum name, for example "Death", so renaming CustomEvent
-            // members renames the analytics events.
-            int feedback = (int) CustomEvent.Death;
-
             Dictionary<string, object> _dict = new Dictionary<string, object>();
             _dict.Add("version", Application.version);
             _dict.Add("room", room);
@@ -500,7 +495,9 @@ namespace Dandara.Analytics
             _dict.Add("posY", posY);
             _dict.Add("seconds", seconds);
 
-            return SendFeedback((CustomEvent)feedback, _dict);
+            // The event name sent is the enum name, for example "Death", so renaming CustomEvent
+            // members renames the analytics events.
+            return SendFeedback(CustomEvent.Death, _dict);
         }
         public AnalyticsResult SendStoryFeedback(string storyID,    // StoryEvent type
             int level,
@@ -512,8 +509,6 @@ namespace Dandara.Analytics
             Debug.LogErrorFormat("Sending story feedback {0} {1} {2} {3} {4} {5} {6}",
                 storyID, level, life, maxLife, ammo, maxAmmo, seconds);
 
-            int feedback = (int) CustomEvent.Story;
-
             Dictionary<string, object> _dict = new Dictionary<string, object>();
             _dict.Add("version", Application.version);
             _dict.Add("id", storyID);
@@ -524,7 +519,7 @@ namespace Dandara.Analytics
             _dict.Add("maxAmmo", maxAmmo);
             _dict.Add("seconds", seconds);
             
-            return SendFeedback((CustomEvent)feedback, _dict);
+            return SendFeedback(CustomEvent.Story, _dict);
         }
         public AnalyticsResult SendFeedback(CustomEvent feedback, System.Collections.Generic.IDictionary<string, object> dict)
         {
