@@ -72,14 +72,14 @@ public class BossHealthContainer : HealthContainer {
 
 		// play boss dead sound
 
-		if (bossDeadMusic != 0) {
+		if (bossDeadMusic != MusicID.Nothing) {
 
 			MusicManager.instance.ChangeMusic(bossDeadMusic);
 		}
 
 		// story event
 
-		if (killEvent != 0) {
+		if (killEvent != StoryEvent.None) {
 			StoryManager.instance.UnlockEvent(killEvent);
 		}
 	}
