@@ -40,14 +40,13 @@ public class CampMenuManager : PersistentSingleton<CampMenuManager> {
         PersistentSingleton<GameManager>.instance.SetCampAsSpawnPoint();
         PersistentSingleton<GameManager>.instance.GetPlayer().Lock("CampMenu", true, true);
 
-        // Back and exit are bound here and unbound in TurnOff; the numbers are input action ids as
-        // used by Rewired.
-        PersistentSingleton<GameManager>.instance.GetPlayer().RewiredPlayer.AddInputEventDelegate(BackButtonAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 36);
-        PersistentSingleton<GameManager>.instance.GetPlayer().RewiredPlayer.AddInputEventDelegate(ExitButtonAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 35);
+        // Back and exit are bound here and unbound in TurnOff.
+        PersistentSingleton<GameManager>.instance.GetPlayer().RewiredPlayer.AddInputEventDelegate(BackButtonAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CAMP_BACK);
+        PersistentSingleton<GameManager>.instance.GetPlayer().RewiredPlayer.AddInputEventDelegate(ExitButtonAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CAMP_EXIT);
 
-		// Map groups 6 and 1 are enabled while the menu is open and disabled again in TurnOff.
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, 6);
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, 1);
+		// The camp and UI maps are enabled while the menu is open and disabled again in TurnOff.
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.CAMP);
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.UI);
 
         // When the flag is not yet raised here, it is raised first and the sleep waits one second,
         // giving the flag change time to show.
@@ -102,8 +101,8 @@ public class CampMenuManager : PersistentSingleton<CampMenuManager> {
 		PersistentSingleton<GameManager>.instance.GetPlayer().RewiredPlayer.RemoveInputEventDelegate(BackButtonAction);
         PersistentSingleton<GameManager>.instance.GetPlayer().RewiredPlayer.RemoveInputEventDelegate(ExitButtonAction);
 
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, 6);
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, 1);
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.CAMP);
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.UI);
 
         campMenu.TurnOff();
         mainMenu.TurnOff();
