@@ -34,7 +34,7 @@ public class AnimatorParameterOnEnable : MonoBehaviour {
     /// duplicates.
     /// </summary>
     public void MountBools (string boolNameToMount, bool shouldInvert) {
-        int value = 0;
+        int index = 0;
         // Also reached from the inspector button, which can run before Awake.
         if (parameterManager == null) parameterManager = GetComponent<AnimatorParameterOnInspector> ();
 
@@ -42,20 +42,20 @@ public class AnimatorParameterOnEnable : MonoBehaviour {
             if (boolEvent.parameterName == boolNameToMount) {
                 if (boolEvent.value) {
                     if (shouldInvert) {
-                        bools.onDisable.Add (value);
+                        bools.onDisable.Add (index);
                     } else {
-                        bools.onEnable.Add (value);
+                        bools.onEnable.Add (index);
                     }
                 } else {
                     if (shouldInvert) {
-                        bools.onEnable.Add (value);
+                        bools.onEnable.Add (index);
                     } else {
-                        bools.onDisable.Add (value);
+                        bools.onDisable.Add (index);
                     }
                 }
             }
-            // Counts every event, matching or not, so value stays equal to the array index.
-            value++;
+            // Counts every event, matching or not, so index stays equal to the array index.
+            index++;
         }
     }
 
