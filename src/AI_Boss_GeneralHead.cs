@@ -350,11 +350,11 @@ public class AI_Boss_GeneralHead : AI_Agent {
 	}
 
 	private Vector2 ChooseFarthestPointFromPlayer() {
-		Vector2 angle = ((Vector2)target.position - circleTweenAwayFromPlayer.center);
+		Vector2 offset = ((Vector2)target.position - circleTweenAwayFromPlayer.center);
 		// Half the radius on the far side of the player. With radius 4 the point is 2 units from
 		// the center, directly away from the target.
-		angle = angle.normalized * -circleTweenAwayFromPlayer.radius * 0.5f;
-		return circleTweenAwayFromPlayer.center + angle;
+		offset = offset.normalized * -circleTweenAwayFromPlayer.radius * 0.5f;
+		return circleTweenAwayFromPlayer.center + offset;
 	}
 
 	private void UpdateLasers() {
