@@ -111,10 +111,10 @@ public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatfor
             // The inside feedback fires when the force points towards GetCenterOfMass by more than
             // forceToShow, and only if a Rigidbody2D exists in the parents.
             var vec = (GetCenterOfMass() - forceOrigin).normalized;
-            var forcieen = Vector2.Dot(force, vec);
-            Debug.LogFormat("Force inside? {0} dot {1} = {2} > {3}? {4}", vec, force, forcieen, forceToShow,
-                forcieen > forceToShow);
-            if (forcieen > forceToShow)
+            var forceToInside = Vector2.Dot(force, vec);
+            Debug.LogFormat("Force inside? {0} dot {1} = {2} > {3}? {4}", vec, force, forceToInside, forceToShow,
+                forceToInside > forceToShow);
+            if (forceToInside > forceToShow)
             {
                 ForceToInsideFeedback();
             }
