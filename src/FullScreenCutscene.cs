@@ -45,8 +45,8 @@ public class FullScreenCutscene : MonoBehaviour {
 
         if (PersistentSingleton<GameManager>.instance != null) {
             _player = PersistentSingleton<GameManager>.instance.GetPlayer();
-            _player.RewiredPlayer.AddInputEventDelegate(OnNextDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 37);
-            _player.RewiredPlayer.AddInputEventDelegate(OnSkipDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 38);
+            _player.RewiredPlayer.AddInputEventDelegate(OnNextDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CONTINUE);
+            _player.RewiredPlayer.AddInputEventDelegate(OnSkipDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.SKIP);
         }
         _isReady = false;
         foreach (var item in isReadyFeedbacks) {
@@ -57,14 +57,14 @@ public class FullScreenCutscene : MonoBehaviour {
             // The lock and map set 9 enabled here are released in Finish under the same key
             // "FullScreenCutscene".
             _player.Lock("FullScreenCutscene", true, true);
-            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, 9);
+            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.CONTINUE);
         }
     }
 
     private void OnDestroy() {
         if (_player != null) {
-            _player.RewiredPlayer.RemoveInputEventDelegate(OnNextDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 37);
-            _player.RewiredPlayer.RemoveInputEventDelegate(OnSkipDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 38);
+            _player.RewiredPlayer.RemoveInputEventDelegate(OnNextDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CONTINUE);
+            _player.RewiredPlayer.RemoveInputEventDelegate(OnSkipDialoguePressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.SKIP);
         }
     }
 
@@ -72,7 +72,7 @@ public class FullScreenCutscene : MonoBehaviour {
     public void Finish() {
         if (_player != null) {
             _player.Unlock("FullScreenCutscene");
-            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, 9);
+            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.CONTINUE);
         }
         if (PersistentSingleton<StoryManager>.instance) {
             PersistentSingleton<StoryManager>.instance.UnlockEvent(storyEvent);

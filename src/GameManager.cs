@@ -83,12 +83,11 @@ public class GameManager : PersistentSingleton<GameManager>
         }
 
 
-        // Pause and unpause both fire on button release; the trailing numbers are Rewired action
-        // ids.
+        // Pause and unpause both fire on button release.
         GetPlayer().RewiredPlayer.AddInputEventDelegate(OnPauseAction, UpdateLoopType.Update,
-                                          InputActionEventType.ButtonJustReleased, 10);
+                                          InputActionEventType.ButtonJustReleased, RewiredConsts.Action.PAUSE);
         GetPlayer().RewiredPlayer.AddInputEventDelegate(OnUnpauseAction, UpdateLoopType.Update,
-                                          InputActionEventType.ButtonJustReleased, 14);
+                                          InputActionEventType.ButtonJustReleased, RewiredConsts.Action.RESUME);
     }
 
     void OnDestroy()
@@ -480,8 +479,8 @@ public class GameManager : PersistentSingleton<GameManager>
         }
 
         // Map categories 5 and 1 take input only while paused.
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, 5);
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, 1);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, RewiredConsts.Category.PAUSE);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, RewiredConsts.Category.UI);
     }
 
     [Button]
@@ -494,8 +493,8 @@ public class GameManager : PersistentSingleton<GameManager>
 
         AudioListener.pause = false;
 
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, 5);
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, 1);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, RewiredConsts.Category.PAUSE);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, RewiredConsts.Category.UI);
 
         AudioManager.instance.TransitionToUnpause();
         SoundFXManager.instance.PlaySound(UISoundID.Unpause);
