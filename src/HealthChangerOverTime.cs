@@ -62,9 +62,9 @@ public class HealthChangerOverTime : HealthChanger
             return container;
         }
 
-        public bool IsThis(IHealthContainer col)
+        public bool IsThis(IHealthContainer health)
         {
-            return container == col;
+            return container == health;
         }
     }
 
@@ -82,7 +82,7 @@ public class HealthChangerOverTime : HealthChanger
         Concentrated
     }
 
-    public delegate void DelPulse(HealthChangerOverTime container);
+    public delegate void DelPulse(HealthChangerOverTime changer);
 
     [Header("Over time logic")]
     public StayDamageMode damageMode;
