@@ -88,12 +88,12 @@ public class InteractorController : MonoBehaviour
     {
         // Kept before the call so OnInteract reports this target even if Interact clears
         // _currentInteractable.
-        IInteractable idid = _currentInteractable;
+        IInteractable interacted = _currentInteractable;
         // Throws if nothing is current, so callers should check HasInteractableReady first.
         _currentInteractable.Interact(player);
 
         if (OnInteract != null)
-            OnInteract(idid);
+            OnInteract(interacted);
     }
 
     public void InteractAnimationEnded()
