@@ -73,8 +73,8 @@ public class MainMenuManager : Singleton<MainMenuManager>
 		_player = ReInput.players.GetPlayer(0);
 		
 		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.DisableAllMaps();
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, 1);
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, 8);
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.UI);
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.MAIN_MENU);
 
 		// making sure every menu is awaken
 		titleMenu.gameObject.SetActive( true );
@@ -111,7 +111,7 @@ public class MainMenuManager : Singleton<MainMenuManager>
 		
 		// Map category 9 provides button 37, which dismisses the warning. StartMainMenu turns it
 		// off again.
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, 9); //to check for continue button
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.CONTINUE); //to check for continue button
 		
 		saveWarning.gameObject.SetActive(true);
 		saveWarning.DOFade( 1f, 1f );
@@ -122,7 +122,7 @@ public class MainMenuManager : Singleton<MainMenuManager>
 		nextButtonFeedback.TurnOn();
 		
 		// The coroutine waits here until button 37 is pressed, with no timeout.
-		while (!_player.GetButtonDown(37))
+		while (!_player.GetButtonDown(RewiredConsts.Action.CONTINUE))
 		{
 			yield return null;
 		}
@@ -171,7 +171,7 @@ public class MainMenuManager : Singleton<MainMenuManager>
 	{
 		DisableAllLogos();
 
-		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, 9); //to check for continue button
+		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.CONTINUE); //to check for continue button
 		HAS_SHOWN_LOGOS = true;
 		// Each step is timed by its own delay and scheduled from the same moment, not one after
 		// another.
@@ -205,10 +205,10 @@ public class MainMenuManager : Singleton<MainMenuManager>
 	
 	private void OnEnable()
 	{
-		_player.AddInputEventDelegate( OnToggleOptions, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, 17);
-		_player.AddInputEventDelegate( OnToggleCredits, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, 18);
-		_player.AddInputEventDelegate( OnToggleRemoveMode, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, 34);
-		_player.AddInputEventDelegate( OnPressUICancel, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, 5);
+		_player.AddInputEventDelegate( OnToggleOptions, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MENU_OPTIONS);
+		_player.AddInputEventDelegate( OnToggleCredits, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MENU_CREDITS);
+		_player.AddInputEventDelegate( OnToggleRemoveMode, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MENU_DELETE);
+		_player.AddInputEventDelegate( OnPressUICancel, UpdateLoopType.Update,  InputActionEventType.ButtonJustPressed, RewiredConsts.Action.UI_CANCEL);
 	}
 
 	private void OnDisable()
@@ -220,8 +220,8 @@ public class MainMenuManager : Singleton<MainMenuManager>
 		
 		if (PersistentSingleton<RewiredCategoryAndLayoutManager>.instance != null)
 		{
-			PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, 8);
-			PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, 1);
+			PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.MAIN_MENU);
+			PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.UI);
 		}
 	}
 

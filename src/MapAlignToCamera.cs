@@ -41,8 +41,8 @@ public class MapAlignToCamera : MonoBehaviour {
 		if(_player != null){
 			// Press aligns and release restores, so the map stays turned only while action 44 is
 			// held.
-			_player.AddInputEventDelegate(OnAlignToCameraButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 44);
-			_player.AddInputEventDelegate(OnAlignToOriginalButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustReleased, 44);
+			_player.AddInputEventDelegate(OnAlignToCameraButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MAP_ALIGN);
+			_player.AddInputEventDelegate(OnAlignToOriginalButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustReleased, RewiredConsts.Action.MAP_ALIGN);
 		}
 	}
 
@@ -64,8 +64,8 @@ public class MapAlignToCamera : MonoBehaviour {
 
 	private void OnDestroy(){
 		if(_player != null){
-			_player.RemoveInputEventDelegate(OnAlignToCameraButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 44);
-			_player.RemoveInputEventDelegate(OnAlignToOriginalButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustReleased, 44);
+			_player.RemoveInputEventDelegate(OnAlignToCameraButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MAP_ALIGN);
+			_player.RemoveInputEventDelegate(OnAlignToOriginalButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustReleased, RewiredConsts.Action.MAP_ALIGN);
 		}
 	}
 

@@ -51,8 +51,8 @@ public class MapManager : PersistentSingleton<MapManager>{
 		// Action 11 opens the map and action 13 closes it; they are separate actions, not a
 		// toggle.
 		if(_player != null){
-			_player.RewiredPlayer.AddInputEventDelegate(TurnOnMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 11);
-			_player.RewiredPlayer.AddInputEventDelegate(TurnOffMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 13);
+			_player.RewiredPlayer.AddInputEventDelegate(TurnOnMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MAP_OPEN);
+			_player.RewiredPlayer.AddInputEventDelegate(TurnOffMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MAP_CLOSE);
 		}
 	}
 	
