@@ -106,13 +106,13 @@ public class PlayerPrefsManager : PersistentSingleton<PlayerPrefsManager> {
 
 		if (value) {
 			if (_useSaveManager) {
-				_currentState.savedObjects[saveKeyPrefix] = (int)1;
+				_currentState.savedObjects[saveKeyPrefix] = 1;
 			} else {
 				PlayerPrefs.SetInt(saveKeyPrefix, 1);
 			}
 		} else {
 			if (_useSaveManager) {
-				_currentState.savedObjects[saveKeyPrefix] = (int)0;
+				_currentState.savedObjects[saveKeyPrefix] = 0;
 			} else {
 				PlayerPrefs.SetInt(saveKeyPrefix, 0);
 			}
