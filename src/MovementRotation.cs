@@ -169,13 +169,13 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
         if (useDistanceToCalculateTime)
         {
             Vector3 dest = GetDestinationPosition();
-            Vector3 beg = goingForward ? dest : originalPosition;
+            Vector3 end = goingForward ? dest : originalPosition;
 
             // If the destination equals the original position this divides by zero and the result
             // is not a finite number, so the snap check fails.
             float dist = (dest - originalPosition).magnitude;
             // The current position follows the same local or world choice as the endpoints.
-            return timeToMove * (((position - beg)).magnitude / dist);
+            return timeToMove * (((position - end)).magnitude / dist);
         }
         else return timeToMove;
     }
