@@ -49,9 +49,9 @@ public class ReactivePlatformEvents : MonoBehaviour, IReactivePlatform
     /// <summary>
     /// Both the world centre of mass and origin are world positions.
     /// </summary>
-    Vector2 GetOriginToCenterVector(Rigidbody2D bae, Vector2 origin)
+    Vector2 GetOriginToCenterVector(Rigidbody2D rb, Vector2 origin)
     {
-        return bae.worldCenterOfMass - origin;
+        return rb.worldCenterOfMass - origin;
     }
 
     bool IReactivePlatform.enabled
