@@ -125,13 +125,13 @@ public class TextVFXSystem : MonoBehaviour, IReusable
 		// negative shows it immediately.
 		for (int i = 0; i < textsAndTimes.Length; i++)
 		{
-			var time = textsAndTimes[i];
-			if (time.time > 0)
+			var textAndTime = textsAndTimes[i];
+			if (textAndTime.time > 0)
 			{
-				yield return new WaitForSeconds(time.time);
+				yield return new WaitForSeconds(textAndTime.time);
 			}
 
-			PlayText(time.TranslatedText, i);
+			PlayText(textAndTime.TranslatedText, i);
 		}
 
 		// Cleared before OnFinish so a handler that calls Play again sees this system as idle.
