@@ -2,7 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// The reactive platform the rooms use (the game's scripts hold only the abstract base): a block that
+/// The reactive platform the rooms use: a block that
 /// tilts a little on a bump and turns a quarter round on a strong push, the way the push turns it
 /// about its centre. The riders, parented to it, turn with it.
 /// </summary>

@@ -34,7 +34,7 @@ public class SpawnTrail : MonoBehaviour {
     public IEnumerator SpawnRoutine() {
         int amount = totalAmountInTheTrail - 1;
         // Set to 1 before any clone is made, so clones copy 1 and never start trails of their own;
-        // line 680 repeats this for safety.
+        // Spawn repeats this for safety.
         totalAmountInTheTrail = 1;
         for (int i = 0; i < amount; i++) {
             yield return new WaitForSeconds(delayBetweenSpawns);
