@@ -54,7 +54,7 @@ public class FullScreenCutscene : MonoBehaviour {
         }
 
         if (_player != null) {
-            // The lock and map set 9 enabled here are released in Finish under the same key
+            // The lock and the continue map enabled here are released in Finish under the same key
             // "FullScreenCutscene".
             _player.Lock("FullScreenCutscene", true, true);
             PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.CONTINUE);

@@ -478,7 +478,7 @@ public class GameManager : PersistentSingleton<GameManager>
             OnPausedStateChange(IsPaused());
         }
 
-        // Map categories 5 and 1 take input only while paused.
+        // The pause and UI maps take input only while paused.
         RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, RewiredConsts.Category.PAUSE);
         RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, RewiredConsts.Category.UI);
     }

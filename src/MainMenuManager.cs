@@ -66,7 +66,7 @@ public class MainMenuManager : Singleton<MainMenuManager>
 	}
 
 	/// <summary>
-	/// Map categories 1 and 8 are enabled here and disabled again in OnDisable.
+	/// The UI and main menu maps are enabled here and disabled again in OnDisable.
 	/// </summary>
 	public void Awake()
 	{
@@ -109,8 +109,8 @@ public class MainMenuManager : Singleton<MainMenuManager>
 			yield break;
 		}
 		
-		// Map category 9 provides button 37, which dismisses the warning. StartMainMenu turns it
-		// off again.
+		// The continue map provides the continue button, which dismisses the warning. StartMainMenu
+		// turns it off again.
 		PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.CONTINUE); //to check for continue button
 		
 		saveWarning.gameObject.SetActive(true);
@@ -121,7 +121,7 @@ public class MainMenuManager : Singleton<MainMenuManager>
 		nextButtonFeedback.gameObject.SetActive( true );
 		nextButtonFeedback.TurnOn();
 		
-		// The coroutine waits here until button 37 is pressed, with no timeout.
+		// The coroutine waits here until continue is pressed, with no timeout.
 		while (!_player.GetButtonDown(RewiredConsts.Action.CONTINUE))
 		{
 			yield return null;

@@ -39,7 +39,7 @@ public class MapAlignToCamera : MonoBehaviour {
 		_transformToAlign = _map.transform;
 		
 		if(_player != null){
-			// Press aligns and release restores, so the map stays turned only while action 44 is
+			// Press aligns and release restores, so the map stays turned only while the align action is
 			// held.
 			_player.AddInputEventDelegate(OnAlignToCameraButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MAP_ALIGN);
 			_player.AddInputEventDelegate(OnAlignToOriginalButtonPressed, UpdateLoopType.Update, InputActionEventType.ButtonJustReleased, RewiredConsts.Action.MAP_ALIGN);

@@ -48,7 +48,7 @@ public class MapManager : PersistentSingleton<MapManager>{
 			_player.Health.OnHealthChange += OnPlayerHealthChange;
 		}
 		
-		// Action 11 opens the map and action 13 closes it; they are separate actions, not a
+		// MAP_OPEN opens the map and MAP_CLOSE closes it; they are separate actions, not a
 		// toggle.
 		if(_player != null){
 			_player.RewiredPlayer.AddInputEventDelegate(TurnOnMap, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.MAP_OPEN);

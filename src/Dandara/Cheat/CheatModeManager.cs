@@ -170,7 +170,7 @@ namespace Dandara.Cheat
         private void Start()
         {
             _rePlayer = ReInput.players.GetPlayer(0);
-            // The numbers are Rewired action ids; removal in OnDestroy must use the same ids and
+            // Removal in OnDestroy must use the same ids and
             // delegates.
             _rePlayer.AddInputEventDelegate(UpAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_UP);
             _rePlayer.AddInputEventDelegate(DownAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_DOWN);
