@@ -103,7 +103,6 @@ public abstract class AIA_FollowPlayer : AI_Agent {
     public bool IsRotatedTowardsPlayer() {
         Vector2 distance = GetDistance();
         float rotation_angle = GetTargetRotation(distance);
-        float delta = Mathf.DeltaAngle(rotation_angle, body.rotation);
         return IsRotatedTowardsPlayer(rotation_angle);
     }
     protected bool IsRotatedTowardsPlayer(Vector2 distance) {
@@ -172,10 +171,9 @@ public abstract class AIA_FollowPlayer : AI_Agent {
     }
     void RotateTowardsFolloweeFixedUpdate(Vector3 distanceVector) {
         float targetRotation = GetTargetRotation(distanceVector);
-        float delta = targetRotation - body.rotation;
         // Moves by at most _rotationVelocity degrees per second the short way round. 90 with a
         // 0.02 s step is 1.8 degrees per step.
-        delta = Mathf.MoveTowardsAngle(body.rotation, targetRotation, _rotationVelocity * Time.fixedDeltaTime);
-        body.MoveRotation(delta);
+        float newRotation = Mathf.MoveTowardsAngle(body.rotation, targetRotation, _rotationVelocity * Time.fixedDeltaTime);
+        body.MoveRotation(newRotation);
     }
 }
