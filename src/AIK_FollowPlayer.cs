@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Will stop if the CheckBounds.valid is false.
+/// Will stop if the CheckBounds.InBounds is false.
 /// </summary>
 public class AIK_FollowPlayer : AI_Kinematic, IForceable2D
 {
