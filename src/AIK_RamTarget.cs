@@ -276,12 +276,12 @@ public class AIK_RamTarget : AI_Kinematic
 		foreach (var ramInfo in possibleRamDirections)
 		{
 			// The axis sign is chosen by which side of the target it faces.
-			bool dot = Vector2.Dot(distanceToTarget, ramInfo.direction) > 0;
+			bool towardTarget = Vector2.Dot(distanceToTarget, ramInfo.direction) > 0;
 
 			info = ramInfo;
-			ramDir = dot ? ramInfo.direction : -ramInfo.direction;
+			ramDir = towardTarget ? ramInfo.direction : -ramInfo.direction;
 			
-			Direction dir = dot ? ramInfo.directionPositive : ramInfo.directionNegative;
+			Direction dir = towardTarget ? ramInfo.directionPositive : ramInfo.directionNegative;
 
 			Vector2 left, right;
 			corners.GetGoals(dir, out left, out right);
