@@ -51,12 +51,11 @@ namespace Dandara.Rumble {
 		}
 
 		void OnDrawGizmosSelected() {
-			Color color = Gizmos.color;
 			Gizmos.color = Color.green;
 			
 			Gizmos.DrawWireSphere(transform.position, 0.5f);
 
-			color = Gizmos.color;
+			Color color = Gizmos.color;
 			color.a = 0.5f;
 			Gizmos.color = color;
 		}
