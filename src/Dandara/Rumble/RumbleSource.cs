@@ -99,7 +99,7 @@ namespace Dandara.Rumble {
 
 		void OnEnable()
 		{
-			// Resets the reference point on enable; the next sample measures from the origin.
+			// Resets the reference point on enable; the next sample measures from the position at enable.
 			SetLastPosition(Vector3.zero);
 
 			// Before Start has run, OnEnable doesn't announce the source; Start does it, so it is
