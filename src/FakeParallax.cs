@@ -44,7 +44,7 @@ public class FakeParallax : MonoBehaviour {
         var deltaToCamera = GetInitialCameraPosition() - cameraMove.transform.position;
         // On enable the layer is placed as if the camera had moved from the configured start
         // point; for example, with a multiplier of 0.5 and a camera 10 units right of it, the
-        // layer moves 5 units left.
+        // layer moves 5 units right.
         transform.position -= new Vector3(deltaToCamera.x * movementMultiplier.x, deltaToCamera.y * movementMultiplier.y, deltaToCamera.z * movementMultiplier.z);
 
         cameraMove.OnCameraMove += OnCameraMove;
