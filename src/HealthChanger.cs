@@ -104,7 +104,7 @@ public class HealthChanger : MonoBehaviour
         }
 
         bool tryToChanger = false;
-        bool passThrough = false;
+        bool hitWall = false;
 
         IHealthContainer receptor = null;
 
@@ -144,7 +144,7 @@ public class HealthChanger : MonoBehaviour
         // Tests whether the collider's layer bit is set in the mask.
         if ((autoDestroyWhenCollide.value & 1 << col.gameObject.layer) == 1 << col.gameObject.layer)
         {
-            passThrough = true;
+            hitWall = true;
 
             DestroyObjectAndInstantiate();
         }
@@ -155,7 +155,7 @@ public class HealthChanger : MonoBehaviour
             if (sfxOnChangeHealth != null)
                 sfxOnChangeHealth.PlaySound(transform);
         }
-        else if (passThrough)
+        else if (hitWall)
         {
             if (sfxOnHitWall != null)
                 sfxOnHitWall.PlaySound(transform);
