@@ -239,9 +239,9 @@ public class HealthChanger : MonoBehaviour
             _objectsToIgnore = new HashSet<GameObject>(objs);
         else
         {
-            foreach (GameObject objectsToIgnore in objs)
+            foreach (GameObject objectToIgnore in objs)
             {
-                _objectsToIgnore.Add(objectsToIgnore);
+                _objectsToIgnore.Add(objectToIgnore);
             }
         }
     }
