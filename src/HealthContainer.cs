@@ -426,23 +426,23 @@ public class HealthContainer : MonoBehaviour, IHealthContainer
             Destroy(gameObject);
         }
 
-        foreach (var container in destroyOnDie)
+        foreach (var obj in destroyOnDie)
         {
-            if(container == null)
+            if(obj == null)
                 continue;
 
-            Destroy(container);
+            Destroy(obj);
         }
     }
 
     public virtual void Destroy()
     {
-        foreach (var container in destroyOnDie)
+        foreach (var obj in destroyOnDie)
         {
-            if (container == null)
+            if (obj == null)
                 continue;
 
-            Destroy(container);
+            Destroy(obj);
         }
 
         Destroy(gameObject);
