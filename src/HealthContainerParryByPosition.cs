@@ -57,9 +57,9 @@ public class HealthContainerParryByPosition : HealthContainer
 
     private float GetAngle(Transform damageOrigin)
     {
-        Vector2 positionToComparePosition = GetWhatToCompareWith(damageOrigin);
-        Debug.LogFormat("Angle was {1} to {2}:{0}", Vector2.Angle(healthContainerReference.up, positionToComparePosition), healthContainerReference.up, positionToComparePosition);
-        return Vector2.Angle(healthContainerReference.up, positionToComparePosition);
+        Vector2 directionToCompare = GetWhatToCompareWith(damageOrigin);
+        Debug.LogFormat("Angle was {1} to {2}:{0}", Vector2.Angle(healthContainerReference.up, directionToCompare), healthContainerReference.up, directionToCompare);
+        return Vector2.Angle(healthContainerReference.up, directionToCompare);
     }
 
     private Vector2 GetWhatToCompareWith(Transform damageOrigin)
