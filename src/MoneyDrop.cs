@@ -44,7 +44,7 @@ public class MoneyDrop : MonoBehaviour
 
     protected virtual void GetMoney()
     {
-        MoneyManager container = PersistentSingleton<MoneyManager>.instance;
-        container.InstanceMoney(amount, health, forceMultiplier);
+        MoneyManager moneyManager = PersistentSingleton<MoneyManager>.instance;
+        moneyManager.InstanceMoney(amount, health, forceMultiplier);
     }
 }
