@@ -36,11 +36,11 @@ public class PlatformEvents : MonoBehaviour {
         OnDestroyed.Invoke();
     }
 
-	void OnJustSteppedOut (Platformer plat) {
+	void OnJustSteppedOut (Platformer platformer) {
         OnStepOut.Invoke();
     }
 
-    void OnJustSteppedIn(Platformer plat)
+    void OnJustSteppedIn(Platformer platformer)
     {
         OnStepIn.Invoke();
     }
