@@ -400,9 +400,9 @@ public partial class MovementRotation : MonoBehaviour, IMovementRotation, ISwitc
 
     protected virtual Quaternion GetDestinationRotation()
     {
-        var rotEuler = Quaternion.Euler(destinationRot);
+        var destRotation = Quaternion.Euler(destinationRot);
         // The offset rotation is applied on top of the original one, not added component-wise.
-        return destination != null ? destination.rotation : (addWithBeginning ? (rotEuler * Quaternion.Euler(originalRotation)) : rotEuler);
+        return destination != null ? destination.rotation : (addWithBeginning ? (destRotation * Quaternion.Euler(originalRotation)) : destRotation);
     }
     #endregion
 
