@@ -102,19 +102,19 @@ public class PlayerPrefsManager : PersistentSingleton<PlayerPrefsManager> {
 
 
 
-		string saveKeyPrefix = "BoolEnum" + ((int)boolEnum);
+		string saveKey = "BoolEnum" + ((int)boolEnum);
 
 		if (value) {
 			if (_useSaveManager) {
-				_currentState.savedObjects[saveKeyPrefix] = 1;
+				_currentState.savedObjects[saveKey] = 1;
 			} else {
-				PlayerPrefs.SetInt(saveKeyPrefix, 1);
+				PlayerPrefs.SetInt(saveKey, 1);
 			}
 		} else {
 			if (_useSaveManager) {
-				_currentState.savedObjects[saveKeyPrefix] = 0;
+				_currentState.savedObjects[saveKey] = 0;
 			} else {
-				PlayerPrefs.SetInt(saveKeyPrefix, 0);
+				PlayerPrefs.SetInt(saveKey, 0);
 			}
 		}
 
@@ -179,10 +179,10 @@ public class PlayerPrefsManager : PersistentSingleton<PlayerPrefsManager> {
 			return false;
 		}
 
-		string saveKeyPrefix = "BoolEnum" + ((int)boolEnum);
-		if (HasKey(saveKeyPrefix)) {
+		string saveKey = "BoolEnum" + ((int)boolEnum);
+		if (HasKey(saveKey)) {
 			// Any stored value other than 1 counts as false.
-			return (GetInt(saveKeyPrefix) == 1);
+			return (GetInt(saveKey) == 1);
 		}
 		return GetBoolEnumStandard(boolEnum);
 	}
