@@ -76,7 +76,7 @@ public abstract class Platformer : MonoBehaviour
             angle = Mathf.Atan2(oldDirection.y, oldDirection.x) * Mathf.Rad2Deg - 90;
         }
         Vector2 offset = Vector2.zero;
-        Vector2 direction = origin.up;
+        Vector2 up = origin.up;
         Vector2 originPos = (Vector2)origin.position + offset;
         
         Vector2 dir = Vector2.up;
@@ -118,7 +118,7 @@ public abstract class Platformer : MonoBehaviour
         // up, so it cannot aim back into the current ground.
         if (dontLetBoxCastToGround && IsGrounded())
         {
-            return BoxCastPlatformsMaxAngle(originPos, size, angle, dir, distance, mostWantedPos, direction, 90, true);
+            return BoxCastPlatformsMaxAngle(originPos, size, angle, dir, distance, mostWantedPos, up, 90, true);
         }
         else
         {
