@@ -166,7 +166,7 @@ public class VFXSystem : MonoBehaviour, IReusable
 	/// Example:
 	/// public void Awake()
 	/// {
-	/// 	vfx.style = MultipleAbilityVFXsStyle.OneOfThemRandomly;
+	/// 	vfx.style = MultipleVFXsStyle.OneOfThemRandomly;
 	/// }
 	/// </example>
 	/// </summary>
