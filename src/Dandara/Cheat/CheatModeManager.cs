@@ -170,8 +170,7 @@ namespace Dandara.Cheat
         private void Start()
         {
             _rePlayer = ReInput.players.GetPlayer(0);
-            // Removal in OnDestroy must use the same ids and
-            // delegates.
+            // Removal in OnDestroy must use the same ids and delegates.
             _rePlayer.AddInputEventDelegate(UpAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_UP);
             _rePlayer.AddInputEventDelegate(DownAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_DOWN);
             _rePlayer.AddInputEventDelegate(LeftAction, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, RewiredConsts.Action.CHEAT_LEFT);
